@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to MultiplayerBuilding.
+/// </summary>
+public class Armery: MultiplayerBuilding
+{
+    
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class DoubleFire : PickupItemx
+{
+	
+	protected override void OnPickup(PlaneController plane)
+	{
+		base.OnPickup (plane);
+
+		// AI planes still collect the item but get no upgrade.
+		if(plane.IsPlayer == false)
+			return;
+		
+		plane.Props.ShootFormation = PlaneProperties.ShootFormations.Double;
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class LogoUnlock : MonoBehaviour {
+	
+	int Clicks;
+	
+	void OnMouseDown (){
+	}
+}
