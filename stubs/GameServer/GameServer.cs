@@ -1,0 +1,146 @@
+// Stands in for the game's HTTP servers (the API under MultiplayerSettings.Domain, whose host the engine
+// stand-in's host map sends here), on 127.0.0.1 only, with its state in memory. Each route answers the
+// JSON that the game's FromJson readers parse.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace GameServerStandIn
+{
+    public sealed class GameServer : IDisposable
+    {
+        // The path of MultiplayerSettings.Domain, "https://tools.server.example/api".
+        const string Api = "/api";
+
+        readonly HttpListener listener = new HttpListener();
+        readonly Dictionary<string, Func<ApiCall, JObject>> routes = new Dictionary<string, Func<ApiCall, JObject>>();
+
+        public int Port { get; }
+        public string Url { get { return "http://127.0.0.1:" + Port; } }
+        // Where each request is logged (the console program sets it; tests leave it null).
+        public TextWriter Log { get; set; }
+
+        GameServer(int port)
+        {
+            Port = port;
+            routes[Api + "/info"] = new InfoApi(Path.Combine(AppContext.BaseDirectory, "info.json")).Handle;
+            routes[Api + "/user"] = new UserApi().Handle;
+
+            listener.Prefixes.Add(Url + "/");
+            listener.Start();
+            Task.Run(Serve);
+        }
+
+        /// <summary>Serves on 127.0.0.1:port, or on a free loopback port when port is 0.</summary>
+        public static GameServer Start(int port = 0)
+        {
+            if (port == 0)
+            {
+                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                port = ((IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+            }
+            return new GameServer(port);
+        }
+
+        public void Dispose()
+        {
+            listener.Close();
+        }
+
+        // The one date format of the server's JSON, as ServerCaller.ParseDate reads it.
+        internal static string Date(DateTime time)
+        {
+            return time.ToString("yyyy-MM-dd'T'HH:mm:ss", CultureInfo.InvariantCulture);
+        }
+
+        // Reads JSON keeping dates as the strings they were sent as.
+        internal static JObject ParseJson(string text)
+        {
+            using (JsonTextReader reader = new JsonTextReader(new StringReader(text)) { DateParseHandling = DateParseHandling.None })
+                return JObject.Load(reader);
+        }
+
+        // One request at a time, so the handlers' state needs no locks.
+        async Task Serve()
+        {
+            while (true)
+            {
+                HttpListenerContext context;
+                try
+                {
+                    context = await listener.GetContextAsync();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                try
+                {
+                    Answer(context);
+                }
+                catch (Exception e) when (e is HttpListenerException || e is IOException)
+                {
+                    // The caller went away before its answer was written.
+                }
+            }
+        }
+
+        void Answer(HttpListenerContext context)
+        {
+            HttpListenerRequest request = context.Request;
+            int status = 200;
+            JObject reply;
+            try
+            {
+                string body = new StreamReader(request.InputStream, Encoding.UTF8).ReadToEnd();
+                ApiCall call = new ApiCall
+                {
+                    Method = request.HttpMethod,
+                    Query = request.QueryString,
+                    Body = body.Trim().Length > 0 ? ParseJson(body) : null
+                };
+                Func<ApiCall, JObject> handler;
+                if (routes.TryGetValue(request.Url.AbsolutePath, out handler))
+                {
+                    try
+                    {
+                        reply = handler(call);
+                    }
+                    catch (ApiError e)
+                    {
+                        reply = new JObject { ["error"] = true, ["message"] = e.Message };
+                    }
+                }
+                else
+                {
+                    status = 404;
+                    reply = new JObject { ["error"] = true, ["message"] = "No such path: " + request.Url.AbsolutePath };
+                }
+            }
+            catch (Exception e)
+            {
+                // The failure reply of the game's server, which ServerCall recognises.
+                status = 500;
+                reply = new JObject { ["Message"] = "An error has occurred.", ["ExceptionMessage"] = e.Message };
+            }
+
+            string text = reply.ToString(Formatting.None);
+            Log?.WriteLine(request.HttpMethod + " " + request.Url.PathAndQuery + " -> " + status + " " + (text.Length > 200 ? text.Substring(0, 200) + "…" : text));
+            byte[] bytes = Encoding.UTF8.GetBytes(text);
+            context.Response.StatusCode = status;
+            context.Response.ContentType = "application/json; charset=utf-8";
+            context.Response.ContentLength64 = bytes.Length;
+            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            context.Response.Close();
+        }
+    }
+}

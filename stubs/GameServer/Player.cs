@@ -1,0 +1,68 @@
+// The game-server stand-in's record of one player, named field for field as UserRequest.FromJson and
+// PurchasedPlaneItem.FromJson read it. A new one starts as a new User of the game does.
+using System;
+using System.Collections.Generic;
+
+namespace GameServerStandIn
+{
+    sealed class Player
+    {
+        public int id;
+        public string username = "";
+        public string password = "";
+        public int camp;
+        public int xp;
+        public string lastlogin = GameServer.Date(DateTime.UtcNow);
+        public int battlepoints;
+        public int gold = 500;
+        public int max_gold = 500;
+        public int oil = 500;
+        public int max_oil = 500;
+        public string shield = GameServer.Date(DateTime.MinValue);
+        public string deviceid = "";
+        public string fbid = "0";
+        public string appleid = "0";
+        public string googleid = "0";
+        public string amazonid = "0";
+        public int money = 750;
+        public int progress_state;
+        public int avatar;
+        public int plane_type;
+        public int max_level = 1;
+        public int status;
+        public int KilledAirplanes;
+        public int KilledCannons;
+        public int KilledBalloons;
+        public int diamonds = 20;
+        public string version = GameServer.Date(DateTime.MinValue);
+        public int maxPlanes = 10;
+        public int amountOfPlanes = 2;
+        public int amountOfFuturePlanes;
+        public int amountOfWorkers = 1;
+        public int unreadMessages;
+        public List<Plane> purchasedPlanes = new List<Plane>();
+        public int multiplayer_progress_state;
+        public int planerank = 1;
+        public int seaplanerank = 1;
+        public string planebegin = GameServer.Date(DateTime.MinValue);
+        public string seaplanebegin = GameServer.Date(DateTime.MinValue);
+
+        public sealed class Plane
+        {
+            public int user;
+            public int type;
+            public bool bought;
+            public double time_left;
+            public bool repairing;
+            public int FireSize;
+            public int FireFormation;
+            public int Defense;
+            public int Speed;
+            public int Health;
+            public int Invisible;
+            public int Bombs;
+            public int SpreadFire;
+            public int Agility;
+        }
+    }
+}

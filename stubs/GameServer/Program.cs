@@ -1,0 +1,26 @@
+// Starts the game-server stand-in: dotnet run --project stubs/GameServer -- --port 5080
+using System;
+using System.Threading;
+
+namespace GameServerStandIn
+{
+    static class Program
+    {
+        static void Main(string[] args)
+        {
+            int port = 5080;
+            int i = Array.IndexOf(args, "--port");
+            if (i >= 0 && i + 1 < args.Length)
+                port = int.Parse(args[i + 1]);
+
+            using (GameServer server = GameServer.Start(port))
+            {
+                server.Log = Console.Out;
+                Console.WriteLine("Game server stand-in on " + server.Url + " (Ctrl+C stops it)");
+                ManualResetEvent stop = new ManualResetEvent(false);
+                Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Set(); };
+                stop.WaitOne();
+            }
+        }
+    }
+}
