@@ -1,22 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-/// <summary>
-/// Snapshot of a camera object's active flag and its AudioListener state. audioActive stays false
-/// when there is no listener.
-/// </summary>
-class CameraStatus{
-    public GameObject go;
-    public bool active;
-    public bool audioActive;
-
-    public CameraStatus(GameObject go)
-    {
-        this.go = go;
-        this.active = go.activeSelf;
-        AudioListener audioListener = go.GetComponent<AudioListener>();
-        if (audioListener != null) this.audioActive = audioListener.enabled; 
-    }
-}
 public class SnapView : MonoBehaviour {
     public string resourcePath;
     public Texture2D texture;

@@ -1,0 +1,14 @@
+// Stands in for UnityEngine.Debug: the log, written to standard error (errors are also kept in Host.Errors).
+using System;
+
+namespace UnityEngine
+{
+    public static class Debug
+    {
+        public static void Log(object message) { Console.Error.WriteLine(message); }
+
+        public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
+
+        public static void LogError(object message) { Engine.Report("Error: " + message); }
+    }
+}
