@@ -153,7 +153,7 @@ namespace SimpleJSONOld
         public override JSONNode Remove(string aKey)
         {
             JSONNode n;
-            return dict.Remove(aKey, out n) ? n : null;
+            return aKey != null && dict.Remove(aKey, out n) ? n : null;
         }
 
         public override JSONNode Remove(int aIndex)
@@ -174,9 +174,11 @@ namespace SimpleJSONOld
         internal override void Write(StringBuilder sb)
         {
             sb.Append('{');
+            bool first = true;
             foreach (var p in dict)
             {
-                if (sb[sb.Length - 1] != '{') sb.Append(',');
+                if (!first) sb.Append(',');
+                first = false;
                 sb.Append(JsonConvert.ToString(p.Key)).Append(':');
                 p.Value.Write(sb);
             }

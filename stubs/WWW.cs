@@ -24,10 +24,18 @@ namespace UnityEngine
         public WWW(string url, WWWForm form)
         {
             this.url = url;
-            reply = Task.Run(() => Send(url, form));
+            reply = Task.Run(() => Send(url, form == null ? null : new FormUrlEncodedContent(form.fields)));
         }
 
-        static async Task<KeyValuePair<string, string>> Send(string url, WWWForm form)
+        public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+        {
+            this.url = url;
+            var content = new ByteArrayContent(postData);
+            foreach (var header in headers) content.Headers.TryAddWithoutValidation(header.Key, header.Value);
+            reply = Task.Run(() => Send(url, content));
+        }
+
+        static async Task<KeyValuePair<string, string>> Send(string url, HttpContent content)
         {
             Uri uri;
             if (!Uri.TryCreate(url, UriKind.Absolute, out uri)) return Fail("URL is malformed: " + url);
@@ -37,7 +45,7 @@ namespace UnityEngine
             try
             {
                 var target = server.TrimEnd('/') + uri.PathAndQuery;
-                var response = form == null ? await client.GetAsync(target) : await client.PostAsync(target, new FormUrlEncodedContent(form.fields));
+                var response = content == null ? await client.GetAsync(target) : await client.PostAsync(target, content);
                 var body = await response.Content.ReadAsStringAsync();
                 return new KeyValuePair<string, string>(body, response.IsSuccessStatusCode ? null : (int)response.StatusCode + " " + response.ReasonPhrase);
             }
