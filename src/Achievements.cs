@@ -1,5 +1,5 @@
 using Prime31;
-using i18n;
+using static i18n;
 using UnityEngine;
 using System;
 using System.IO;

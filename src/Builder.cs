@@ -3,7 +3,7 @@ using TMPro;
 using UnityEngine.UI;
 using Facebook.Unity;
 using UnityEngine.SceneManagement;
-using i18n;
+using static i18n;
 
 public class Builder : MonoBehaviour
 {

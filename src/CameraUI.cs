@@ -55,7 +55,7 @@ public class CameraUI : MonoBehaviour
 
         // In tap-to-place mode the joystick and fire button are hidden, and the special button
         // later takes the fire button's position.
-        if (Scene.Control == Settings.Controls.TapToPlace)
+        if (Scene.Control == Scene.Controls.Touch)
         {
             Joystick.gameObject.SetActive(false);
             JoystickActive.gameObject.SetActive(false);
@@ -67,7 +67,7 @@ public class CameraUI : MonoBehaviour
     {
         float Height = 2f * Camera.main.orthographicSize;
         float Width = Height * Camera.main.aspect;
-        if (Scene.Control == Settings.Controls.TapToPlace)
+        if (Scene.Control == Scene.Controls.Touch)
         {
             ButtonSpecial.position = ButtonFire.position;
         }

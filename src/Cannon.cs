@@ -156,9 +156,9 @@ public class Cannon : HittableObject
 		{
 			Bullet component = collision.gameObject.GetComponent<Bullet>();
 			Ground.SpawnExplode(collision.gameObject.transform.position, collision.gameObject.transform.rotation);
-			// Every bullet explodes and is destroyed on contact, but only Allies bullets deal
+			// Every bullet explodes and is destroyed on contact, but only the player's bullets deal
 			// damage.
-			if (component.Team == Fraction.Allies)
+			if (component.Team == Teams.Player)
 			{
 				this.Hit(component);
 			}

@@ -302,7 +302,7 @@ public class Enemy : PlaneController
 	/// Maps a pilot key to the display name; unknown keys give an empty string. WithEnters puts
 	/// each word on its own line.
 	/// </summary>
-	public static string GetPilotName(string EnumName, bool WithEnters)
+	public static string GetPilotName(string EnumName, bool WithEnters = false)
 	{
 		string text = "";
 		if (EnumName == "Pablo")

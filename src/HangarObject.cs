@@ -81,7 +81,7 @@ public class HangarObject : MultiplayerBuilding
         }
         if(prevType != newtype)
         {
-            ProgressBar.transform.FindInChild("PlaneSprite").GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>(newtype.ToString() + "/" + newtype.ToString() + "1");
+            Helper.FindInChild(ProgressBar.transform, "PlaneSprite").GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>(newtype.ToString() + "/" + newtype.ToString() + "1");
             prevType = newtype;
         }
     }
@@ -145,12 +145,12 @@ public class HangarObject : MultiplayerBuilding
     }
 
     /// <summary>
-    /// Does nothing while the building is absent or being built, upgraded or demolished, and never
+    /// Does nothing while the building is a ghost or being built, upgraded or demolished, and never
     /// makes a second soldier.
     /// </summary>
     private void SpawnSoldier()
     {
-        if(Data.State == BuildingItem.status.None || Data.State == BuildingItem.status.Building || Data.State == BuildingItem.status.Upgrading || Data.State == BuildingItem.status.Demolishing)
+        if(Data.State == BuildingItem.status.Ghost || Data.State == BuildingItem.status.Building || Data.State == BuildingItem.status.Upgrading || Data.State == BuildingItem.status.Demolishing)
         {
             return;
         }

@@ -24,7 +24,7 @@ public class HangarTutorialController : MonoBehaviour {
         GameObject ObjTutorial = (GameObject)GameObject.Instantiate(Resources.Load("Hangar/TutorialController-Door"));
         Tutorial = ObjTutorial.GetComponent<TutorialController>();
         Scene.i18n.TranslateGameObject(ObjTutorial);
-        Tutorial.StartManualTutorial(Vector2.zero, "HangarTutorial1", true, true, false, true, Scene.i18n.Visit);
+        Tutorial.StartManualTutorial(Vector2.zero, "HangarTutorial1", true, true, false, true);
         Tutorial.TutorialStreakDone += OpenDoors;
     }
 
@@ -43,7 +43,7 @@ public class HangarTutorialController : MonoBehaviour {
         GameObject ObjTutorial = (GameObject)GameObject.Instantiate(Resources.Load("Hangar/TutorialController-TopLeft"));
         Tutorial = ObjTutorial.GetComponent<TutorialController>();
         Scene.i18n.TranslateGameObject(ObjTutorial);
-        Tutorial.StartManualTutorial(new Vector2(4.18f, -.63f), "HangarTutorial2", false, true, false, true, Scene.i18n.Visit);
+        Tutorial.StartManualTutorial(new Vector2(4.18f, -.63f), "HangarTutorial2", false, true, false, true);
         Scene.ButtonController.Select(_Hangar.ButtonLeft);
         // Either arrow advances the tutorial; both handlers are removed in ShowSpecTutorial so the
         // second click does nothing.
@@ -60,7 +60,7 @@ public class HangarTutorialController : MonoBehaviour {
         GameObject ObjTutorial = (GameObject)GameObject.Instantiate(Resources.Load("Hangar/TutorialController-TopRight"));
         Tutorial = ObjTutorial.GetComponent<TutorialController>();
         Scene.i18n.TranslateGameObject(ObjTutorial);
-        Tutorial.StartManualTutorial(new Vector2(-2.89f, 1.93f), "HangarTutorial3", true, true, false, true, Scene.i18n.Visit);
+        Tutorial.StartManualTutorial(new Vector2(-2.89f, 1.93f), "HangarTutorial3", true, true, false, true);
 
         Tutorial.TutorialStreakDone += ShowBuyTutorial;
         _Hangar.StatsHolderFade.ManualStart(0, false);
@@ -72,7 +72,7 @@ public class HangarTutorialController : MonoBehaviour {
         // The same Tutorial instance is reused for steps four to six, so the old streak handler
         // must go before the next StartManualTutorial.
         Tutorial.TutorialStreakDone -= ShowBuyTutorial;
-        Tutorial.StartManualTutorial(new Vector2(0.02f, -1.57f), "HangarTutorial4", false, true, false, true, Scene.i18n.Visit);
+        Tutorial.StartManualTutorial(new Vector2(0.02f, -1.57f), "HangarTutorial4", false, true, false, true);
         Scene.ButtonController.Select(_Hangar.ButtonBuyPlane, 0.3f);
         _Hangar.ButtonBuyPlane.Click += ShowUpgradeTutorial;
     }
@@ -82,7 +82,7 @@ public class HangarTutorialController : MonoBehaviour {
         _Hangar.ButtonOptions.gameObject.SetActive(true);
 
         _Hangar.ActionButtonsHolderFade.ManualStart(0, false);
-        Tutorial.StartManualTutorial(new Vector2(3.53f, -2.38f), "HangarTutorial5", true, true, false, true, Scene.i18n.Visit);
+        Tutorial.StartManualTutorial(new Vector2(3.53f, -2.38f), "HangarTutorial5", true, true, false, true);
         Tutorial.TutorialStreakDone += ShowProceedTutorial;
         _Hangar.ButtonUpgrade.Click += ShowProceedTutorial;
         // From here the stage counts as FirstGame and is saved at once, so a restart after buying
@@ -105,7 +105,7 @@ public class HangarTutorialController : MonoBehaviour {
         // Both routes are unsubscribed whichever fired, so step six starts once.
         _Hangar.ButtonUpgrade.Click -= ShowProceedTutorial;
         Tutorial.TutorialStreakDone -= ShowProceedTutorial;
-        Tutorial.StartManualTutorial(new Vector2(3.24f, -3.16f), "HangarTutorial6", true, true, false, true, Scene.i18n.Visit);
+        Tutorial.StartManualTutorial(new Vector2(3.24f, -3.16f), "HangarTutorial6", true, true, false, true);
         Tutorial.TutorialStreakDone += SelectUpgradeButton;
     }
 

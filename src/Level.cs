@@ -379,7 +379,7 @@ public class Level {
 		return _Scene.SpawnPlaneSprite (type);
 	}
 	
-	public PickupItem SpawnPickup (Item.Types Type, int Level)
+	public PickupItem SpawnPickup (Item.Types Type, int Level = 1)
 	{
 		return _Scene.SpawnPickup (Type, Level);
 	}

@@ -238,8 +238,9 @@ public class MenuBottom : MonoBehaviour
 
     void OnBuild(GameObject Build)
     {
-        //Refuse if tutorial is still doing something
-        if (UserManager.Instance.User.MultiplayerProgressState == UserRequest.UserProgressState.TUTORIAL) return;
+        //Refuse if tutorial is still doing something: in these states its popup takes the build button itself
+        User.MultiplayerProgressStates state = UserManager.Instance.User.MultiplayerProgressState;
+        if (state == User.MultiplayerProgressStates.BuildOilWell || state == User.MultiplayerProgressStates.RemoveTree || state == User.MultiplayerProgressStates.BuildHangar) return;
 
         Multiplayer.Instance.GoToBuildScreen();
     }

@@ -69,7 +69,7 @@ public class OverlayController : MonoBehaviour {
 		if(Type == Types.Prize){
 			PrizeOverlay PO = t.GetComponent<PrizeOverlay>();
 			PO.PrizeType = (PrizeOverlay.PrizeTypes)System.Enum.Parse (typeof (PrizeOverlay.PrizeTypes), OtherPrizes[0]["type"].Value);
-			if(PO.PrizeType == PrizeOverlay.PrizeTypes.skin){
+			if(PO.PrizeType == PrizeOverlay.PrizeTypes.plane){
 				PO.PlaneType = (PlaneType)System.Enum.Parse(typeof(PlaneType), OtherPrizes[0]["value"].Value);
 			}
 

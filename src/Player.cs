@@ -70,36 +70,37 @@ public class Player : PlaneController {
 	}
 
 	/// <summary>
-	/// Every Player instance receives every event. FIRE, HEALTH, POSITION and RESPAWN apply only to
-	/// the remote copy. ITEM applies only where the view id in the data matches this view.
+	/// Every Player instance receives every event. Shoot, HealthChange, Position and Respawn apply
+	/// only to the remote copy. ItemPickedUp applies only where the view id in the data matches this
+	/// view.
 	/// </summary>
 	private void OnEvent(byte eventcode,object content,int senderid){
 		switch(eventcode){
-			case NetworkManager.FIRE:
+			case (byte)NetworkManager.EventType.Shoot:
 				if((!photonView.isMine) && PhotonNetwork.connected)
 					Shoot ();
 				break;
-			case NetworkManager.HEALTH:
+			case (byte)NetworkManager.EventType.HealthChange:
 				if((!photonView.isMine) && PhotonNetwork.connected)
 					CurrentHealth = (double)content;
 				break;
-			case NetworkManager.RESUME:
+			case (byte)NetworkManager.EventType.BeginGame:
 				Scene.Resume ();
 				break;
-			case NetworkManager.STARTWAVE:
+			case (byte)NetworkManager.EventType.WaveStarted:
 				Scene.level.NotifyWaveStarted();
 				break;
-			case NetworkManager.POSITION:
+			case (byte)NetworkManager.EventType.Position:
 				if((!photonView.isMine) && PhotonNetwork.connected)
 					nextPosition = (Vector2)content;
 				break;
-			case NetworkManager.RESPAWN:
+			case (byte)NetworkManager.EventType.Respawn:
 				if((!photonView.isMine) && PhotonNetwork.connected) {
 					OnRespawn ();
 					nextPosition = (Vector2)content;
 				}
 				break;
-			case NetworkManager.ITEM:
+			case (byte)NetworkManager.EventType.ItemPickedUp:
 				object[] data = (object[])content;
 				if((int)data[0] == photonView.viewID){
 					Item item = Item.Instantiate ((Item.Types)data[1], (int)data[2], Items, this);
@@ -107,7 +108,7 @@ public class Player : PlaneController {
 						item.Start (this);
 				}
 				break;
-			case NetworkManager.ITEM_PICKKUP:
+			case (byte)NetworkManager.EventType.SpawnPickup:
 				object[] PickupData = (object[])content;
 				// Pickup data layout is type, level, then world position.
 				Vector2 Position = (Vector2)PickupData[2];
@@ -152,7 +153,7 @@ public class Player : PlaneController {
 		if(photonView.isMine || !PhotonNetwork.connected){
 			ArrowSprite = Resources.Load<Sprite>("PlaneArrow");
 			CrosshairSprite = Resources.Load<Sprite>("PlaneArrow-target");
-			if(Scene.Control == Scene.Controls.Buttons){
+			if(Scene.Control == Scene.Controls.Controllers){
 				PlaneArrow = (GameObject)Instantiate(Resources.Load("PlaneArrowHolder"));
 				PlaneArrow.transform.parent = transform;
 				PlaneArrow.transform.GetChild(0).localScale = new Vector3(1, 1, 1);
@@ -316,7 +317,7 @@ public class Player : PlaneController {
 
 			float angle = 360 - Mathf.Atan2(touchPosition.x, touchPosition.y) * Mathf.Rad2Deg;
 				
-			if (Scene.Control == Scene.Controls.Buttons)
+			if (Scene.Control == Scene.Controls.Controllers)
 
 				PlaneArrow.transform.rotation = Quaternion.Euler(0, 0, angle);
 			else {

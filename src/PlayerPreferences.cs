@@ -37,7 +37,7 @@ public static class PlayerPreferences
     //FLOAT
 
     //returns a float key if it exists, otherwise return the default
-    public static float GetFloat(string key, float defaultValue)
+    public static float GetFloat(string key, float defaultValue = 0f)
     {
         if (PlayerPrefs.HasKey(key))
             return PlayerPrefs.GetFloat(key);
@@ -47,7 +47,7 @@ public static class PlayerPreferences
 
     //INT
     //returns an int key if it exists, otherwise return the default
-    public static int GetInt(string key, int defaultValue)
+    public static int GetInt(string key, int defaultValue = 0)
     {
         if (PlayerPrefs.HasKey(key))
             return PlayerPrefs.GetInt(key);
@@ -64,6 +64,12 @@ public static class PlayerPreferences
             return PlayerPrefs.GetString(key);
 
         return defaultValue;
+    }
+
+    //returns whether the key is stored, whatever its type
+    public static bool HasKey(string key)
+    {
+        return PlayerPrefs.HasKey(key);
     }
     #endregion
 

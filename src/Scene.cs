@@ -552,7 +552,7 @@ public class Scene : MonoBehaviour {
 	/// player to ChooseControls.
 	/// </summary>
 	public static void ResetGame() {	
-		PlayerPreferences.DeleteAll();
+		PlayerPreferences.DeleteSaveDevice();
 		PlayerPreferences.Save();
 		UserManager.Instance.ResetUser();
 		
@@ -587,7 +587,7 @@ public class Scene : MonoBehaviour {
 		}
 		return UserManager.Instance.User != null 
 			&& !string.IsNullOrEmpty(UserManager.Instance.User.Name) 
-			&& UserManager.Instance.User.Avatar != User.AvatarTypes.NONE;
+			&& UserManager.Instance.User.Avatar != User.Avatars.None;
 	}
 	
 	static public void SwitchControls(Controls Control) {

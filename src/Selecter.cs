@@ -181,13 +181,13 @@ public class Selecter : MonoBehaviour {
 
 		if (Active.Building.Data.Type == BuildingItem.types.Hangar)
 		{
-			// The second argument is true only for the Building, None, Demolishing and Upgrading
+			// The second argument is true only for the Building, Ghost, Demolishing and Upgrading
 			// states.
-			MenuBottom.Instance.ShowSpecialButton(MenuBottom.SpecialButtons.BuildAirplane, Active.Building.Data.State == BuildingItem.status.Building || Active.Building.Data.State == BuildingItem.status.None || Active.Building.Data.State == BuildingItem.status.Demolishing || Active.Building.Data.State == BuildingItem.status.Upgrading);
+			MenuBottom.Instance.ShowSpecialButton(MenuBottom.SpecialButtons.BuildAirplane, Active.Building.Data.State == BuildingItem.status.Building || Active.Building.Data.State == BuildingItem.status.Ghost || Active.Building.Data.State == BuildingItem.status.Demolishing || Active.Building.Data.State == BuildingItem.status.Upgrading);
 		}
 		else if (Active.Building.Data.Type == BuildingItem.types.Armery)
 		{
-			MenuBottom.Instance.ShowSpecialButton(MenuBottom.SpecialButtons.ImproveAirplane, Active.Building.Data.State == BuildingItem.status.Building || Active.Building.Data.State == BuildingItem.status.None || Active.Building.Data.State == BuildingItem.status.Demolishing || Active.Building.Data.State == BuildingItem.status.Upgrading);
+			MenuBottom.Instance.ShowSpecialButton(MenuBottom.SpecialButtons.ImproveAirplane, Active.Building.Data.State == BuildingItem.status.Building || Active.Building.Data.State == BuildingItem.status.Ghost || Active.Building.Data.State == BuildingItem.status.Demolishing || Active.Building.Data.State == BuildingItem.status.Upgrading);
 		}
 		else
 		{	

@@ -93,7 +93,7 @@ public class SingleStory : Story {
 	public void AddButtonToScene(int i)
 	{
 		Scene.ButtonController.Add(ButtonNext, i, false, 0.0f);
-		if (Scene.Control == ControlType.TOUCH)
+		if (Scene.Control == Scene.Controls.Touch)
 		{
 			Scene.ButtonController.Select(i, 1f);
 		}

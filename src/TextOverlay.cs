@@ -13,9 +13,9 @@ public class TextOverlay : Overlay {
 
 	protected override void Start()
 	{
-		base.Scene.ButtonController.Clear();
-		base.Scene.ButtonController.Add(ButtonContinue, -1, false, 0f);
-		base.Scene.ButtonController.Select(0, 0.5f);
+		Scene.ButtonController.Clear();
+		Scene.ButtonController.Add(ButtonContinue, -1, false, 0f);
+		Scene.ButtonController.Select(0, 0.5f);
 		ButtonContinue.Click += OnContinue;
 		base.Start();
 	}

@@ -136,7 +136,7 @@ public class TutorialController : MonoBehaviour {
 					TutorialNode ["index"].AsInt == CurrentWave &&
 					IsRightDevice(TutorialNode)) {
 				
-					Vector3 Pos = GetTutorialPosition(TutorialNode);
+					Vector3 Pos = GetTutorialPosition((JSONNode)TutorialNode);
 					// Vector3.zero means "no position". It is kept as-is so the tutorial shows no
 					// shade or arrow.
 					if (Pos != Vector3.zero)
@@ -161,7 +161,7 @@ public class TutorialController : MonoBehaviour {
 						IsRightWave(TutorialNode) &&
 						IsRightDevice(TutorialNode)) {
 					
-					Vector3 Pos = GetTutorialPosition(TutorialNode);
+					Vector3 Pos = GetTutorialPosition((JSONNode)TutorialNode);
 					if (Pos != Vector3.zero)
 						Pos = this.transform.InverseTransformPoint(Pos);
 					
@@ -226,7 +226,7 @@ public class TutorialController : MonoBehaviour {
 					TutorialNode ["index"].AsInt == TutorialCount &&
 					IsRightDevice(TutorialNode)) {
 				
-				Vector3 Pos = GetTutorialPosition(TutorialNode);
+				Vector3 Pos = GetTutorialPosition((JSONNode)TutorialNode);
 				if (Pos != Vector3.zero)
 					Pos = this.transform.InverseTransformPoint(Pos);
 				
@@ -475,7 +475,7 @@ public class TutorialController : MonoBehaviour {
 	public static TutorialController ShowBombTutorial() {
 		// Keyboard players get a centred, mirrored highlight with its own shade prefab and no
 		// arrow. Touch players get an arrow at the special button with no shade.
-		if (Scene.Control == Level.Controls.Keyboard)
+		if (Scene.Control == Scene.Controls.Controllers)
 		{
 			return TutorialController.ManualTutorial("camera-center", "TutorialBombKeyboard", true, true, true, false, "KeyboardTutorial-Bomb");
 		}

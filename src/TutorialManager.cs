@@ -1,39 +1,6 @@
 using UnityEngine;
 using SimpleJSONOld;
 
-// simple tutorial step
-public class Tutorial {
-	// copy of node on level natrix
-	public JSONNode Node;
-	public Vector2 position;
-	public string message;
-	public bool ShowButton;
-	public bool Shade;
-	public bool Reversed;
-	public bool Arrow;
-    public string ShadePrefab;
-
-
-	/// <summary>
-	/// Chains to the other constructor for all fields, then keeps the node; the other constructor
-	/// leaves Node null.
-	/// </summary>
-	public Tutorial(float x, float y, string message, JSONNode Node, bool ShowButton = true, bool Shade = true, bool Reversed = false, bool Arrow = true, string ShadePrefab = ""  ) : this(x, y,  message,  ShowButton,  Shade,  Reversed,  Arrow, ShadePrefab) {
-		this.Node = Node;
-	}
-    public Tutorial(float x, float y, string message, bool ShowButton = true, bool Shade = true, bool Reversed = false, bool Arrow = true, string ShadePrefab = "")
-    {
-        UnityEngine.Debug.LogError("do we want arrow?" + Arrow + " and shade?" + Shade+" position:"+x+","+y) ;
-        this.position = new Vector2(x, y);
-		this.message = message;
-		this.ShowButton = ShowButton;
-		this.Shade = Shade;
-		this.Reversed = Reversed;
-		this.Arrow = Arrow;
-        this.ShadePrefab = ShadePrefab;
-    }
-}
-
 public class TutorialManager {
 
 	// a singleton get instance
@@ -65,10 +32,10 @@ public class TutorialManager {
 	public bool NextOnTutorial() {
 
 		UnityEngine.Debug.Log ("NextOnTutorial: " + CurrentStage);
-		// Stages are compared by enum value, so every stage declared at or after FirstSelectLevel
+		// Stages are compared by enum value, so every stage declared at or after FirstGame
 		// counts as done. Setup and menu scenes also return false, which stops this from reloading
 		// a scene the player is already in.
-		if (((int)Instance.CurrentStage >= (int)User.ProgressStates.FirstSelectLevel && Scene.IsCompleteUser()) || SceneWithoutCompleteUser() ) {
+		if (((int)Instance.CurrentStage >= (int)User.ProgressStates.FirstGame && Scene.IsCompleteUser()) || SceneWithoutCompleteUser() ) {
 			return false;
 		}
 

@@ -200,7 +200,7 @@ public class UserManager : MonoBehaviour {
             }
     }
     ///Save the user and (maybe) upload the data to the server
-	public void SaveUser(bool saveOnServer, Action<UserRequest> doneCreate = null, Action<string> error = null ){
+	public void SaveUser(bool saveOnServer = true, Action<UserRequest> doneCreate = null, Action<string> error = null ){
         Debug.Log("Save User, also on server:" + saveOnServer);
         IsSavingUser = true;
         if (!saveOnServer)
