@@ -327,7 +327,7 @@ public class UserManager : MonoBehaviour {
         Json["oil"] = User.Oil.ToString(CultureInfo.InvariantCulture);
         Json["xp"] = User.Xp.ToString(CultureInfo.InvariantCulture);
         Json["battlepoints"] = User.BattlePoints.ToString(CultureInfo.InvariantCulture);
-        Json["shield"] = User.Shield.ToString();
+        Json["shield"] = ServerCaller.DateToString(User.Shield);
         Json["diamonds"] = User.Diamonds.ToString(CultureInfo.InvariantCulture);
         Json["money"] = User.Money.ToString(CultureInfo.InvariantCulture);
         Json["progress_state"] = ((int)User.ProgressState).ToString(CultureInfo.InvariantCulture);
