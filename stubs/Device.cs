@@ -102,7 +102,8 @@ namespace UnityEngine
             s.AppendFormat(CultureInfo.InvariantCulture, "screen: {0} at {1:F2} s\n", Application.loadedLevelName, Time.time);
             foreach (var go in Engine.Objects.Where(g => g.activeInHierarchy).ToList())
             {
-                var shown = go.components.OfType<IScreenText>().Where(c => !(c is Behaviour b) || b.enabled)
+                // A text mesh draws through its object's renderer: it shows while that is on.
+                var shown = go.components.OfType<IScreenText>().Where(c => (!(c is Behaviour b) || b.enabled) && (c is Renderer || go.GetComponent<Renderer>()?.enabled != false))
                     .Select(c => c.ScreenText).Where(t => !string.IsNullOrEmpty(t)).ToList();
                 List<string> drawn;
                 if (GUI.Drawn.TryGetValue(go, out drawn)) shown.AddRange(drawn);

@@ -102,10 +102,11 @@ namespace UnityEngine
                 foreach (var g in Tree(child.gameObject)) yield return g;
         }
 
-        // Puts a built tree into the running world and wakes what is active.
-        internal static void Bring(GameObject root)
+        // Puts built trees (a scene's all at once, as Unity has them all before the first Awake) into the running world
+        // and wakes what is active.
+        internal static void Bring(params GameObject[] roots)
         {
-            var tree = Tree(root).ToList();
+            var tree = roots.SelectMany(Tree).ToList();
             foreach (var go in tree) { go.live = true; Objects.Add(go); }
             foreach (var go in tree)
                 if (go.activeInHierarchy)
@@ -219,7 +220,8 @@ namespace UnityEngine
                 if (y is WaitForSeconds w) co.wakeAt = Time.time + w.seconds;
                 else if (y is WaitForEndOfFrame) co.atEndOfFrame = true;
                 else if (y is Coroutine other) co.waitingFor = other;
-                else if (y is IEnumerator nested) { co.stack.Push(nested); continue; }
+                // A CustomYieldInstruction (WWW) is first asked in the next frame, as in Unity; other routines run on at once.
+                else if (y is IEnumerator nested) { co.stack.Push(nested); if (nested is CustomYieldInstruction) return; continue; }
                 return;
             }
             co.done = true;
@@ -294,7 +296,7 @@ namespace UnityEngine
             foreach (var go in Objects.Where(g => g.transform.parent == null && !g.keepOnLoad).ToList()) DestroyNow(go);
             var roots = SceneLoader.LoadScene(name);
             Application.loadedLevelName = name;
-            foreach (var root in roots) Bring(root);
+            Bring(roots.ToArray());
             foreach (var b in Behaviours()) Call(b, "OnLevelWasLoaded", 0, true);
         }
 

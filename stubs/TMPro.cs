@@ -6,7 +6,7 @@ namespace TMPro
 {
     public abstract class TMP_Text : MonoBehaviour, IScreenText
     {
-        public string text { get; set; }
+        public string text { get; set; } = "";
 
         public Color color { get; set; } = Color.white;
 

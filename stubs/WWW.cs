@@ -39,7 +39,9 @@ namespace UnityEngine
         {
             Uri uri;
             if (!Uri.TryCreate(url, UriKind.Absolute, out uri)) return Fail("URL is malformed: " + url);
-            if (uri.IsFile) return File.Exists(uri.LocalPath) ? new KeyValuePair<string, string>(File.ReadAllText(uri.LocalPath), null) : Fail("Couldn't open file " + uri.LocalPath);
+            // A file URL names an absolute path after its slashes, as Unity reads "file:///" + "/home/…".
+            var local = "/" + url.Substring(url.IndexOf(':') + 1).TrimStart('/');
+            if (uri.IsFile) return File.Exists(local) ? new KeyValuePair<string, string>(File.ReadAllText(local), null) : Fail("Couldn't open file " + local);
             string server;
             if (!Host.HostMap.TryGetValue(uri.Host, out server)) return Fail("Cannot resolve destination host");
             try

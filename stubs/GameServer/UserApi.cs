@@ -26,6 +26,8 @@ namespace GameServerStandIn
                 case "getOrCreate":
                     return Reply(GetOrCreate(call));
                 case "update":
+                    // The name changes through changename alone.
+                    call.Body?.Remove("username");
                     return Reply(Take(Find(call), call.Body));
                 case "changename":
                     Player named = Find(call);

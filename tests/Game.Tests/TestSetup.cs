@@ -1,3 +1,4 @@
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -10,6 +11,8 @@ static class Play
     public static void Scene(string name)
     {
         Host.Reset();
+        // The buttons' shared click throttle is a static of the game, counted in real time that a fresh engine restarts.
+        typeof(MyButton).GetField("nextFire", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0f);
         SceneManager.LoadScene(name);
         Host.Frame();
     }

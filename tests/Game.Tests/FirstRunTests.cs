@@ -1,0 +1,45 @@
+using System.Net.Http;
+using GameServerStandIn;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+public class FirstRunTests
+{
+    [Fact]
+    public void ANewPlayerGoesFromTheSplashThroughTheVideoControlsNameAndPilotOnToTheHangar()
+    {
+        using (GameServer server = GameServer.Start())
+        {
+            Host.HostMap["tools.server.example"] = server.Url;
+            Play.Scene("EntryScene");
+            Host.Run(2.5f);
+            Assert.Equal("IntroVideo", Application.loadedLevelName);
+
+            foreach (string command in new[] { "key Space", "wait 0.5", "click ChooseControls/Language/English", "wait 2",
+                "click ChooseControls/Controls/Keyboard", "wait 2", "click ChooseControls/Info/Continue", "wait 7.5",
+                "click TutorialController/Cloud/Ok", "wait 1.5", "type Ann", "click NewUser/Next", "wait 1",
+                "click SelectPilot/Group/Zorra", "wait 0.5", "click SelectPilot/Next", "wait 0.5" })
+                Device.Execute(command);
+
+            // The hangar, where the run goes on, comes with a later issue.
+            Assert.Contains(Host.Errors, e => e.Contains("Scene 'Hangar'"));
+            Assert.Equal("Controllers", PlayerPrefs.GetString("Controls"));
+            Assert.Equal(User.ProgressStates.IntroHangar, UserManager.Instance.User.ProgressState);
+            JObject stored = JObject.Parse(new HttpClient().GetStringAsync(server.Url + "/api/user?user=" + UserManager.Instance.User.Id).Result);
+            Assert.Equal("Ann", (string)stored["username"]);
+            Assert.Equal((int)User.Avatars.Zorra, (int)stored["avatar"]);
+        }
+    }
+
+    [Fact]
+    public void ALaterRunGoesFromTheSplashToTheLoaderWithoutTheVideo()
+    {
+        Play.Scene("EntryScene");
+        PlayerPrefs.SetInt("introVideoPlayed", 1);
+        Host.Run(2.5f);
+        // Without controls chosen, the loader sends the player on to choose them.
+        Assert.Equal("ChooseControls", Application.loadedLevelName);
+        Assert.False(PlayerPrefs.HasKey("videotoplay"));
+    }
+}
