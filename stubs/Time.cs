@@ -15,9 +15,10 @@ namespace UnityEngine
             realtimeSinceStartup += step;
         }
 
+        // The real-time clock runs on, as a device's does, for the game's statics that outlive a Reset.
         internal static void Reset()
         {
-            deltaTime = time = realtimeSinceStartup = 0;
+            deltaTime = time = 0;
             timeScale = 1;
         }
     }

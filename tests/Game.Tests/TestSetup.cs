@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -11,8 +10,6 @@ static class Play
     public static void Scene(string name)
     {
         Host.Reset();
-        // The buttons' shared click throttle is a static of the game, counted in real time that a fresh engine restarts.
-        typeof(MyButton).GetField("nextFire", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0f);
         SceneManager.LoadScene(name);
         Host.Frame();
     }
