@@ -6,16 +6,7 @@ using UnityEngine;
 /// </summary>
 public class DemolishableBuilding : MonoBehaviour
 {
-    private MultiplayerBuilding _Building;
-    public MultiplayerBuilding Building
-    {
-        get
-        {
-            if (_Building == null)
-                _Building = GetComponent<MultiplayerBuilding>();
-            return _Building;
-        }
-    }
+    public MultiplayerBuilding Building { get { return GetComponent<MultiplayerBuilding>(); } }
 
     /// <summary>
     /// A ghost was never built and goes at once (CampManager.Remove). Any other building needs a

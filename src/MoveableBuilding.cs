@@ -7,16 +7,7 @@ using UnityEngine;
 /// </summary>
 public class MoveableBuilding : MonoBehaviour
 {
-    private MultiplayerBuilding _Building;
-    public MultiplayerBuilding Building
-    {
-        get
-        {
-            if (_Building == null)
-                _Building = GetComponent<MultiplayerBuilding>();
-            return _Building;
-        }
-    }
+    public MultiplayerBuilding Building { get { return GetComponent<MultiplayerBuilding>(); } }
 
     private SelectableBuilding _Selectable;
     public SelectableBuilding Selectable

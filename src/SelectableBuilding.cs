@@ -8,16 +8,7 @@ public class SelectableBuilding : MonoBehaviour
 {
     private static Color DefaultColor = new Color(0f, 1f, 0f, 0.5f);
 
-    private MultiplayerBuilding _Building;
-    public MultiplayerBuilding Building
-    {
-        get
-        {
-            if (_Building == null)
-                _Building = GetComponent<MultiplayerBuilding>();
-            return _Building;
-        }
-    }
+    public MultiplayerBuilding Building { get { return GetComponent<MultiplayerBuilding>(); } }
 
     private GameObject OccupiedSpace;
 

@@ -6,16 +6,7 @@ using UnityEngine;
 /// </summary>
 public class UpgradableBuilding : MonoBehaviour
 {
-    private MultiplayerBuilding _Building;
-    public MultiplayerBuilding Building
-    {
-        get
-        {
-            if (_Building == null)
-                _Building = GetComponent<MultiplayerBuilding>();
-            return _Building;
-        }
-    }
+    public MultiplayerBuilding Building { get { return GetComponent<MultiplayerBuilding>(); } }
 
     /// <summary>
     /// Checks workers and money as CampManager.Build does, then pays and starts the upgrade on the
