@@ -203,13 +203,9 @@ public class UserManager : MonoBehaviour {
 	public void SaveUser(bool saveOnServer = true, Action<UserRequest> doneCreate = null, Action<string> error = null ){
         Debug.Log("Save User, also on server:" + saveOnServer);
         IsSavingUser = true;
-        if (!saveOnServer)
-        {
-            JSONNode Json = ToJson();
-
-            PlayerPreferences.SetString("NewFormatUser", Json.SaveToBase64());
-            PlayerPreferences.Save();
-        }
+        JSONNode Json = ToJson();
+        PlayerPreferences.SetString("NewFormatUser", Json.SaveToBase64());
+        PlayerPreferences.Save();
 
         // Without an id no request is sent and neither callback runs.
         if (saveOnServer && User.HasAnId()){

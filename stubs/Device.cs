@@ -30,6 +30,19 @@ namespace UnityEngine
                 Host.Frame();
                 Host.Frame();
             },
+            ["mousedrag"] = rest =>
+            {
+                var parts = rest.Split(' ');
+                var target = FindPath(parts[0]);
+                if (target == null) throw new ArgumentException("no active object " + parts[0]);
+                Input.Drag(target, Number(parts[1]), Number(parts[2]), 10);
+                while (Input.Pressing) Host.Frame();
+            },
+            ["pass"] = rest =>
+            {
+                var end = DateTime.UtcNow.AddSeconds(Number(rest));
+                while (DateTime.UtcNow < end) { Host.Frame(); System.Threading.Thread.Sleep(10); }
+            },
             ["key"] = rest => { Input.Press(Key(rest), 1); Host.Frame(); },
             ["hold"] = rest =>
             {

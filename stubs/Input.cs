@@ -14,7 +14,8 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> released = new HashSet<KeyCode>();
         internal static readonly Dictionary<string, float> Axes = new Dictionary<string, float>();
         static GameObject clickTarget;
-        static int clickStage;
+        static int clickStage, dragFrames;
+        static Vector3 dragStep;
         static bool mouseHeld, mouseUp;
         static Touch[] current = new Touch[0];
         internal static string Typed = "";
@@ -55,7 +56,19 @@ namespace UnityEngine
             var cam = Camera.main;
             var p = cam != null ? cam.WorldToScreenPoint(target.transform.position) : new Vector3(Screen.width / 2f, Screen.height / 2f);
             mousePosition = new Vector3(p.x, p.y, 0);
+            dragFrames = 0;
+            dragStep = Vector3.zero;
         }
+
+        // A press on the target, the mouse moved by (dx, dy) screen pixels over that many frames, then let go.
+        internal static void Drag(GameObject target, float dx, float dy, int frames)
+        {
+            Click(target);
+            dragFrames = frames;
+            dragStep = new Vector3(dx / frames, dy / frames, 0);
+        }
+
+        internal static bool Pressing { get { return clickStage != 0; } }
 
         internal static void BeginFrame()
         {
@@ -72,10 +85,11 @@ namespace UnityEngine
                 if (--holdFrames[k] <= 0) holdFrames.Remove(k);
             }
             released.ExceptWith(held);
+            if (clickStage == 3) mousePosition += dragStep;
             mouseUp = clickStage == 2;
-            mouseHeld = clickStage == 1;
-            current = clickStage == 0 ? new Touch[0]
-                : new[] { new Touch { phase = clickStage == 1 ? TouchPhase.Began : TouchPhase.Ended, position = mousePosition } };
+            mouseHeld = clickStage == 1 || clickStage == 3;
+            current = clickStage == 0 ? new Touch[0] : new[] { new Touch { position = mousePosition,
+                phase = clickStage == 1 ? TouchPhase.Began : clickStage == 3 ? TouchPhase.Moved : TouchPhase.Ended } };
         }
 
         internal static void SendMouseEvents()
@@ -84,21 +98,27 @@ namespace UnityEngine
             var target = clickTarget;
             if (clickStage == 1)
             {
-                clickStage = 2;
+                clickStage = dragFrames > 0 ? 3 : 2;
                 if (target) Engine.Send(target, "OnMouseDown", null, false);
+                return;
+            }
+            if (clickStage == 3)
+            {
+                if (--dragFrames <= 0) clickStage = 2;
+                if (target) Engine.Send(target, "OnMouseDrag", null, false);
                 return;
             }
             clickStage = 0;
             clickTarget = null;
             if (!target) return;
             Engine.Send(target, "OnMouseUp", null, false);
-            Engine.Send(target, "OnMouseUpAsButton", null, false);
+            if (dragStep == Vector3.zero) Engine.Send(target, "OnMouseUpAsButton", null, false);
         }
 
         internal static void Reset()
         {
             nextDown.Clear(); holdFrames.Clear(); down.Clear(); held.Clear(); released.Clear(); Axes.Clear();
-            clickTarget = null; clickStage = 0; mouseHeld = mouseUp = false;
+            clickTarget = null; clickStage = dragFrames = 0; dragStep = Vector3.zero; mouseHeld = mouseUp = false;
             current = new Touch[0];
             mousePosition = Vector3.zero;
             Typed = "";

@@ -103,6 +103,7 @@ namespace UnityEngine
         static Object Copy(Object original, Transform parent, Action<Transform> place)
         {
             if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
+            if (original is Sprite) return new Sprite { name = original.name + "(Clone)" };
             var source = original as GameObject ?? (original as Component)?.gameObject;
             if (source == null) throw new ArgumentException("Cannot instantiate " + original.GetType().Name);
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);

@@ -54,8 +54,11 @@ namespace UnityEngine
                 var fields = new List<KeyValuePair<Component, JObject>>();
                 var roots = list.Select(o => BuildObject((JObject)o, null, fields)).ToList();
                 foreach (var pair in fields)
+                {
+                    EmptyLists(pair.Key);
                     foreach (var p in pair.Value.Properties().Where(p => p.Name != "type"))
-                        SetMember(pair.Key, p.Name, p.Value, pair.Key.gameObject, roots);
+                        SetMember(pair.Key, p.Name == "=type" ? "type" : p.Name, p.Value, pair.Key.gameObject, roots);
+                }
                 return roots;
             }
             catch (Exception e) when (!e.Message.StartsWith(file))
@@ -86,6 +89,16 @@ namespace UnityEngine
             }
             foreach (JObject child in o["children"] ?? new JArray()) BuildObject(child, go.transform, fields);
             return go;
+        }
+
+        // Unity never leaves a serialized array or list null: one the file does not set is empty.
+        static void EmptyLists(Component target)
+        {
+            for (var t = target.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)) && f.GetValue(target) == null
+                        && (f.FieldType.IsArray || f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)))
+                        f.SetValue(target, f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : Activator.CreateInstance(f.FieldType));
         }
 
         // A serialized member: a public or [SerializeField] field, or a settable property of a stand-in class.
