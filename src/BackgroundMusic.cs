@@ -74,6 +74,11 @@ public class BackgroundMusic : MonoBehaviour
         IsFadingIn = true;
     }
 
+    void OnDestroy()
+    {
+        Settings.MusicVolumeChange -= new Settings.OnMusicVolumeChangeEventHandler(OnMusicVolumeChange);
+    }
+
     private void OnMusicVolumeChange(float volume)
     {
         Debug.Log("OnMusicVolumeChange " + volume);

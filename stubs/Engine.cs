@@ -37,6 +37,9 @@ namespace UnityEngine
 
         internal static void Clear()
         {
+            // The run before ends as when the player quits: each live script gets OnDestroy.
+            foreach (var c in Objects.ToList().SelectMany(g => g.components.ToArray()))
+                if (c.awoken) Call(c, "OnDestroy");
             foreach (var go in Objects)
             {
                 go.destroyed = true;

@@ -36,6 +36,9 @@ namespace GameServerStandIn
                 case "changeavatar":
                     Find(call).avatar = int.Parse(call.Param("avatar"));
                     return new JObject { ["error"] = false };
+                case "buydiamonds":
+                    Find(call).diamonds += int.Parse(call.Param("amount"));
+                    return new JObject { ["error"] = false };
                 case "ping":
                     Find(call);
                     return new JObject { ["error"] = false };
