@@ -1,6 +1,7 @@
 // Stands in for UnityEngine.WWW and WWWForm: real HTTP through HttpClient, sent by Host.HostMap to the
 // game-server stand-in on 127.0.0.1 (https becomes http); any host not in the map is refused. A request
-// completes when first waited on, so that runs repeat.
+// completes when first waited on, and requests go out one after another in the order they were made, so
+// that runs repeat.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -13,6 +14,7 @@ namespace UnityEngine
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
         readonly Task<KeyValuePair<string, string>> reply;
+        static Task<KeyValuePair<string, string>> last = Task.FromResult(new KeyValuePair<string, string>());
 
         public string url { get; private set; }
         public string text { get { return reply.Result.Key; } }
@@ -24,7 +26,7 @@ namespace UnityEngine
         public WWW(string url, WWWForm form)
         {
             this.url = url;
-            reply = Task.Run(() => Send(url, form == null ? null : new FormUrlEncodedContent(form.fields)));
+            reply = last = last.ContinueWith(_ => Send(url, form == null ? null : new FormUrlEncodedContent(form.fields))).Unwrap();
         }
 
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
@@ -32,7 +34,7 @@ namespace UnityEngine
             this.url = url;
             var content = new ByteArrayContent(postData);
             foreach (var header in headers) content.Headers.TryAddWithoutValidation(header.Key, header.Value);
-            reply = Task.Run(() => Send(url, content));
+            reply = last = last.ContinueWith(_ => Send(url, content)).Unwrap();
         }
 
         static async Task<KeyValuePair<string, string>> Send(string url, HttpContent content)

@@ -31,7 +31,7 @@ namespace GameServerStandIn
         {
             Port = port;
             routes[Api + "/info"] = new InfoApi(Path.Combine(AppContext.BaseDirectory, "info.json")).Handle;
-            routes[Api + "/user"] = new UserApi().Handle;
+            routes[Api + "/user"] = new UserApi(Path.Combine(AppContext.BaseDirectory, "airplaneprices.json")).Handle;
 
             listener.Prefixes.Add(Url + "/");
             listener.Start();

@@ -54,15 +54,16 @@ namespace GameServerStandIn
             public bool bought;
             public double time_left;
             public bool repairing;
-            public int FireSize;
-            public int FireFormation;
-            public int Defense;
-            public int Speed;
-            public int Health;
-            public int Invisible;
-            public int Bombs;
-            public int SpreadFire;
-            public int Agility;
+            // Item levels; a plane bought here starts with each at 1, as a new MyPlane.
+            public int FireSize = 1;
+            public int FireFormation = 1;
+            public int Defense = 1;
+            public int Speed = 1;
+            public int Health = 1;
+            public int Invisible = 1;
+            public int Bombs = 1;
+            public int SpreadFire = 1;
+            public int Agility = 1;
         }
     }
 }

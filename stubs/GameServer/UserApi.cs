@@ -1,7 +1,10 @@
 // The game-server stand-in's /user: the players, created, changed and answered as NetworkAdapter's
-// user calls (UserManager's) send and read them.
+// user calls (UserManager's and the hangar's) send and read them; the planes' prices are in
+// airplaneprices.json beside the program.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -14,6 +17,13 @@ namespace GameServerStandIn
         static readonly JsonSerializer Reader = JsonSerializer.Create(new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace });
 
         readonly Dictionary<int, Player> players = new Dictionary<int, Player>();
+        // The planes' prices, by the prefab's name with the number the game sends as "airplane".
+        readonly JObject prices;
+
+        public UserApi(string pricesFile)
+        {
+            prices = GameServer.ParseJson(File.ReadAllText(pricesFile));
+        }
 
         public JObject Handle(ApiCall call)
         {
@@ -28,7 +38,16 @@ namespace GameServerStandIn
                 case "update":
                     // The name changes through changename alone.
                     call.Body?.Remove("username");
-                    return Reply(Take(Find(call), call.Body));
+                    Player updated = Find(call);
+                    // Posted before a purchase that the server has since made (that plane is still not
+                    // bought in it), so its money and planes are older than the purchase, which stands.
+                    List<Player.Plane> posted = call.Body?["purchasedPlanes"]?.ToObject<List<Player.Plane>>(Reader) ?? new List<Player.Plane>();
+                    if (updated.purchasedPlanes.Any(p => p.bought && !posted.Any(q => q.type == p.type && q.bought)))
+                    {
+                        call.Body.Remove("money");
+                        call.Body.Remove("purchasedPlanes");
+                    }
+                    return Reply(Take(updated, call.Body));
                 case "changename":
                     Player named = Find(call);
                     named.username = call.Param("username") ?? "";
@@ -36,11 +55,54 @@ namespace GameServerStandIn
                 case "changeavatar":
                     Find(call).avatar = int.Parse(call.Param("avatar"));
                     return new JObject { ["error"] = false };
+                case "buyairplane":
+                    return BuyAirplane(Find(call), int.Parse(call.Param("airplane")));
+                case "repairairplane":
+                    return RepairAirplane(Find(call), int.Parse(call.Param("airplane")));
+                case "healthairplane":
+                    // The seconds the plane needs to be repaired.
+                    Plane(Find(call), int.Parse(call.Param("airplane"))).time_left = double.Parse(call.Param("health"), CultureInfo.InvariantCulture);
+                    return new JObject { ["error"] = false };
                 case "ping":
                     Find(call);
                     return new JObject { ["error"] = false };
             }
             throw new ApiError("Unknown user action: " + action);
+        }
+
+        JObject BuyAirplane(Player player, int airplane)
+        {
+            JProperty price = prices.Properties().FirstOrDefault(p => (int)p.Value["airplane"] == airplane);
+            if (price == null)
+                throw new ApiError("Unknown airplane: " + airplane);
+            if ((int)price.Value["price"] > player.money)
+                throw new ApiError("Not enough money");
+            Player.Plane plane = player.purchasedPlanes.FirstOrDefault(p => p.type == airplane);
+            if (plane == null)
+                player.purchasedPlanes.Add(plane = new Player.Plane { user = player.id, type = airplane });
+            plane.bought = true;
+            player.money -= (int)price.Value["price"];
+            return new JObject { ["error"] = false, ["money"] = player.money, ["airplane"] = airplane };
+        }
+
+        // One diamond a minute of repair time left; a refusal tells the diamonds the player has.
+        JObject RepairAirplane(Player player, int airplane)
+        {
+            Player.Plane plane = Plane(player, airplane);
+            int diamonds = (int)Math.Ceiling(plane.time_left / 60);
+            if (diamonds > player.diamonds)
+                return new JObject { ["error"] = true, ["message"] = "Not enough diamonds", ["diamonds"] = player.diamonds };
+            player.diamonds -= diamonds;
+            plane.time_left = 0;
+            return new JObject { ["error"] = false, ["diamonds"] = player.diamonds };
+        }
+
+        static Player.Plane Plane(Player player, int airplane)
+        {
+            Player.Plane plane = player.purchasedPlanes.FirstOrDefault(p => p.type == airplane && p.bought);
+            if (plane == null)
+                throw new ApiError("Airplane not bought: " + airplane);
+            return plane;
         }
 
         // The player of the device that asks (UserManager asks while it has no id), or a new one made

@@ -22,8 +22,7 @@ public class FirstRunTests
                 "click SelectPilot/Group/Zorra", "wait 0.5", "click SelectPilot/Next", "wait 0.5" })
                 Device.Execute(command);
 
-            // The hangar, where the run goes on, comes with a later issue.
-            Assert.Contains(Host.Errors, e => e.Contains("Scene 'Hangar'"));
+            Assert.Equal("Hangar", Application.loadedLevelName);
             Assert.Equal("Controllers", PlayerPrefs.GetString("Controls"));
             Assert.Equal(User.ProgressStates.IntroHangar, UserManager.Instance.User.ProgressState);
             JObject stored = JObject.Parse(new HttpClient().GetStringAsync(server.Url + "/api/user?user=" + UserManager.Instance.User.Id).Result);

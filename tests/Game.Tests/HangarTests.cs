@@ -1,0 +1,70 @@
+using System.Linq;
+using System.Net.Http;
+using GameServerStandIn;
+using Newtonsoft.Json.Linq;
+using SimpleJSONOld;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class HangarTests
+{
+    // A player of the device, without a server id yet, as PlayerPrefs keeps it.
+    static void Player(string json)
+    {
+        Host.Reset();
+        PlayerPrefs.SetString("Controls", "Controllers");
+        PlayerPrefs.SetString("NewFormatUser", JSON.Parse(json).SaveToBase64());
+        SceneManager.LoadScene("Hangar");
+    }
+
+    static JObject Stored(GameServer server)
+    {
+        return JObject.Parse(new HttpClient().GetStringAsync(server.Url + "/api/user?user=" + UserManager.Instance.User.Id).Result);
+    }
+
+    [Fact]
+    public void ANewPlayerIsShownAroundTheHangarAndBuysTheFirstPlane()
+    {
+        using (GameServer server = GameServer.Start())
+        {
+            Host.HostMap["tools.server.example"] = server.Url;
+            Player("{\"username\": \"Ann\", \"avatar\": \"3\", \"progress_state\": \"2\"}");
+            foreach (string command in new[] { "wait 3", "click TutorialController-Door(Clone)/Cloud/Ok", "wait 3", "click HangarController/Left",
+                "wait 3", "click TutorialController-TopRight(Clone)/Cloud/Ok", "wait 3", "click HangarController/HolderButtonBuy/Buy", "wait 1" })
+                Device.Execute(command);
+
+            Assert.Equal("HangarTutorial5", Object.FindObjectOfType<TutorialController>().ActiveTutorial.message);
+            // The tutorial's update, posted in the same click, leaves the purchase standing.
+            Assert.True(UserManager.Instance.User.hangar.IsBought(PlaneType.DH2Normal));
+            Assert.Equal(250, UserManager.Instance.User.Money);
+            Assert.Equal(250, JSONNode.LoadFromBase64(PlayerPrefs.GetString("NewFormatUser"))["money"].AsInt);
+            JObject stored = Stored(server);
+            Assert.Equal(250, (int)stored["money"]);
+            Assert.Equal((int)User.ProgressStates.FirstGame, (int)stored["progress_state"]);
+            Assert.True((bool)stored["purchasedPlanes"].Single(p => (int)p["type"] == (int)PlaneType.DH2Normal)["bought"]);
+        }
+    }
+
+    [Fact]
+    public void RepairNowTakesADiamondForEachMinuteOfRepairLeft()
+    {
+        using (GameServer server = GameServer.Start())
+        {
+            Host.HostMap["tools.server.example"] = server.Url;
+            Player("{\"username\": \"Ann\", \"avatar\": \"3\", \"progress_state\": \"3\", \"plane_type\": \"5\", \"hangar\": {\"available_planes\": [\"11\", \"5\"]," +
+                " \"bought_planes\": {\"5\": {\"type\": \"5\", \"time_left\": \"100\", \"items\": {}}}}}");
+            Device.Execute("wait 1");
+            Assert.True(GameObject.Find("RepairHolder").activeSelf);
+            Device.Execute("click HangarController/RepairHolder/RepairNow");
+            Device.Execute("wait 0.5");
+
+            Assert.Equal(18, UserManager.Instance.User.Diamonds);
+            Assert.False(UserManager.Instance.User.hangar.IsDamaged(PlaneType.FokkerE3Normal));
+            Assert.Null(GameObject.Find("RepairHolder"));
+            JObject stored = Stored(server);
+            Assert.Equal(18, (int)stored["diamonds"]);
+            Assert.Equal(0, (double)stored["purchasedPlanes"].Single(p => (int)p["type"] == (int)PlaneType.FokkerE3Normal)["time_left"]);
+        }
+    }
+}
