@@ -67,8 +67,9 @@ namespace UnityEngine
 
         public static void Execute(string line)
         {
-            line = line.Trim();
-            if (line == "" || line.StartsWith("#")) return;
+            // "#" starts a comment, at the start of a line or after a command.
+            line = line.Split('#')[0].Trim();
+            if (line == "") return;
             var space = line.IndexOf(' ');
             var word = space < 0 ? line : line.Substring(0, space);
             Action<string> command;
