@@ -44,8 +44,8 @@ namespace GameServerStandIn
                     List<Player.Plane> posted = call.Body?["purchasedPlanes"]?.ToObject<List<Player.Plane>>(Reader) ?? new List<Player.Plane>();
                     if (updated.purchasedPlanes.Any(p => p.bought && !posted.Any(q => q.type == p.type && q.bought)))
                     {
-                        call.Body.Remove("money");
-                        call.Body.Remove("purchasedPlanes");
+                        call.Body?.Remove("money");
+                        call.Body?.Remove("purchasedPlanes");
                     }
                     return Reply(Take(updated, call.Body));
                 case "changename":
