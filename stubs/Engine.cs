@@ -297,6 +297,8 @@ namespace UnityEngine
             var name = PendingScene;
             PendingScene = null;
             foreach (var go in Objects.Where(g => g.transform.parent == null && !g.keepOnLoad).ToList()) DestroyNow(go);
+            // A load asked for by the old scene's OnDestroy (a singleton's getter finding none) is dropped.
+            PendingScene = null;
             var roots = SceneLoader.LoadScene(name);
             Application.loadedLevelName = name;
             Bring(roots.ToArray());

@@ -33,4 +33,20 @@ public class ShopTests
             Assert.Equal(320, (int)stored["diamonds"]);
         }
     }
+
+    [Fact]
+    public void BackReturnsToTheSceneThatOpenedTheShop()
+    {
+        Host.Reset();
+        PlayerPrefs.SetString("Controls", "Touch");
+        Menu.BackScene = "Credits";
+        SceneManager.LoadScene("Shop");
+        Host.Run(1.5f);
+
+        Device.Execute("click Shop/Back");
+        Host.Run(1.5f);
+        // The diamond label's OnDestroy finds no UserManager on the way out; that asks for no other scene.
+        Assert.Equal("Credits", Application.loadedLevelName);
+        Assert.Equal("", Menu.BackScene);
+    }
 }
