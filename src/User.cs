@@ -523,6 +523,10 @@ public class User
         AmountOfPlanes = Json["amountOfPlanes"] != null ? Json["amountOfPlanes"].AsInt : AmountOfPlanes;
         AmountOfWorkers = Json["amountOfWorkers"] != null ? Json["amountOfWorkers"].AsInt : AmountOfWorkers;
         UnreadMessages = Json["unreadMessages"] != null ? Json["unreadMessages"].AsInt : UnreadMessages;
+        planerank = Json["planerank"] != null ? Json["planerank"].AsInt : planerank;
+        seaplanerank = Json["seaplanerank"] != null ? Json["seaplanerank"].AsInt : seaplanerank;
+        planebegin = ServerCaller.ParseDate(Json["planebegin"].Value);
+        seaplanebegin = ServerCaller.ParseDate(Json["seaplanebegin"].Value);
 
         Money = Json["money"] != null ? Json["money"].AsInt : Money;
         ProgressState = Json["progress_state"] != null ? (ProgressStates)Json["progress_state"].AsInt : ProgressState;

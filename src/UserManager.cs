@@ -325,6 +325,14 @@ public class UserManager : MonoBehaviour {
         Json["battlepoints"] = User.BattlePoints.ToString(CultureInfo.InvariantCulture);
         Json["shield"] = ServerCaller.DateToString(User.Shield);
         Json["diamonds"] = User.Diamonds.ToString(CultureInfo.InvariantCulture);
+        Json["maxPlanes"] = User.MaxPlanesCapacity.ToString(CultureInfo.InvariantCulture);
+        Json["amountOfPlanes"] = User.AmountOfPlanes.ToString(CultureInfo.InvariantCulture);
+        Json["amountOfWorkers"] = User.AmountOfWorkers.ToString(CultureInfo.InvariantCulture);
+        Json["unreadMessages"] = User.UnreadMessages.ToString(CultureInfo.InvariantCulture);
+        Json["planerank"] = User.planerank.ToString(CultureInfo.InvariantCulture);
+        Json["seaplanerank"] = User.seaplanerank.ToString(CultureInfo.InvariantCulture);
+        Json["planebegin"] = ServerCaller.DateToString(User.planebegin);
+        Json["seaplanebegin"] = ServerCaller.DateToString(User.seaplanebegin);
         Json["money"] = User.Money.ToString(CultureInfo.InvariantCulture);
         Json["progress_state"] = ((int)User.ProgressState).ToString(CultureInfo.InvariantCulture);
 

@@ -21,6 +21,7 @@ namespace GameServerStandIn
 
         readonly HttpListener listener = new HttpListener();
         readonly Dictionary<string, Func<ApiCall, JObject>> routes = new Dictionary<string, Func<ApiCall, JObject>>();
+        readonly UserApi users = new UserApi();
 
         public int Port { get; }
         public string Url { get { return "http://127.0.0.1:" + Port; } }
@@ -30,8 +31,10 @@ namespace GameServerStandIn
         GameServer(int port)
         {
             Port = port;
-            routes[Api + "/info"] = new InfoApi(Path.Combine(AppContext.BaseDirectory, "info.json")).Handle;
-            routes[Api + "/user"] = new UserApi().Handle;
+            string info = Path.Combine(AppContext.BaseDirectory, "info.json");
+            routes[Api + "/info"] = new InfoApi(info).Handle;
+            routes[Api + "/user"] = users.Handle;
+            routes[Api + "/camp"] = new CampApi(users, ParseJson(File.ReadAllText(info))).Handle;
 
             listener.Prefixes.Add(Url + "/");
             listener.Start();
@@ -49,6 +52,12 @@ namespace GameServerStandIn
                 probe.Stop();
             }
             return new GameServer(port);
+        }
+
+        /// <summary>Stores the players of a seed (UserApi.Seed), given as JSON text; call it before the game asks.</summary>
+        public void Seed(string json)
+        {
+            users.Seed(ParseJson(json));
         }
 
         public void Dispose()

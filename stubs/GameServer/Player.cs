@@ -1,7 +1,10 @@
 // The game-server stand-in's record of one player, named field for field as UserRequest.FromJson and
-// PurchasedPlaneItem.FromJson read it. A new one starts as a new User of the game does.
+// PurchasedPlaneItem.FromJson read it, with the player's camp (/camp) beside it. A new one starts as a new
+// User of the game does.
 using System;
 using System.Collections.Generic;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace GameServerStandIn
 {
@@ -46,6 +49,28 @@ namespace GameServerStandIn
         public int seaplanerank = 1;
         public string planebegin = GameServer.Date(DateTime.MinValue);
         public string seaplanebegin = GameServer.Date(DateTime.MinValue);
+        // The camp, as CampRequest.FromJson reads it; not part of the /user reply.
+        [JsonIgnore] public List<Building> objects = new List<Building>();
+        [JsonIgnore] public List<JObject> squadron = new List<JObject>();
+
+        // One camp object, as BuildingItem.FromJson reads it (type, state and prizetype by their enum names).
+        public sealed class Building
+        {
+            public int id;
+            public int camp;
+            public string type;
+            public string state = "Mining";
+            public string state_start;
+            public int state_end;
+            public int x;
+            public int y;
+            public int level = 1;
+            public bool flipped;
+            public int prize;
+            public string prizetype = "diamonds";
+            public int health;
+            public List<JObject> queue = new List<JObject>();
+        }
 
         public sealed class Plane
         {

@@ -1,5 +1,6 @@
-// Starts the game-server stand-in: dotnet run --project stubs/GameServer -- --port 5080
+// Starts the game-server stand-in: dotnet run --project stubs/GameServer -- --port 5080 [--seed FILE]
 using System;
+using System.IO;
 using System.Threading;
 
 namespace GameServerStandIn
@@ -15,6 +16,9 @@ namespace GameServerStandIn
 
             using (GameServer server = GameServer.Start(port))
             {
+                i = Array.IndexOf(args, "--seed");
+                if (i >= 0 && i + 1 < args.Length)
+                    server.Seed(File.ReadAllText(args[i + 1]));
                 server.Log = Console.Out;
                 Console.WriteLine("Game server stand-in on " + server.Url + " (Ctrl+C stops it)");
                 ManualResetEvent stop = new ManualResetEvent(false);

@@ -14,6 +14,8 @@ namespace GameServerStandIn
         static readonly JsonSerializer Reader = JsonSerializer.Create(new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace });
 
         readonly Dictionary<int, Player> players = new Dictionary<int, Player>();
+        // The last camp object id given, over all camps.
+        int lastBuilding;
 
         public JObject Handle(ApiCall call)
         {
@@ -52,10 +54,37 @@ namespace GameServerStandIn
             if (player != null)
                 return Touch(player);
 
-            player = new Player { id = players.Count + 1 };
+            player = new Player { id = players.Keys.DefaultIfEmpty().Max() + 1 };
             player.camp = player.id;
             players.Add(player.id, player);
+            // The camp MultiplayerTutorial starts from: the main building, and trees on cells 18-26 of row 6.
+            Add(player, new Player.Building { type = "MainBuilding", x = 28, y = 12 });
+            foreach (int x in new[] { 19, 22, 25 })
+                Add(player, new Player.Building { type = "Tree", x = x, y = 6 });
             return Take(player, call.Body);
+        }
+
+        // Adds a camp object with a new id; one without a state_start starts now.
+        internal void Add(Player player, Player.Building building)
+        {
+            building.id = ++lastBuilding;
+            building.camp = player.camp;
+            building.state_start = building.state_start ?? GameServer.Date(DateTime.UtcNow);
+            player.objects.Add(building);
+        }
+
+        /// <summary>Stores the players of a seed: {"players": [a /user record with its camp's "objects"]}.</summary>
+        public void Seed(JObject seed)
+        {
+            foreach (JObject record in seed["players"])
+            {
+                Player player = new Player();
+                Reader.Populate(record.CreateReader(), player);
+                player.camp = player.id;
+                players[player.id] = player;
+                foreach (Player.Building building in record["objects"]?.ToObject<List<Player.Building>>() ?? new List<Player.Building>())
+                    Add(player, building);
+            }
         }
 
         // UserManager.ToServerJson: what the device keeps (money, progress, avatar, planes, counters).
@@ -71,7 +100,7 @@ namespace GameServerStandIn
             return player;
         }
 
-        Player Find(ApiCall call)
+        internal Player Find(ApiCall call)
         {
             Player player;
             if (!players.TryGetValue(call.User, out player))

@@ -21,8 +21,7 @@ public class MultiplayerLoaderTests
 
             Assert.NotNull(ServerCaller.Instance.airplaneInfo);
             Assert.InRange((ServerCaller.Instance.GetNow() - DateTime.UtcNow).TotalSeconds, -2, 2);
-            // The camp comes with a later issue.
-            Assert.Contains(Host.Errors, e => e.Contains("Scene 'MultiplayerMain'"));
+            Assert.Equal("MultiplayerMain", Application.loadedLevelName);
         }
     }
 }
