@@ -41,4 +41,23 @@ public class CampTests
             Assert.Empty(Host.Errors);
         }
     }
+
+    [Fact]
+    public void AServerThatIsDownShowsTheConnectionOverlayWhoseTryAgainReloadsTheLoader()
+    {
+        string url;
+        using (GameServer server = GameServer.Start())
+            url = server.Url;
+        Host.HostMap["tools.server.example"] = url;
+        Host.Reset();
+        PlayerPrefs.SetString("Controls", "Touch");
+        PlayerPrefs.SetString("NewFormatUser", JSON.Parse("{\"id\": \"3\", \"username\": \"Ann\", \"avatar\": \"1\", \"progress_state\": \"4\"}").SaveToBase64());
+        SceneManager.LoadScene("MultiplayerLoader");
+        Host.Run(0.5f);
+
+        Assert.True(ConnectionChecker.Instance.IsOverlayActive);
+        Device.Execute("click ConnectionOverlay(Clone)/ButtonTryAgain");
+        Assert.Equal("MultiplayerLoader", Application.loadedLevelName);
+        Assert.False(ConnectionChecker.Instance.IsOverlayActive);
+    }
 }
