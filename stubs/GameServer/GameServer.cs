@@ -21,7 +21,7 @@ namespace GameServerStandIn
 
         readonly HttpListener listener = new HttpListener();
         readonly Dictionary<string, Func<ApiCall, JObject>> routes = new Dictionary<string, Func<ApiCall, JObject>>();
-        readonly UserApi users = new UserApi();
+        readonly UserApi users = new UserApi(Path.Combine(AppContext.BaseDirectory, "airplaneprices.json"));
 
         public int Port { get; }
         public string Url { get { return "http://127.0.0.1:" + Port; } }
