@@ -38,6 +38,8 @@ public class FadeIn : MonoBehaviour
 
     private void Awake()
     {
+        // A ManualStart before Start measures from here too.
+        InitTime = Time.realtimeSinceStartup;
     }
 
     private void Start()
