@@ -48,7 +48,8 @@ public class MultiplayerTutorial : MonoBehaviour {
 	/// <summary>
 	/// Dispatches by scene name. TutorialHelper has to be looked up again in MultiplayerMain
 	/// because the scene object is new after each load. It is hidden before the first step may show
-	/// it.
+	/// it. The main scene's step runs once the camp has loaded, so the building counts it reads are
+	/// the camp's.
 	/// </summary>
 	void OnLevelWasLoaded(int level)
 	{
@@ -57,7 +58,7 @@ public class MultiplayerTutorial : MonoBehaviour {
 			TutorialHelper = GameObject.Find("TutorialHelper");
 			HideHelper();
 			
-			NextMultiplayerMainTutorial();
+			CampManager.Instance.CampLoaded += NextMultiplayerMainTutorial;
 		}
 		else if(Application.loadedLevelName == "MultiplayerBuild")
 		{

@@ -22,7 +22,7 @@ public class CampTests
                 "{\"type\": \"MainBuilding\", \"x\": 28, \"y\": 12}, {\"type\": \"GoldMine\", \"x\": 3, \"y\": 9, \"state_start\": \"" + hourAgo + "\"}]}]}");
             Host.Reset();
             PlayerPrefs.SetString("Controls", "Touch");
-            PlayerPrefs.SetString("NewFormatUser", JSON.Parse("{\"id\": \"3\", \"username\": \"Ann\", \"avatar\": \"1\", \"progress_state\": \"4\", " +
+            PlayerPrefs.SetString("NewFormatUser", JSON.Parse("{\"id\": \"3\", \"username\": \"Ann\", \"avatar\": \"1\", \"progress_state\": \"4\", \"multiplayer_progress_state\": \"13\", " +
                 "\"gold\": \"400\", \"max_gold\": \"500\", \"planerank\": \"2\", \"amountOfWorkers\": \"2\"}").SaveToBase64());
             SceneManager.LoadScene("MultiplayerLoader");
             Host.Run(1f);

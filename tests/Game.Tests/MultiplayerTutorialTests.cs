@@ -1,0 +1,78 @@
+using System.Linq;
+using System.Net.Http;
+using GameServerStandIn;
+using Newtonsoft.Json.Linq;
+using SimpleJSONOld;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class MultiplayerTutorialTests
+{
+    // A player past the first game, new to the server: getOrCreate gives the starting camp.
+    static void EnterTheCamp(GameServer server, string tutorialStep)
+    {
+        Host.HostMap["tools.server.example"] = server.Url;
+        Host.Reset();
+        PlayerPrefs.SetString("Controls", "Touch");
+        PlayerPrefs.SetString("NewFormatUser", JSON.Parse("{\"username\": \"Bob\", \"avatar\": \"1\", \"progress_state\": \"4\", " +
+            "\"multiplayer_progress_state\": \"" + tutorialStep + "\"}").SaveToBase64());
+        SceneManager.LoadScene("MultiplayerLoader");
+        Host.Run(5f);
+    }
+
+    // What the newest cloud of that prefab says (each step makes a new one).
+    static string Said(string tutorial)
+    {
+        return Object.FindObjectsOfType<TutorialController>().Last(t => t.name == tutorial).Message.text;
+    }
+
+    static int StoredStep(GameServer server)
+    {
+        JObject stored = JObject.Parse(new HttpClient().GetStringAsync(server.Url + "/api/user?user=" + UserManager.Instance.User.Id).Result);
+        return (int)stored["multiplayer_progress_state"];
+    }
+
+    [Fact]
+    public void ANewCampIsWelcomedThroughThreeCloudsAndTheServerKeepsTheStepOfBuildingAGoldMine()
+    {
+        using (GameServer server = GameServer.Start())
+        {
+            EnterTheCamp(server, "0");
+            Assert.Equal("MultiplayerMain", Application.loadedLevelName);
+            Assert.StartsWith("Welcome to your own camp", Said("TutorialWelcome1(Clone)"));
+            Assert.False(MenuBottom.Instance.gameObject.activeSelf);
+
+            Device.Execute("click Main Camera/Interface/TutorialWelcome1(Clone)/Cloud/Ok");
+            Host.Run(5f);
+            Assert.StartsWith("This is your headquarters", Said("TutorialWelcome1(Clone)"));
+            Assert.Equal(0, StoredStep(server));
+
+            Device.Execute("click TutorialWelcome1(Clone)/Cloud/Ok");
+            Host.Run(5f);
+            Assert.StartsWith("A camp runs on gold", Said("TutorialWelcome2(Clone)"));
+            Assert.True(MenuBottom.Instance.gameObject.activeSelf);
+            Assert.Equal((int)User.MultiplayerProgressStates.BuildGoldMine, StoredStep(server));
+        }
+    }
+
+    [Fact]
+    public void TheTreesToRemoveAreCountedOnceTheCampHasLoaded()
+    {
+        using (GameServer server = GameServer.Start())
+        {
+            EnterTheCamp(server, ((int)User.MultiplayerProgressStates.RemoveTree).ToString());
+            Assert.StartsWith("Trees are in the way", Said("TutorialWelcome2(Clone)"));
+            Assert.Equal(3, Object.FindObjectsOfType<MyButton>().Count(b => b.name == "RemoveTreeCircle(Clone)"));
+
+            Device.Execute("click Main Camera/Interface/TutorialWelcome2(Clone)/Cloud/Ok");
+            Host.Run(1f);
+            Assert.Equal((int)User.MultiplayerProgressStates.RemovingTrees, StoredStep(server));
+            Device.Execute("click Tree(Clone)/RemoveTreeCircle(Clone)");
+            Host.Run(5f);
+            Assert.Equal(BuildingItem.types.Tree, Selecter.Instance.GetBuildingType());
+            Assert.StartsWith("Press Remove", Said("TutorialWelcome2(Clone)"));
+        }
+    }
+}
