@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// The attack on another player's camp. Made from Multiplayer.AttackManagerPrefab and kept across
@@ -122,11 +123,21 @@ public class AttackManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The guns stop. A replay ends here: both managers go and the player's own camp loads again.
+    /// </summary>
     public void EndCombat()
     {
         foreach (MGun gun in FindObjectsOfType<MGun>())
         {
             gun.enabled = false;
+        }
+
+        if (replayMode)
+        {
+            Destroy(ReplayManager.Instance.gameObject);
+            Destroy(gameObject);
+            SceneManager.LoadScene("MultiplayerMain");
         }
     }
 }

@@ -3,9 +3,9 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// The way into the camp: once the user is loaded and ServerCaller holds the server's information,
-/// multiplayer starts and the camp loads. A player who has not finished the first steps has been
-/// sent on by Scene.Awake before this runs.
+/// The way into the camp: once the user is loaded, ServerCaller holds the server's information and
+/// Multiplayer the server's user, multiplayer starts and the camp loads. A player who has not
+/// finished the first steps has been sent on by Scene.Awake before this runs.
 /// </summary>
 public class MultiplayerLoader : MonoBehaviour
 {
@@ -31,8 +31,16 @@ public class MultiplayerLoader : MonoBehaviour
 		NetworkAdapter.Instance.GetServerInfo(UserManager.Instance.User.Id, delegate (ServerInfoRequest info)
 		{
 			ServerCaller.Instance.SetServerInfo(info);
-			Multiplayer.Instance.StartMultiplayer();
-			SceneManager.LoadScene("MultiplayerMain");
+			// The user as the server has it (its unread messages): Multiplayer applies it in the camp.
+			NetworkAdapter.Instance.GetUser(UserManager.Instance.User.Id, delegate (UserRequest user)
+			{
+				Multiplayer.Instance.UserData = user;
+				Multiplayer.Instance.StartMultiplayer();
+				SceneManager.LoadScene("MultiplayerMain");
+			}, delegate (string error)
+			{
+				Debug.LogError("Could not get the user: " + error);
+			});
 		}, delegate (string error)
 		{
 			Debug.LogError("Could not get the server information: " + error);

@@ -22,6 +22,8 @@ namespace GameServerStandIn
         readonly HttpListener listener = new HttpListener();
         readonly Dictionary<string, Func<ApiCall, JObject>> routes = new Dictionary<string, Func<ApiCall, JObject>>();
         readonly UserApi users = new UserApi(Path.Combine(AppContext.BaseDirectory, "airplaneprices.json"));
+        readonly MailApi mails;
+        readonly AttackApi attacks;
 
         public int Port { get; }
         public string Url { get { return "http://127.0.0.1:" + Port; } }
@@ -35,6 +37,8 @@ namespace GameServerStandIn
             routes[Api + "/info"] = new InfoApi(info).Handle;
             routes[Api + "/user"] = users.Handle;
             routes[Api + "/camp"] = new CampApi(users, ParseJson(File.ReadAllText(info))).Handle;
+            routes[Api + "/mail"] = (mails = new MailApi(users)).Handle;
+            routes[Api + "/attack"] = (attacks = new AttackApi(users)).Handle;
 
             listener.Prefixes.Add(Url + "/");
             listener.Start();
@@ -54,10 +58,14 @@ namespace GameServerStandIn
             return new GameServer(port);
         }
 
-        /// <summary>Stores the players of a seed (UserApi.Seed), given as JSON text; call it before the game asks.</summary>
+        /// <summary>Stores the players, attacks and mails of a seed (UserApi.Seed, AttackApi.Seed, MailApi.Seed), given as
+        /// JSON text; call it before the game asks.</summary>
         public void Seed(string json)
         {
-            users.Seed(ParseJson(json));
+            JObject seed = ParseJson(json);
+            users.Seed(seed);
+            attacks.Seed(seed);
+            mails.Seed(seed);
         }
 
         public void Dispose()

@@ -1,5 +1,5 @@
 // The game-server stand-in's record of one player, named field for field as UserRequest.FromJson and
-// PurchasedPlaneItem.FromJson read it, with the player's camp (/camp) beside it. A new one starts as a new
+// PurchasedPlaneItem.FromJson read it, with the player's camp (/camp) and mails (/mail) beside it. A new one starts as a new
 // User of the game does.
 using System;
 using System.Collections.Generic;
@@ -52,6 +52,8 @@ namespace GameServerStandIn
         // The camp, as CampRequest.FromJson reads it; not part of the /user reply.
         [JsonIgnore] public List<Building> objects = new List<Building>();
         [JsonIgnore] public List<JObject> squadron = new List<JObject>();
+        // The player's mails (/mail).
+        [JsonIgnore] public List<Mail> mails = new List<Mail>();
 
         // One camp object, as BuildingItem.FromJson reads it (type, state and prizetype by their enum names).
         public sealed class Building
@@ -70,6 +72,18 @@ namespace GameServerStandIn
             public string prizetype = "diamonds";
             public int health;
             public List<JObject> queue = new List<JObject>();
+        }
+
+        // One mail, as MailItem.FromJson reads it; data is an attack's id, or "-1" for none.
+        public sealed class Mail
+        {
+            public int id;
+            public int user;
+            public string subject = "";
+            public int type;
+            public string data = "-1";
+            public string datetime;
+            public bool unread = true;
         }
 
         public sealed class Plane

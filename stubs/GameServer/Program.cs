@@ -1,4 +1,4 @@
-// Starts the game-server stand-in: dotnet run --project stubs/GameServer -- --port 5080 [--seed FILE]
+// Starts the game-server stand-in: dotnet run --project stubs/GameServer -- --port 5080 [--seed FILE]...
 using System;
 using System.IO;
 using System.Threading;
@@ -16,9 +16,9 @@ namespace GameServerStandIn
 
             using (GameServer server = GameServer.Start(port))
             {
-                i = Array.IndexOf(args, "--seed");
-                if (i >= 0 && i + 1 < args.Length)
-                    server.Seed(File.ReadAllText(args[i + 1]));
+                for (i = 0; i + 1 < args.Length; i++)
+                    if (args[i] == "--seed")
+                        server.Seed(File.ReadAllText(args[i + 1]));
                 server.Log = Console.Out;
                 Console.WriteLine("Game server stand-in on " + server.Url + " (Ctrl+C stops it)");
                 ManualResetEvent stop = new ManualResetEvent(false);

@@ -138,7 +138,7 @@ namespace GameServerStandIn
         /// <summary>Stores the players of a seed: {"players": [a /user record with its camp's "objects"]}.</summary>
         public void Seed(JObject seed)
         {
-            foreach (JObject record in seed["players"])
+            foreach (JObject record in seed["players"] ?? new JArray())
             {
                 Player player = new Player();
                 Reader.Populate(record.CreateReader(), player);
@@ -164,10 +164,15 @@ namespace GameServerStandIn
 
         internal Player Find(ApiCall call)
         {
+            return Touch(Find(call.User));
+        }
+
+        internal Player Find(int id)
+        {
             Player player;
-            if (!players.TryGetValue(call.User, out player))
-                throw new ApiError("Unknown user: " + call.User);
-            return Touch(player);
+            if (!players.TryGetValue(id, out player))
+                throw new ApiError("Unknown user: " + id);
+            return player;
         }
 
         static Player Touch(Player player)

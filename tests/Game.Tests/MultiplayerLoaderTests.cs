@@ -13,6 +13,7 @@ public class MultiplayerLoaderTests
         using (GameServer server = GameServer.Start())
         {
             Host.HostMap["tools.server.example"] = server.Url;
+            server.Seed("{\"players\": [{\"id\": 7, \"username\": \"Ann\", \"avatar\": 1, \"progress_state\": 3, \"objects\": [{\"type\": \"MainBuilding\", \"x\": 28, \"y\": 12}]}]}");
             Host.Reset();
             PlayerPrefs.SetString("Controls", "Touch");
             PlayerPrefs.SetString("NewFormatUser", JSON.Parse("{\"id\": \"7\", \"username\": \"Ann\", \"avatar\": \"1\", \"progress_state\": \"3\"}").SaveToBase64());
