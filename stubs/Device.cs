@@ -101,13 +101,20 @@ namespace UnityEngine
 
         static string PathOf(Transform t) { return t.parent == null ? t.gameObject.name : PathOf(t.parent) + "/" + t.gameObject.name; }
 
-        // A path of names from a root object ("Root/Child/Grandchild"), among active objects.
+        // A path of names from a root object ("Root/Child/Grandchild"), among active objects; of same-named
+        // siblings, the one on whose path the object is active.
         public static GameObject FindPath(string path)
         {
-            var parts = path.Split(new[] { '/' }, 2);
-            return Engine.Objects.Where(g => g.transform.parent == null && g.activeInHierarchy && g.name == parts[0])
-                .Select(g => parts.Length == 1 ? g.transform : g.transform.Find(parts[1]))
-                .FirstOrDefault(t => t != null && t.gameObject.activeInHierarchy)?.gameObject;
+            var parts = path.Split('/');
+            return Engine.Objects.Where(g => g.transform.parent == null && g.name == parts[0])
+                .Select(g => FindPath(g.transform, parts, 1)).FirstOrDefault(t => t != null)?.gameObject;
+        }
+
+        static Transform FindPath(Transform t, string[] parts, int i)
+        {
+            if (!t.gameObject.activeInHierarchy) return null;
+            if (i == parts.Length) return t;
+            return t.children.Where(c => c.gameObject.name == parts[i]).Select(c => FindPath(c, parts, i + 1)).FirstOrDefault(c => c != null);
         }
 
         public static string Screen()

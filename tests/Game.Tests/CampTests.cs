@@ -18,11 +18,11 @@ public class CampTests
             Host.HostMap["tools.server.example"] = server.Url;
             // A level 1 gold mine fills 200 an hour; the player has room for 100 more gold.
             string hourAgo = DateTime.UtcNow.AddHours(-1).ToString("yyyy-MM-dd'T'HH:mm:ss", CultureInfo.InvariantCulture);
-            server.Seed("{\"players\": [{\"id\": 3, \"username\": \"Ann\", \"avatar\": 1, \"progress_state\": 4, \"gold\": 400, \"max_gold\": 500, \"planerank\": 2, \"amountOfWorkers\": 2, \"objects\": [" +
+            server.Seed("{\"players\": [{\"id\": 3, \"username\": \"Ann\", \"avatar\": 1, \"progress_state\": 4, \"multiplayer_progress_state\": 13, \"gold\": 400, \"max_gold\": 500, \"planerank\": 2, \"amountOfWorkers\": 2, \"objects\": [" +
                 "{\"type\": \"MainBuilding\", \"x\": 28, \"y\": 12}, {\"type\": \"GoldMine\", \"x\": 3, \"y\": 9, \"state_start\": \"" + hourAgo + "\"}]}]}");
             Host.Reset();
             PlayerPrefs.SetString("Controls", "Touch");
-            PlayerPrefs.SetString("NewFormatUser", JSON.Parse("{\"id\": \"3\", \"username\": \"Ann\", \"avatar\": \"1\", \"progress_state\": \"4\", \"multiplayer_progress_state\": \"13\", " +
+            PlayerPrefs.SetString("NewFormatUser", JSON.Parse("{\"id\": \"3\", \"username\": \"Ann\", \"avatar\": \"1\", \"progress_state\": \"4\", " +
                 "\"gold\": \"400\", \"max_gold\": \"500\", \"planerank\": \"2\", \"amountOfWorkers\": \"2\"}").SaveToBase64());
             SceneManager.LoadScene("MultiplayerLoader");
             Host.Run(1f);

@@ -20,7 +20,7 @@ public class ReplayTests
             Host.HostMap["tools.server.example"] = server.Url;
             // The camp's objects get ids 1, 2, 3; the attack id 1. Combat begins at 0.1 s, a plane comes at 0.5 s,
             // the oil well (3) goes at 1 s, the combat ends at 4.5 s.
-            server.Seed("{\"players\": [{\"id\": 5, \"username\": \"Ann\", \"avatar\": 1, \"progress_state\": 4, \"objects\": [" +
+            server.Seed("{\"players\": [{\"id\": 5, \"username\": \"Ann\", \"avatar\": 1, \"progress_state\": 4, \"multiplayer_progress_state\": 13, \"objects\": [" +
                 "{\"type\": \"MainBuilding\", \"x\": 28, \"y\": 12}, {\"type\": \"Cannon\", \"x\": 2, \"y\": 15}, {\"type\": \"OilWell\", \"x\": 8, \"y\": 9}]}]," +
                 "\"attacks\": [{\"attacker\": 2, \"defender\": 5, \"events\": [{\"seconds\": 4.5, \"type\": 5}, {\"seconds\": 0.1, \"type\": 4}," +
                 "{\"seconds\": 0.5, \"type\": 0, \"x\": 3.5, \"y\": 6.5, \"data\": \"Airplane:1\"}, {\"seconds\": 1, \"type\": 1, \"data\": \"3\"}]}]," +
