@@ -29,7 +29,6 @@ public class ImproveAirplanesController : MonoBehaviour
 
     private int BuildingLevel;
     private int requiredLevelForSeaPlane = 3;
-    private Armery hangarObject;
     private ImproveAirplaneScreenItem ActiveItem;
     private bool goingBack;
 
@@ -42,9 +41,8 @@ public class ImproveAirplanesController : MonoBehaviour
             UnitySceneManager.LoadScene("MultiplayerLoader");
             return;
         }
+        // The armoury's level, kept from the camp: the selected building went with the camp scene.
         BuildingLevel = Selecter.Instance.SelectedLevel;
-        // The cast fails if the selected building is not an Armery.
-        hangarObject = (Armery)Selecter.Instance.Active.Building;
 
         ButtonTrain.Click += OnTrain;
         ButtonBack.Click += OnBack;
@@ -186,7 +184,7 @@ public class ImproveAirplanesController : MonoBehaviour
                     armoryLevelRequired = 0;
                 }
 
-                if (hangarObject.Data.Level < armoryLevelRequired)
+                if (BuildingLevel < armoryLevelRequired)
                 {
                     RequiredText.gameObject.SetActive(true);
                     ButtonTrain.gameObject.SetActive(false);

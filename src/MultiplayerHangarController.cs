@@ -120,8 +120,9 @@ public class MultiplayerHangarController : MonoBehaviour
     }
 
     /// <summary>
-    /// Queues one plane of the selected item at the user's rank. The oil is taken and the queue
-    /// shown before the server replies; the error callback only logs.
+    /// Queues one plane of the selected item at the user's rank, if the oil and the squadron's room
+    /// allow. The oil is taken and the queue shown before the server replies; the error callback
+    /// only logs.
     /// </summary>
     public void OnTrain(GameObject Button)
     {
@@ -135,9 +136,14 @@ public class MultiplayerHangarController : MonoBehaviour
             MessageController.Instance.Spawn(i18n.i.t("Not enough oil", true));
             return;
         }
-        UserManager.Instance.User.Oil -= ActiveItem.Price;
-
+        // The planes in the squadron and in every queue, with this one, must fit in the squadron.
         HangarTrainingQueue added = new HangarTrainingQueue(hangarId, ActiveItem.airplaneType, ActiveItem.Rank);
+        if (UserManager.Instance.User.AmountOfFuturePlanes + added.space > UserManager.Instance.User.MaxPlanesCapacity)
+        {
+            MessageController.Instance.Spawn(i18n.i.t("Not enough space", true));
+            return;
+        }
+        UserManager.Instance.User.Oil -= ActiveItem.Price;
 
         // A plane like the last one in the queue joins that entry.
         List<HangarTrainingQueue> queue = SquadronManager.Instance.getTrainingQueue(hangarId) ?? new List<HangarTrainingQueue>();

@@ -1,0 +1,81 @@
+using System.Net.Http;
+using GameServerStandIn;
+using Newtonsoft.Json.Linq;
+using SimpleJSONOld;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class AirForceTests
+{
+    // A player past the first game with a finished hangar, airfield and armoury, on the server and the device,
+    // in the camp with the building of that type selected and its special button clicked.
+    static GameServer Camp(string building, string button)
+    {
+        GameServer server = GameServer.Start();
+        Host.HostMap["tools.server.example"] = server.Url;
+        server.Seed("{\"players\": [{\"id\": 3, \"username\": \"Ann\", \"avatar\": 1, \"progress_state\": 4, \"oil\": 1200, \"max_oil\": 1500, \"objects\": [" +
+            "{\"type\": \"MainBuilding\", \"x\": 28, \"y\": 12}, {\"type\": \"Hangar\", \"x\": 13, \"y\": 18}, {\"type\": \"AirField\", \"x\": 47, \"y\": 18}, " +
+            "{\"type\": \"Armery\", \"x\": 64, \"y\": 24}]}]}");
+        Host.Reset();
+        PlayerPrefs.SetString("Controls", "Touch");
+        PlayerPrefs.SetString("NewFormatUser", JSON.Parse("{\"id\": \"3\", \"username\": \"Ann\", \"avatar\": \"1\", \"progress_state\": \"4\", " +
+            "\"oil\": \"1200\", \"max_oil\": \"1500\", \"planerank\": \"1\", \"seaplanerank\": \"1\"}").SaveToBase64());
+        SceneManager.LoadScene("MultiplayerLoader");
+        Host.Run(1f);
+        Device.Execute("click " + building + "(Clone)");
+        Host.Run(0.5f);
+        Device.Execute("click Main Camera/Interface/MenuBottom/SpecialButtons/" + button);
+        Host.Run(1f);
+        return server;
+    }
+
+    static JObject Get(GameServer server, string path)
+    {
+        return JObject.Parse(new HttpClient().GetStringAsync(server.Url + "/api/" + path + "?user=3").Result);
+    }
+
+    [Fact]
+    public void APlaneTrainedInTheHangarJoinsTheSquadronOnceItsTimeIsOver()
+    {
+        using (GameServer server = Camp("Hangar", "BuildAirplane"))
+        {
+            Device.Execute("click HangarController/Airplane");
+            Host.Run(0.5f);
+            Device.Execute("click HangarController/ButtonTrain");
+            Host.Run(0.5f);
+
+            GameObject amount = GameObject.Find("HangarController/Airplane/Amount");
+            Assert.Equal("1x", amount.GetComponent<TextMesh>().text);
+            Assert.Equal(1100, UserManager.Instance.User.Oil);
+            Assert.Equal(1100, (int)Get(server, "user")["oil"]);
+            // The rank's training time of info.json (5 s) passes; then the bar's next tick and the second it waits.
+            Device.Execute("pass 5.5");
+            Host.Run(2.5f);
+
+            Assert.Equal("1/10", GameObject.Find("HangarController/UsedSpace").GetComponent<TMPro.TextMeshPro>().text);
+            Assert.False(amount.activeSelf);
+            JObject camp = Get(server, "camp");
+            Assert.Equal(1, (int)camp["squadron"][0]["amount"]);
+            Assert.Empty(camp["objects"][1]["queue"]);
+        }
+    }
+
+    [Fact]
+    public void TheArmouryStartsARankUpgradeByItsLevelKeptFromTheCamp()
+    {
+        using (GameServer server = Camp("Armery", "ImproveAirplane"))
+        {
+            Assert.Equal("ImproveAirplanes", Application.loadedLevelName);
+            Device.Execute("click ImproveAirplanesController/Airplane");
+            Host.Run(0.5f);
+            Device.Execute("click ImproveAirplanesController/ButtonTrain");
+            Host.Run(0.5f);
+
+            Assert.Equal(200, UserManager.Instance.User.Oil);
+            JObject user = Get(server, "user");
+            Assert.Equal(200, (int)user["oil"]);
+            Assert.NotEqual("0001-01-01T00:00:00", (string)user["planebegin"]);
+        }
+    }
+}
