@@ -14,7 +14,7 @@ public class AirForceTests
     {
         GameServer server = GameServer.Start();
         Host.HostMap["tools.server.example"] = server.Url;
-        server.Seed("{\"players\": [{\"id\": 3, \"username\": \"Ann\", \"avatar\": 1, \"progress_state\": 4, \"oil\": 1200, \"max_oil\": 1500, \"objects\": [" +
+        server.Seed("{\"players\": [{\"id\": 3, \"username\": \"Ann\", \"avatar\": 1, \"progress_state\": 4, \"multiplayer_progress_state\": 13, \"oil\": 1200, \"max_oil\": 1500, \"objects\": [" +
             "{\"type\": \"MainBuilding\", \"x\": 28, \"y\": 12}, {\"type\": \"Hangar\", \"x\": 13, \"y\": 18}, {\"type\": \"AirField\", \"x\": 47, \"y\": 18}, " +
             "{\"type\": \"Armery\", \"x\": 64, \"y\": 24}]}]}");
         Host.Reset();
