@@ -171,8 +171,9 @@ public class MultiplayerBuilding : MonoBehaviour
                 user.Diamonds = request.diamonds;
 
                 Selecter.Instance.Deselect(GetComponent<SelectableBuilding>());
+                // Gone before the listeners hear of it: the camp tutorial counts the trees left.
+                DestroyImmediate(gameObject);
                 CampManager.Instance.BuildingRemoved(Data.Type);
-                Destroy(gameObject);
             }, OnDoneError);
         }
     }

@@ -75,4 +75,26 @@ public class MultiplayerTutorialTests
             Assert.StartsWith("Press Remove", Said("TutorialWelcome2(Clone)"));
         }
     }
+
+    [Fact]
+    public void TheLastTreeRemovedLeadsOnToBuildingTheHangar()
+    {
+        using (GameServer server = GameServer.Start())
+        {
+            Host.HostMap["tools.server.example"] = server.Url;
+            // The last tree in the way is demolished by now: the camp's first refresh reports it.
+            server.Seed("{\"players\": [{\"id\": 4, \"username\": \"Bob\", \"avatar\": 1, \"progress_state\": 4, \"multiplayer_progress_state\": 8, \"objects\": [" +
+                "{\"type\": \"MainBuilding\", \"x\": 28, \"y\": 12}, {\"type\": \"Tree\", \"x\": 22, \"y\": 6, \"state\": \"Demolishing\", \"state_end\": 10, " +
+                "\"state_start\": \"2020-01-01T00:00:00\"}]}]}");
+            Host.Reset();
+            PlayerPrefs.SetString("Controls", "Touch");
+            PlayerPrefs.SetString("NewFormatUser", JSON.Parse("{\"id\": \"4\", \"username\": \"Bob\", \"avatar\": \"1\", \"progress_state\": \"4\"}").SaveToBase64());
+            SceneManager.LoadScene("MultiplayerLoader");
+            Host.Run(5f);
+
+            Assert.Null(GameObject.Find("Tree(Clone)"));
+            Assert.StartsWith("Now your squadron needs a home", Said("TutorialWelcome2(Clone)"));
+            Assert.Equal((int)User.MultiplayerProgressStates.BuildHangar, StoredStep(server));
+        }
+    }
 }
