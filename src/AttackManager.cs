@@ -1,13 +1,15 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using SimpleJSONOld;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
 /// The attack on another player's camp. Made from Multiplayer.AttackManagerPrefab and kept across
 /// the load of MultiplayerMain, where CampManager then shows the defender's camp in Attack mode
-/// instead of the player's own. A replay plays its events on it.
+/// instead of the player's own. A replay plays its events on it; otherwise the player's squadrons
+/// attack it, each step is recorded as an AttackEvent, and the result goes to the server.
 /// </summary>
 public class AttackManager : MonoBehaviour
 {
@@ -43,6 +45,23 @@ public class AttackManager : MonoBehaviour
     // Airplanes in the order they were spawned; an airplane's id is its index here.
     private List<GameObject> Airplanes = new List<GameObject>();
 
+    /// <summary>
+    /// Where the attack's planes come in, one a second.
+    /// </summary>
+    public Vector3 SpawnPosition = new Vector3(-2, 7, -1);
+    public GameObject AttackAirplanePrefab;
+
+    // The attack under way: its start, the steps recorded, the squadron of each airplane (by id), the
+    // airplanes still flying and what the destroyed buildings held.
+    private bool Attacking;
+    private bool Spawning;
+    private float StartTime;
+    private List<AttackEvent> Events = new List<AttackEvent>();
+    private List<SquadronItem> AirplaneSquadrons = new List<SquadronItem>();
+    private int AirplanesLeft;
+    private int WonGold;
+    private int WonOil;
+
     void Awake()
     {
         // One attack at a time: a manager left from an earlier attack gives way.
@@ -65,6 +84,169 @@ public class AttackManager : MonoBehaviour
     {
         yield return null;
         OnReady();
+
+        if (!replayMode)
+            StartCoroutine(Attack());
+    }
+
+    /// <summary>
+    /// The defences open fire and the planes of every squadron come in, one a second.
+    /// </summary>
+    private IEnumerator Attack()
+    {
+        Attacking = true;
+        Spawning = true;
+        StartTime = Time.time;
+        AddEvent(AttackEvent.Types.BeginCombat);
+        BeginCombat();
+
+        foreach (SquadronItem squadron in SquadronManager.Instance.GetSquadrons())
+        {
+            for (int i = 0; i < squadron.amount; i++)
+            {
+                SpawnAttackAirplane(squadron);
+                yield return new WaitForSeconds(1);
+            }
+        }
+        Spawning = false;
+    }
+
+    /// <summary>
+    /// A plane of the squadron's type at its rank: its body and figures from the server's tables.
+    /// </summary>
+    private void SpawnAttackAirplane(SquadronItem squadron)
+    {
+        AirplaneModelInfo info = squadron.airplanetype == MultiplayerAirplaneType.Seaplane ? ServerCaller.Instance.seaplaneInfo : ServerCaller.Instance.airplaneInfo;
+        PlaneType planeType = info.planetype[squadron.rank - 1];
+
+        GameObject airplane = Instantiate(AttackAirplanePrefab, SpawnPosition, Quaternion.identity);
+        GameObject body = Instantiate(Resources.Load<GameObject>("Planes/" + planeType), SpawnPosition, Quaternion.identity);
+        body.transform.parent = airplane.transform;
+        PlaneProperties props = body.GetComponent<PlaneProperties>();
+        props.Health = info.health[squadron.rank - 1];
+        props.Attack = info.attack[squadron.rank - 1];
+        props.ShootFormation = info.shootformations[squadron.rank - 1];
+        airplane.GetComponent<AttackAirplane>().Id = Airplanes.Count;
+
+        Airplanes.Add(airplane);
+        AirplaneSquadrons.Add(squadron);
+        AirplanesLeft++;
+        AddEvent(AttackEvent.Types.AirplaneSpawned, squadron.airplanetype + ":" + squadron.rank, SpawnPosition);
+    }
+
+    /// <summary>
+    /// Shot down: the plane is lost to its squadron.
+    /// </summary>
+    public void AirplaneDestroyed(int id)
+    {
+        AddEvent(AttackEvent.Types.AirplaneDestroyed, id.ToString(), Airplanes[id].GetComponent<AttackAirplane>().plane.position);
+        AirplaneSquadrons[id].amount--;
+        AirplanesLeft--;
+    }
+
+    /// <summary>
+    /// A building took a hit; at no health left it is destroyed, and what it held is won.
+    /// </summary>
+    public void BuildingHit(MultiplayerBuilding building)
+    {
+        AddEvent(AttackEvent.Types.BuildingStatus, building.Data.Id + ":" + building.Data.health, building.GetCenter());
+        if (building.Data.health > 0)
+            return;
+
+        AddEvent(AttackEvent.Types.BuildingDestroyed, building.Data.Id.ToString(), building.GetCenter());
+        if (building.Data.Type == BuildingItem.types.GoldStorage)
+            WonGold += (int)(building.Data.GetCapacity(-1) * ((float)JsonDefender.gold / JsonDefender.max_gold));
+        else if (building.Data.Type == BuildingItem.types.OilStorage)
+            WonOil += (int)(building.Data.GetCapacity(-1) * ((float)JsonDefender.oil / JsonDefender.max_oil));
+        else if (building.Data.Type == BuildingItem.types.GoldMine)
+            WonGold += ((Miner)building).GetAmountMined();
+        else if (building.Data.Type == BuildingItem.types.OilWell)
+            WonOil += ((Miner)building).GetAmountMined();
+        DestroyBuilding(building.Data.Id);
+    }
+
+    /// <summary>
+    /// What the planes dive at: the nearest building that still stands, or null.
+    /// </summary>
+    public DamageableBuilding GetNearestBuilding(Vector3 position)
+    {
+        DamageableBuilding nearest = null;
+        foreach (DamageableBuilding building in FindObjectsOfType<DamageableBuilding>())
+        {
+            if (!building.IsDeath() && (nearest == null || Vector2.Distance(building.GetPosition(), position) < Vector2.Distance(nearest.GetPosition(), position)))
+                nearest = building;
+        }
+        return nearest;
+    }
+
+    /// <summary>
+    /// The attack ends when its planes are gone or every building is destroyed.
+    /// </summary>
+    void Update()
+    {
+        if (!Attacking)
+            return;
+
+        bool planesGone = !Spawning && AirplanesLeft == 0;
+        bool campDestroyed = GetNearestBuilding(Vector3.zero) == null;
+        if (planesGone || campDestroyed)
+            Finish(campDestroyed);
+    }
+
+    /// <summary>
+    /// Sends the result: the won gold and oil, the squadrons left and the events.
+    /// </summary>
+    private void Finish(bool win)
+    {
+        Attacking = false;
+        AddEvent(AttackEvent.Types.EndCombat);
+        EndCombat();
+
+        JSONNode json = new JSONObject();
+        json["defender"] = JsonDefender.id.ToString();
+        json["win"] = (win ? 1 : 0).ToString();
+        json["won_gold"] = WonGold.ToString();
+        json["won_oil"] = WonOil.ToString();
+        json["squadron"] = MultiplayerSettings.QueueToJson(SquadronManager.Instance.GetSquadrons());
+        JSONArray events = new JSONArray();
+        foreach (AttackEvent attackEvent in Events)
+        {
+            JSONNode item = new JSONObject();
+            item["seconds"] = new JSONData(attackEvent.Seconds);
+            item["type"] = new JSONData((int)attackEvent.Type);
+            item["x"] = new JSONData(attackEvent.Position.x);
+            item["y"] = new JSONData(attackEvent.Position.y);
+            item["data"] = attackEvent.Data;
+            events.Add(item);
+        }
+        json["events"] = events;
+
+        NetworkAdapter.Instance.SendAttackFinish(UserManager.Instance.User.Id, json, OnAttackFinish, delegate (string Error)
+        {
+            MessageController.Instance.Spawn(Error);
+            Invoke("ReturnToCamp", 4f);
+        });
+    }
+
+    /// <summary>
+    /// Shows what was won; the player's new figures apply in the own camp, where the player returns.
+    /// </summary>
+    private void OnAttackFinish(AttackFinishRequest attackFinish)
+    {
+        Multiplayer.Instance.UserData = attackFinish.user;
+        MessageController.Instance.Spawn(string.Format(i18n.i.t("AttackFinished"), attackFinish.won_gold, attackFinish.won_oil));
+        Invoke("ReturnToCamp", 4f);
+    }
+
+    private void ReturnToCamp()
+    {
+        Destroy(gameObject);
+        SceneManager.LoadScene("MultiplayerMain");
+    }
+
+    private void AddEvent(AttackEvent.Types type, string data = "", Vector3 position = new Vector3())
+    {
+        Events.Add(new AttackEvent(type, Time.time - StartTime, data, position));
     }
 
     /// <summary>

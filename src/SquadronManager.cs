@@ -41,6 +41,11 @@ public class SquadronManager : MonoBehaviour
         Squadrons = squadrons;
     }
 
+    public List<SquadronItem> GetSquadrons()
+    {
+        return Squadrons;
+    }
+
     public void SetAllowedAirplanes(int hangarLevel)
     {
         HighestHangarLevel = hangarLevel;

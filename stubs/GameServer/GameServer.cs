@@ -38,7 +38,7 @@ namespace GameServerStandIn
             routes[Api + "/user"] = users.Handle;
             routes[Api + "/camp"] = new CampApi(users, ParseJson(File.ReadAllText(info))).Handle;
             routes[Api + "/mail"] = (mails = new MailApi(users)).Handle;
-            routes[Api + "/attack"] = (attacks = new AttackApi(users)).Handle;
+            routes[Api + "/attack"] = (attacks = new AttackApi(users, mails)).Handle;
 
             listener.Prefixes.Add(Url + "/");
             listener.Start();

@@ -150,6 +150,14 @@ namespace GameServerStandIn
                 foreach (Player.Building building in record["objects"]?.ToObject<List<Player.Building>>() ?? new List<Player.Building>())
                     Add(player, building);
             }
+            // A seed's "squadrons" (each with its "user", as GET /camp serves them) join the squadron of a stored player.
+            foreach (JObject squadron in seed["squadrons"] ?? new JArray())
+                Find((int)squadron["user"]).squadron.Add(squadron);
+        }
+
+        internal IEnumerable<Player> All
+        {
+            get { return players.Values; }
         }
 
         // UserManager.ToServerJson: what the device keeps (money, progress, avatar, planes, counters).

@@ -1,0 +1,80 @@
+using System.Linq;
+using System.Net.Http;
+using GameServerStandIn;
+using Newtonsoft.Json.Linq;
+using SimpleJSONOld;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class AttackTests
+{
+    const string Attack = "click Main Camera/Interface/MenuBottom/DefaultMenu/ButtonAttack";
+    const string Popup = "Main Camera/Interface/PopupManager/Popup(Clone)/PopupAttack(Clone)";
+    // Ann (5) has a hangar and a squadron of two planes; her objects get ids 1, 2.
+    const string Ann = "{\"id\": 5, \"username\": \"Ann\", \"avatar\": 1, \"progress_state\": 4, \"oil\": 100, \"battlepoints\": 12, \"objects\": [" +
+        "{\"type\": \"MainBuilding\", \"x\": 28, \"y\": 12}, {\"type\": \"Hangar\", \"x\": 13, \"y\": 18}]}";
+
+    static JObject Stored(GameServer server, string path)
+    {
+        return JObject.Parse(new HttpClient().GetStringAsync(server.Url + "/api/" + path).Result);
+    }
+
+    static void StartInCamp(GameServer server, string seed)
+    {
+        Host.HostMap["tools.server.example"] = server.Url;
+        server.Seed(seed);
+        Host.Reset();
+        PlayerPrefs.SetString("Controls", "Touch");
+        PlayerPrefs.SetString("NewFormatUser", JSON.Parse("{\"id\": \"5\", \"username\": \"Ann\", \"avatar\": \"1\", \"progress_state\": \"4\", \"oil\": \"100\"}").SaveToBase64());
+        SceneManager.LoadScene("MultiplayerLoader");
+        Host.Run(1f);
+        Device.Execute(Attack);
+        Host.Run(1f);
+    }
+
+    [Fact]
+    public void TheSquadronDestroysTheOpponentsCampAndTheServerMovesTheWonOilAndPointsAndMailsTheDefender()
+    {
+        using (GameServer server = GameServer.Start())
+        {
+            // Bob (6): a full oil well (3) and a cannon (4).
+            StartInCamp(server, "{\"players\": [" + Ann + ", {\"id\": 6, \"username\": \"Bob\", \"oil\": 300, \"battlepoints\": 20, \"objects\": [" +
+                "{\"type\": \"OilWell\", \"x\": 8, \"y\": 9, \"state_start\": \"2026-01-01T00:00:00\"}, {\"type\": \"Cannon\", \"x\": 12, \"y\": 15}]}]," +
+                "\"squadrons\": [{\"id\": 1, \"user\": 5, \"building\": 2, \"airplanetype\": 1, \"rank\": 1, \"amount\": 2}]}");
+
+            Assert.Equal("Bob (20)", GameObject.Find(Popup + "/Opponent").GetComponent<TMPro.TextMeshPro>().text);
+            Device.Execute("click " + Popup + "/ButtonAttack");
+            Host.Run(3f);
+            Assert.Equal(CampManager.Modes.Attack, CampManager.Instance.Mode);
+            Assert.Equal(2, Object.FindObjectsOfType<AttackAirplane>().Length);
+            Host.Run(75f);
+
+            // Back in the own camp with the won oil (Bob's 300 of the well's 500).
+            Assert.Equal(CampManager.Modes.Design, CampManager.Instance.Mode);
+            Assert.Equal(400, UserManager.Instance.User.Oil);
+            Assert.Equal(new[] { 400, 17 }, new[] { (int)Stored(server, "user?user=5")["oil"], (int)Stored(server, "user?user=5")["battlepoints"] });
+            JObject bob = Stored(server, "user?user=6");
+            Assert.Equal(new[] { 0, 15, 1 }, new[] { (int)bob["oil"], (int)bob["battlepoints"], (int)bob["unreadMessages"] });
+            JObject mail = (JObject)Stored(server, "mail?user=6")["mails"][0];
+            JObject attack = (JObject)Stored(server, "attack?user=6&method=getattack&param=" + mail["data"])["attack"];
+            Assert.Equal(new[] { 4, 0, 0, 1, 1, 5 }, attack["events"].Where(e => (int)e["type"] != 3).Select(e => (int)e["type"]));
+            Assert.Equal(new[] { "3", "4" }, attack["events"].Where(e => (int)e["type"] == 1).Select(e => (string)e["data"]).OrderBy(d => d));
+            Assert.DoesNotContain(Host.Errors, e => !e.StartsWith("Error: "));
+        }
+    }
+
+    [Fact]
+    public void WithNoOtherCampThePopupShowsTheServersMessageAndTheCampStays()
+    {
+        using (GameServer server = GameServer.Start())
+        {
+            StartInCamp(server, "{\"players\": [" + Ann + "]}");
+
+            Assert.Equal("No camp to attack", GameObject.Find(Popup + "/Message").GetComponent<TMPro.TextMeshPro>().text);
+            Assert.Null(GameObject.Find(Popup + "/ButtonAttack"));
+            Assert.Null(AttackManager.Instance);
+            Assert.Equal(CampManager.Modes.Design, CampManager.Instance.Mode);
+        }
+    }
+}
