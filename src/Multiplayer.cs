@@ -188,6 +188,9 @@ public class Multiplayer : MonoBehaviour {
         {
             Instance.ExistingBuildingsCount[i] = CampManager.Instance.GetBuildingsWithType((BuildingItem.types)i).Count;
         }
+        // The next scene's UserManager loads the user from the device, so the camp's gold, oil and
+        // diamonds are saved there first.
+        UserManager.Instance.SaveUser(false);
 
         SceneManager.LoadScene("MultiplayerBuild");
     }

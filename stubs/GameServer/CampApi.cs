@@ -1,5 +1,7 @@
 // The game-server stand-in's /camp: the player's camp (NetworkAdapter.GetCamp) and the camp's actions that
-// report what the device saw happen: gather, done-building, done-upgrading, done-demolishing, position.
+// report what the device saw happen: gather, done-building, done-upgrading, done-demolishing, position; and
+// those that change it, paid from the player's resources by the building table: build, upgrade, speedup,
+// cancel, demolish.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -40,11 +42,28 @@ namespace GameServerStandIn
                     return Done(player, Find(player, call.Param("buildingid")), "Building");
                 case "done-upgrading":
                     return Done(player, Find(player, call.Param("buildingid")), "Upgrading");
+                case "build":
+                    return Build(player, Types[int.Parse(call.Param("type"))], (int)call.Body["position"]["x"], (int)call.Body["position"]["y"]);
+                case "upgrade":
+                    return Upgrade(player, Find(player, call.Param("buildingid")));
+                case "speedup":
+                    return SpeedUp(player, Find(player, call.Param("buildingid")));
+                case "cancel":
+                    return Cancel(player, Find(player, call.Param("buildingid")));
+                case "demolish":
+                    return Demolish(player, Find(player, call.Param("buildingid")));
                 case "done-demolishing":
                     Player.Building demolished = Find(player, call.Param("buildingid"));
                     Finished(demolished, "Demolishing");
                     player.objects.Remove(demolished);
                     SetStorage(player);
+                    // Its prize (a tree's) goes to the player.
+                    if (demolished.prizetype == "diamonds")
+                        player.diamonds += demolished.prize;
+                    else if (demolished.prizetype == "gold")
+                        player.gold = Math.Min(player.gold + demolished.prize, player.max_gold);
+                    else
+                        player.oil = Math.Min(player.oil + demolished.prize, player.max_oil);
                     return new JObject
                     {
                         ["error"] = false, ["maxgold"] = player.max_gold, ["maxoil"] = player.max_oil, ["xp"] = player.xp,
@@ -76,7 +95,106 @@ namespace GameServerStandIn
             return new JObject { ["error"] = false, ["gold"] = player.gold, ["oil"] = player.oil, ["state_start"] = mine.state_start };
         }
 
-        // A build or upgrade whose time has passed: the building works at its new level from now.
+        // A new building at level 0 under construction for its level 1 build time, paid its level 1 price.
+        JObject Build(Player player, string type, int x, int y)
+        {
+            Player.Building building = new Player.Building { type = type, x = x, y = y, level = 0, state = "Building" };
+            Pay(player, building, 1);
+            building.state_end = Table(building, "buildTime");
+            users.Add(player, building);
+            JObject reply = Resources(player, building);
+            reply["buildingid"] = building.id;
+            return reply;
+        }
+
+        // A working building goes to its next level over that level's build time, paid that level's price.
+        JObject Upgrade(Player player, Player.Building building)
+        {
+            if (building.state != "Mining" || building.level >= ((JArray)Info(building)["price"]).Count)
+                throw new ApiError("Can't upgrade this");
+            Pay(player, building, building.level + 1);
+            building.state = "Upgrading";
+            building.state_start = GameServer.Date(DateTime.UtcNow);
+            building.state_end = Table(building, "buildTime", building.level + 1);
+            return Resources(player, building);
+        }
+
+        // The time left of a build, upgrade or demolition, one diamond for each diamondPerSecondUpgrade
+        // seconds begun, ends now; the reply tells the diamonds taken.
+        JObject SpeedUp(Player player, Player.Building building)
+        {
+            if (building.state != "Building" && building.state != "Upgrading" && building.state != "Demolishing")
+                throw new ApiError("Nothing to speed up");
+            double left = building.state_end - Math.Floor((DateTime.UtcNow - Date(building.state_start)).TotalSeconds);
+            int diamonds = Math.Max(0, (int)Math.Ceiling(left / (int)Info(building)["diamondPerSecondUpgrade"]));
+            if (diamonds > player.diamonds)
+                throw new ApiError("Not enough diamonds");
+            player.diamonds -= diamonds;
+            building.state_start = GameServer.Date(DateTime.UtcNow);
+            building.state_end = 0;
+            return new JObject { ["error"] = false, ["diamonds"] = diamonds, ["state_start"] = building.state_start, ["state_end"] = 0 };
+        }
+
+        // An upgrade stops and the building works on at its level from now; a building under construction
+        // goes. What was paid is not given back.
+        JObject Cancel(Player player, Player.Building building)
+        {
+            if (building.state == "Building")
+                player.objects.Remove(building);
+            else if (building.state == "Upgrading")
+            {
+                building.state = "Mining";
+                building.state_start = GameServer.Date(DateTime.UtcNow);
+                building.state_end = 0;
+            }
+            else
+                throw new ApiError("Nothing to cancel");
+            return new JObject { ["error"] = false };
+        }
+
+        // As BuildingModel counts it: a tree goes in half its build time for half its price in oil, any
+        // other building in 5 seconds for nothing.
+        JObject Demolish(Player player, Player.Building building)
+        {
+            if (building.state != "Mining" || building.type == "MainBuilding")
+                throw new ApiError("Can't demolish this");
+            bool tree = building.type == "Tree";
+            int price = tree ? Table(building, "price") / 2 : 0;
+            if (price > player.oil)
+                throw new ApiError("Not enough oil");
+            player.oil -= price;
+            building.state = "Demolishing";
+            building.state_start = GameServer.Date(DateTime.UtcNow);
+            building.state_end = tree ? Table(building, "buildTime") / 2 : 5;
+            return new JObject { ["error"] = false, ["oil"] = player.oil, ["state_start"] = building.state_start, ["state_end"] = building.state_end };
+        }
+
+        // The price of a level in the table's currency (0 gold, 1 oil, 2 diamonds), if the player has it.
+        void Pay(Player player, Player.Building building, int level)
+        {
+            int price = Table(building, "price", level);
+            int currency = (int)Info(building)["currency"];
+            if (price > (currency == 0 ? player.gold : currency == 1 ? player.oil : player.diamonds))
+                throw new ApiError(currency == 0 ? "Not enough gold" : currency == 1 ? "Not enough oil" : "Not enough diamonds");
+            if (currency == 0)
+                player.gold -= price;
+            else if (currency == 1)
+                player.oil -= price;
+            else
+                player.diamonds -= price;
+        }
+
+        static JObject Resources(Player player, Player.Building building)
+        {
+            return new JObject
+            {
+                ["error"] = false, ["gold"] = player.gold, ["oil"] = player.oil, ["diamonds"] = player.diamonds,
+                ["state_start"] = building.state_start, ["state_end"] = building.state_end
+            };
+        }
+
+        // A build or upgrade whose time has passed: the building works at its new level, at its full health,
+        // from now.
         JObject Done(Player player, Player.Building building, string state)
         {
             Finished(building, state);
@@ -85,6 +203,7 @@ namespace GameServerStandIn
             building.state = "Mining";
             building.state_start = GameServer.Date(DateTime.UtcNow);
             building.state_end = 0;
+            building.health = Table(building, "maxHealth");
             SetStorage(player);
             return new JObject
             {
@@ -106,11 +225,16 @@ namespace GameServerStandIn
             player.max_oil = 500 + player.objects.Where(b => b.type == "OilStorage" && b.state != "Building").Sum(b => Table(b, "maxAmountToMine"));
         }
 
-        // The building's figure at its level from info.json.
-        int Table(Player.Building building, string name)
+        // The building's figure at its level (or the level given) from info.json.
+        int Table(Player.Building building, string name, int level = -1)
         {
-            JArray levels = (JArray)buildingData[Array.IndexOf(Types, building.type).ToString(CultureInfo.InvariantCulture)][name];
-            return (int)levels[Math.Min(Math.Max(building.level, 1), levels.Count) - 1];
+            JArray levels = (JArray)Info(building)[name];
+            return (int)levels[Math.Min(Math.Max(level == -1 ? building.level : level, 1), levels.Count) - 1];
+        }
+
+        JObject Info(Player.Building building)
+        {
+            return (JObject)buildingData[Array.IndexOf(Types, building.type).ToString(CultureInfo.InvariantCulture)];
         }
 
         static Player.Building Find(Player player, string id)

@@ -21,6 +21,8 @@ namespace GameServerStandIn
         int lastBuilding;
         // The planes' prices, by the prefab's name with the number the game sends as "airplane".
         readonly JObject prices;
+        // The gold or oil one diamond buys (exchangeDiamonds).
+        const int ResourcesPerDiamond = 10;
 
         public UserApi(string pricesFile)
         {
@@ -68,6 +70,8 @@ namespace GameServerStandIn
                 case "ping":
                     Find(call);
                     return new JObject { ["error"] = false };
+                case "exchangeDiamonds":
+                    return ExchangeDiamonds(Find(call), call.Param("resource"), int.Parse(call.Param("amount")));
             }
             throw new ApiError("Unknown user action: " + action);
         }
@@ -99,6 +103,22 @@ namespace GameServerStandIn
             return new JObject { ["error"] = false, ["diamonds"] = player.diamonds };
         }
 
+        // Gold or oil for diamonds, ResourcesPerDiamond a diamond begun, up to the storage's maximum.
+        JObject ExchangeDiamonds(Player player, string resource, int amount)
+        {
+            if (resource != "gold" && resource != "oil" || amount <= 0)
+                throw new ApiError("Can't exchange this");
+            int diamonds = (int)Math.Ceiling(amount / (double)ResourcesPerDiamond);
+            if (diamonds > player.diamonds)
+                throw new ApiError("Not enough diamonds");
+            player.diamonds -= diamonds;
+            if (resource == "gold")
+                player.gold = Math.Min(player.gold + amount, player.max_gold);
+            else
+                player.oil = Math.Min(player.oil + amount, player.max_oil);
+            return new JObject { ["error"] = false, ["gold"] = player.gold, ["oil"] = player.oil, ["diamonds"] = player.diamonds };
+        }
+
         static Player.Plane Plane(Player player, int airplane)
         {
             Player.Plane plane = player.purchasedPlanes.FirstOrDefault(p => p.type == airplane && p.bought);
@@ -119,10 +139,11 @@ namespace GameServerStandIn
             player = new Player { id = players.Keys.DefaultIfEmpty().Max() + 1 };
             player.camp = player.id;
             players.Add(player.id, player);
-            // The camp MultiplayerTutorial starts from: the main building, and trees on cells 18-26 of row 6.
-            Add(player, new Player.Building { type = "MainBuilding", x = 28, y = 12 });
+            // The camp MultiplayerTutorial starts from: the main building, and trees on cells 18-26 of row 6,
+            // each with a prize of diamonds for demolishing it; all at their full health.
+            Add(player, new Player.Building { type = "MainBuilding", x = 28, y = 12, health = 1500 });
             foreach (int x in new[] { 19, 22, 25 })
-                Add(player, new Player.Building { type = "Tree", x = x, y = 6 });
+                Add(player, new Player.Building { type = "Tree", x = x, y = 6, prize = 2, health = 100 });
             return Take(player, call.Body);
         }
 

@@ -1,0 +1,109 @@
+using System.Linq;
+using System.Net.Http;
+using GameServerStandIn;
+using Newtonsoft.Json.Linq;
+using SimpleJSONOld;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class CampBuildingTests
+{
+    [Fact]
+    public void AGoldMineChosenOnTheBuildScreenIsPlacedBuiltAndSpedUpThroughTheServer()
+    {
+        using (GameServer server = GameServer.Start())
+        {
+            EnterCamp(server, 500);
+            PlaceGhost("GoldMine");
+            // Placed on cell 27,6 of a platform: its 150 oil is paid.
+            JToken mine = Camp(server).Single(o => (string)o["type"] == "GoldMine");
+            Assert.Equal(new[] { 27, 6 }, new[] { (int)mine["x"], (int)mine["y"] });
+            Assert.Equal("Building", (string)mine["state"]);
+            Assert.Equal(150, (int)User(server)["oil"]);
+
+            Device.Execute("click GoldMine(Clone)");
+            Host.Run(1f);
+            Device.Execute("click Main Camera/Interface/MenuBottom/UpgradingMenu/ButtonSpeedup");
+            Host.Run(0.5f);
+            Assert.Equal("x 1", GameObject.Find("Main Camera/Interface/PopupManager/Confirm(Clone)/ConfirmSpeedup(Clone)/Amount").GetComponent<TMPro.TextMeshPro>().text);
+            Device.Execute("click Main Camera/Interface/PopupManager/Confirm(Clone)/ButtonOk");
+            // The next refresh of the camp reports it done.
+            Host.Run(11f);
+
+            mine = Camp(server).Single(o => (string)o["type"] == "GoldMine");
+            Assert.Equal("Mining", (string)mine["state"]);
+            Assert.Equal(1, (int)mine["level"]);
+            Assert.Equal(19, (int)User(server)["diamonds"]);
+            Assert.Equal(19, UserManager.Instance.User.Diamonds);
+            Assert.Equal(1, CampManager.Instance.GetBuildingsWithType(BuildingItem.types.GoldMine)[0].Data.Level);
+            Assert.Empty(Host.Errors);
+        }
+    }
+
+    [Fact]
+    public void BuildingWithTooLittleGoldOffersTheExchangeWhoseDiamondsBuyTheMissingGoldAndBuild()
+    {
+        using (GameServer server = GameServer.Start())
+        {
+            EnterCamp(server, 100);
+            // An oil well costs 150 gold: the 50 missing cost 5 diamonds, then it is built.
+            PlaceGhost("OilWell");
+            Assert.Equal("50", GameObject.Find("Main Camera/Interface/PopupManager/Confirm(Clone)/ConfirmExchange(Clone)/Amount").GetComponent<TMPro.TextMeshPro>().text);
+            Assert.Empty(Camp(server).Where(o => (string)o["type"] == "OilWell"));
+            Device.Execute("click Main Camera/Interface/PopupManager/Confirm(Clone)/ButtonOk");
+            Host.Run(1f);
+
+            Assert.Equal("Building", (string)Camp(server).Single(o => (string)o["type"] == "OilWell")["state"]);
+            JObject user = User(server);
+            Assert.Equal(0, (int)user["gold"]);
+            Assert.Equal(15, (int)user["diamonds"]);
+            Assert.Equal(0, UserManager.Instance.User.Gold);
+            Assert.Empty(Host.Errors);
+        }
+    }
+
+    // A seeded player with that much gold, in the camp: a main building, 20 diamonds, 300 oil.
+    static void EnterCamp(GameServer server, int gold)
+    {
+        Host.HostMap["tools.server.example"] = server.Url;
+        server.Seed("{\"players\": [{\"id\": 3, \"username\": \"Ann\", \"progress_state\": 4, \"gold\": " + gold + ", \"max_gold\": 500, " +
+            "\"oil\": 300, \"diamonds\": 20, \"objects\": [{\"type\": \"MainBuilding\", \"x\": 28, \"y\": 12, \"level\": 2}]}]}");
+        Host.Reset();
+        PlayerPrefs.SetString("Controls", "Touch");
+        PlayerPrefs.SetString("NewFormatUser", JSON.Parse("{\"id\": \"3\", \"username\": \"Ann\", \"progress_state\": \"4\", \"gold\": \"" + gold +
+            "\", \"max_gold\": \"500\", \"oil\": \"300\", \"max_oil\": \"500\", \"diamonds\": \"20\", \"amountOfWorkers\": \"1\", \"planerank\": \"1\"}").SaveToBase64());
+        SceneManager.LoadScene("MultiplayerLoader");
+        Host.Run(1f);
+    }
+
+    // From the camp's Build button, the resources' item of that type; its ghost goes where the camera
+    // looks (on the headquarters, refused), is dragged to cell 27,6 and confirmed.
+    static void PlaceGhost(string type)
+    {
+        Device.Execute("click Main Camera/Interface/MenuBottom/DefaultMenu/ButtonBuild");
+        Host.Run(0.5f);
+        Device.Execute("click MultiplayerBuildController/PreMenuHolder/ButtonResource");
+        Host.Run(0.5f);
+        Device.Execute("click MultiplayerBuildController/ResourceHolder/" + type);
+        Device.Execute("click MultiplayerBuildController/ShopInfoHolder/ButtonBuild");
+        Host.Run(1f);
+        Device.Execute("click Main Camera/Interface/ButtonConfirm");
+        Host.Run(0.5f);
+        Assert.Equal(BuildingItem.status.Ghost, Selecter.Instance.Active.Building.Data.State);
+        Device.Execute("mousedrag Selecter -30 -121");
+        Host.Run(0.5f);
+        Device.Execute("click Main Camera/Interface/ButtonConfirm");
+        Host.Run(0.5f);
+    }
+
+    static JToken[] Camp(GameServer server)
+    {
+        return JObject.Parse(new HttpClient().GetStringAsync(server.Url + "/api/camp?user=3").Result)["objects"].ToArray();
+    }
+
+    static JObject User(GameServer server)
+    {
+        return JObject.Parse(new HttpClient().GetStringAsync(server.Url + "/api/user?user=3").Result);
+    }
+}
