@@ -11,9 +11,10 @@ public class AttackTests
 {
     const string Attack = "click Main Camera/Interface/MenuBottom/DefaultMenu/ButtonAttack";
     const string Popup = "Main Camera/Interface/PopupManager/Popup(Clone)/PopupAttack(Clone)";
-    // Ann (5) has a hangar and a squadron of two planes; her objects get ids 1, 2.
+    // Ann (5) has a hangar (2) that has trained two planes, her squadron once the camp is asked for.
     const string Ann = "{\"id\": 5, \"username\": \"Ann\", \"avatar\": 1, \"progress_state\": 4, \"oil\": 100, \"battlepoints\": 12, \"objects\": [" +
-        "{\"type\": \"MainBuilding\", \"x\": 28, \"y\": 12}, {\"type\": \"Hangar\", \"x\": 13, \"y\": 18}]}";
+        "{\"type\": \"MainBuilding\", \"x\": 28, \"y\": 12}, {\"type\": \"Hangar\", \"x\": 13, \"y\": 18, \"queue\": [{\"user\": 5, \"building\": 2, " +
+        "\"airplanetype\": 1, \"rank\": 1, \"amount\": 2, \"secondsPerPlane\": 30, \"begintime\": \"2026-01-01T00:00:00\"}]}]}";
 
     static JObject Stored(GameServer server, string path)
     {
@@ -40,8 +41,7 @@ public class AttackTests
         {
             // Bob (6): a full oil well (3) and a cannon (4).
             StartInCamp(server, "{\"players\": [" + Ann + ", {\"id\": 6, \"username\": \"Bob\", \"oil\": 300, \"battlepoints\": 20, \"objects\": [" +
-                "{\"type\": \"OilWell\", \"x\": 8, \"y\": 9, \"state_start\": \"2026-01-01T00:00:00\"}, {\"type\": \"Cannon\", \"x\": 12, \"y\": 15}]}]," +
-                "\"squadrons\": [{\"id\": 1, \"user\": 5, \"building\": 2, \"airplanetype\": 1, \"rank\": 1, \"amount\": 2}]}");
+                "{\"type\": \"OilWell\", \"x\": 8, \"y\": 9, \"state_start\": \"2026-01-01T00:00:00\"}, {\"type\": \"Cannon\", \"x\": 12, \"y\": 15}]}]}");
 
             Assert.Equal("Bob (20)", GameObject.Find(Popup + "/Opponent").GetComponent<TMPro.TextMeshPro>().text);
             Device.Execute("click " + Popup + "/ButtonAttack");
