@@ -102,7 +102,9 @@ public class AttackManager : MonoBehaviour
 
         foreach (SquadronItem squadron in SquadronManager.Instance.GetSquadrons())
         {
-            for (int i = 0; i < squadron.amount; i++)
+            // A plane shot down meanwhile leaves its squadron, so the amount is taken first.
+            int amount = squadron.amount;
+            for (int i = 0; i < amount; i++)
             {
                 SpawnAttackAirplane(squadron);
                 yield return new WaitForSeconds(1);
