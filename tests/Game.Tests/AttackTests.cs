@@ -12,7 +12,7 @@ public class AttackTests
     const string Attack = "click Main Camera/Interface/MenuBottom/DefaultMenu/ButtonAttack";
     const string Popup = "Main Camera/Interface/PopupManager/Popup(Clone)/PopupAttack(Clone)";
     // Ann (5) has a hangar (2) that has trained two planes, her squadron once the camp is asked for.
-    const string Ann = "{\"id\": 5, \"username\": \"Ann\", \"avatar\": 1, \"progress_state\": 4, \"oil\": 100, \"battlepoints\": 12, \"objects\": [" +
+    const string Ann = "{\"id\": 5, \"username\": \"Ann\", \"avatar\": 1, \"progress_state\": 4, \"multiplayer_progress_state\": 13, \"oil\": 100, \"battlepoints\": 12, \"objects\": [" +
         "{\"type\": \"MainBuilding\", \"x\": 28, \"y\": 12}, {\"type\": \"Hangar\", \"x\": 13, \"y\": 18, \"queue\": [{\"user\": 5, \"building\": 2, " +
         "\"airplanetype\": 1, \"rank\": 1, \"amount\": 2, \"secondsPerPlane\": 30, \"begintime\": \"2026-01-01T00:00:00\"}]}]}";
 

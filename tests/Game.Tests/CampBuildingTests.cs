@@ -67,7 +67,7 @@ public class CampBuildingTests
     static void EnterCamp(GameServer server, int gold)
     {
         Host.HostMap["tools.server.example"] = server.Url;
-        server.Seed("{\"players\": [{\"id\": 3, \"username\": \"Ann\", \"progress_state\": 4, \"gold\": " + gold + ", \"max_gold\": 500, " +
+        server.Seed("{\"players\": [{\"id\": 3, \"username\": \"Ann\", \"progress_state\": 4, \"multiplayer_progress_state\": 13, \"gold\": " + gold + ", \"max_gold\": 500, " +
             "\"oil\": 300, \"diamonds\": 20, \"objects\": [{\"type\": \"MainBuilding\", \"x\": 28, \"y\": 12, \"level\": 2}]}]}");
         Host.Reset();
         PlayerPrefs.SetString("Controls", "Touch");
