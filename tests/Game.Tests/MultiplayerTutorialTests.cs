@@ -54,6 +54,11 @@ public class MultiplayerTutorialTests
             Assert.StartsWith("A camp runs on gold", Said("TutorialWelcome2(Clone)"));
             Assert.True(MenuBottom.Instance.gameObject.activeSelf);
             Assert.Equal((int)User.MultiplayerProgressStates.BuildGoldMine, StoredStep(server));
+
+            Device.Execute("click Main Camera/Interface/MenuBottom/DefaultMenu/ButtonBuild");
+            Host.Run(1f);
+            Assert.Equal("MultiplayerBuild", Application.loadedLevelName);
+            Assert.NotNull(GameObject.Find("Tutorial-Arrow(Clone)"));
         }
     }
 
