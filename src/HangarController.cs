@@ -158,6 +158,7 @@ public class HangarController : MonoBehaviour
         }
         ButtonUpgrade.Click += OnUpgrade;
         ButtonChoose.Click += OnChoose;
+        ButtonMultiplayer.Click += OnMultiplayer;
         ButtonBack.Click += OnBack;
         ButtonCancelMultiplayer.Click += CancelMultiplayer;
         ActionButtonsHolderFade.Done += OnActionButtonsFade;
