@@ -38,6 +38,8 @@ public class FadeIn : MonoBehaviour
 
     private void Awake()
     {
+        // Set here too, so that a ManualStart or Reverse before Start counts from the load, not from 0.
+        InitTime = Time.realtimeSinceStartup;
     }
 
     private void Start()

@@ -213,6 +213,8 @@ public class NetworkManager : Photon.PunBehaviour
         if (PhotonNetwork.room.PlayerCount == 2){
             Debug.Log("LoadOneVsOne");
             UserManager.Instance.PlayingMultiplayer = true;
+            // Kept through the load, so that the arena reads the flag (each scene has its own UserManager).
+            DontDestroyOnLoad(UserManager.Instance.gameObject);
             LevelData ld = new LevelData((int)PhotonNetwork.room.CustomProperties["lvl"]);
             Level.NextLevel = new LevelState((Level.MapTypes) Enum.Parse(typeof(Level.MapTypes), ld.GetMap()), ld.GetLevelNumber());
             SceneManager.LoadScene(Level.NextLevel.Map.ToString());

@@ -7,7 +7,8 @@
 // to every active object's MonoBehaviours that have a method of that name. Instantiate copies a Resources
 // prefab whose PhotonViews carry the instantiation data and belong to this client; leaving the room destroys
 // what was instantiated. A raised event comes back to OnEventCall only for ReceiverGroup.All (Others: nobody
-// else is here).
+// else is here). Only a test's own call brings another client into this client's room (OtherPlayerJoins): its
+// plane (OtherPlayerInstantiates), its events (OtherPlayerRaisesEvent) and its leaving (OtherPlayerLeaves).
 using System;
 using System.Collections.Generic;
 using ExitGames.Client.Photon;
@@ -56,7 +57,7 @@ public class Room
     }
 
     public string Name { get; private set; }
-    public int PlayerCount { get { return 1; } }
+    public int PlayerCount { get { return 1 + PhotonNetwork.Others.Count; } }
     public Hashtable CustomProperties { get; } = new Hashtable();
 
     // Sets the properties at once (a null value removes one); the change is announced a frame later.
@@ -80,6 +81,8 @@ public static class PhotonNetwork
     // Answers waiting for the next frame, with the time they were asked at.
     static readonly List<KeyValuePair<float, Action>> later = new List<KeyValuePair<float, Action>>();
     static readonly List<GameObject> instantiated = new List<GameObject>();
+    // The other clients in the room: only those a test has brought in.
+    internal static readonly List<PhotonPlayer> Others = new List<PhotonPlayer>();
     static GameObject handler;
     static ClientState state;
     static int rooms, lastViewSubId, lastSceneViewSubId;
@@ -100,6 +103,7 @@ public static class PhotonNetwork
     {
         later.Clear();
         instantiated.Clear();
+        Others.Clear();
         handler = null;
         state = ClientState.PeerCreated;
         rooms = lastViewSubId = lastSceneViewSubId = 0;
@@ -221,6 +225,7 @@ public static class PhotonNetwork
         foreach (var go in instantiated)
             if (go != null) UnityEngine.Object.Destroy(go);
         instantiated.Clear();
+        Others.Clear();
         room = null;
         LocalPlayer.ID = -1;
         Send("OnLeftRoom");
@@ -313,6 +318,39 @@ public static class PhotonNetwork
             Later(() => { if (room != null && OnEventCall != null) OnEventCall(eventCode, eventContent, sender); });
         }
         return true;
+    }
+
+    // Test-only: another client joins this client's room; PUN tells this client a frame later.
+    public static PhotonPlayer OtherPlayerJoins(string nickName)
+    {
+        var other = new PhotonPlayer { ID = 2 + Others.Count, NickName = nickName };
+        Others.Add(other);
+        Later(() => Send("OnPhotonPlayerConnected", other));
+        return other;
+    }
+
+    // Test-only: what the other client instantiates through PhotonNetwork, as its copy here (owned by it).
+    public static GameObject OtherPlayerInstantiates(PhotonPlayer other, string prefabName, Vector3 position, Quaternion rotation, object[] data)
+    {
+        return Make(prefabName, position, rotation, data, other.ID);
+    }
+
+    // Test-only: an event the other client raises for the others (or all) reaches this client a frame later.
+    public static void OtherPlayerRaisesEvent(PhotonPlayer other, byte eventCode, object eventContent)
+    {
+        Later(() => { if (room != null && OnEventCall != null) OnEventCall(eventCode, eventContent, other.ID); });
+    }
+
+    // Test-only: the other client leaves the room; its objects go with it and PUN tells this client a frame later.
+    public static void OtherPlayerLeaves(PhotonPlayer other)
+    {
+        Others.Remove(other);
+        foreach (var go in instantiated.FindAll(g => g != null && g.GetComponent<PhotonView>().ownerId == other.ID))
+        {
+            instantiated.Remove(go);
+            UnityEngine.Object.Destroy(go);
+        }
+        Later(() => Send("OnPhotonPlayerDisconnected", other));
     }
 
     internal static void Later(Action answer)

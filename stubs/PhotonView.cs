@@ -2,7 +2,7 @@
 // instantiation data), Photon.MonoBehaviour and Photon.PunBehaviour (the script bases with photonView and
 // PUN's callbacks), IPunObservable, PhotonStream and PhotonMessageInfo. The view of an object instantiated
 // through PhotonNetwork belongs to this client; a view placed in a scene (owner 0) is the master client's.
-// No other client is ever in the room, so nothing is serialized to anyone.
+// A view of another client (one a test brought in) belongs to that client. Nothing is serialized to anyone.
 using System.Collections.Generic;
 using ExitGames.Client.Photon;
 using UnityEngine;
@@ -17,7 +17,11 @@ public class PhotonView : Photon.MonoBehaviour
 
     public PhotonPlayer owner
     {
-        get { return PhotonNetwork.room != null && ownerId == PhotonNetwork.LocalPlayer.ID ? PhotonNetwork.LocalPlayer : null; }
+        get
+        {
+            if (PhotonNetwork.room == null) return null;
+            return ownerId == PhotonNetwork.LocalPlayer.ID ? PhotonNetwork.LocalPlayer : PhotonNetwork.Others.Find(p => p.ID == ownerId);
+        }
     }
 
     public bool isMine
