@@ -38,7 +38,7 @@ public class FadeIn : MonoBehaviour
 
     private void Awake()
     {
-        // Set here too, so that a ManualStart or Reverse before Start counts from the load, not from 0.
+        // A ManualStart before Start measures from here too.
         InitTime = Time.realtimeSinceStartup;
     }
 

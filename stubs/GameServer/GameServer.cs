@@ -21,6 +21,9 @@ namespace GameServerStandIn
 
         readonly HttpListener listener = new HttpListener();
         readonly Dictionary<string, Func<ApiCall, JObject>> routes = new Dictionary<string, Func<ApiCall, JObject>>();
+        readonly UserApi users = new UserApi(Path.Combine(AppContext.BaseDirectory, "airplaneprices.json"));
+        readonly MailApi mails;
+        readonly AttackApi attacks;
 
         public int Port { get; }
         public string Url { get { return "http://127.0.0.1:" + Port; } }
@@ -30,8 +33,12 @@ namespace GameServerStandIn
         GameServer(int port)
         {
             Port = port;
-            routes[Api + "/info"] = new InfoApi(Path.Combine(AppContext.BaseDirectory, "info.json")).Handle;
-            routes[Api + "/user"] = new UserApi(Path.Combine(AppContext.BaseDirectory, "airplaneprices.json")).Handle;
+            string info = Path.Combine(AppContext.BaseDirectory, "info.json");
+            routes[Api + "/info"] = new InfoApi(info).Handle;
+            routes[Api + "/user"] = users.Handle;
+            routes[Api + "/camp"] = new CampApi(users, ParseJson(File.ReadAllText(info))).Handle;
+            routes[Api + "/mail"] = (mails = new MailApi(users)).Handle;
+            routes[Api + "/attack"] = (attacks = new AttackApi(users)).Handle;
 
             listener.Prefixes.Add(Url + "/");
             listener.Start();
@@ -49,6 +56,16 @@ namespace GameServerStandIn
                 probe.Stop();
             }
             return new GameServer(port);
+        }
+
+        /// <summary>Stores the players, attacks and mails of a seed (UserApi.Seed, AttackApi.Seed, MailApi.Seed), given as
+        /// JSON text; call it before the game asks.</summary>
+        public void Seed(string json)
+        {
+            JObject seed = ParseJson(json);
+            users.Seed(seed);
+            attacks.Seed(seed);
+            mails.Seed(seed);
         }
 
         public void Dispose()
