@@ -20,6 +20,8 @@ public class OneVsOneTests : System.IDisposable
     {
         Host.Reset();
         MyInputManager unused = MyInputManager.Instance;
+        // A level another test chose would open the reduced hangar.
+        Level.NextLevel = null;
         PlayerPrefs.SetString("Controls", "Controllers");
         PlayerPrefs.SetString("NewFormatUser", JSON.Parse("{\"username\": \"Ann\", \"avatar\": \"3\", \"progress_state\": \"3\", \"plane_type\": \"5\"," +
             " \"hangar\": {\"available_planes\": [\"11\", \"5\"], \"bought_planes\": {\"5\": {\"type\": \"5\", \"time_left\": \"0\", \"items\": {}}}}}").SaveToBase64());
