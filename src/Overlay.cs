@@ -88,6 +88,15 @@ public class Overlay : MonoBehaviour {
 	}
 
 	/// <summary>
+	/// The pause overlay's resume button: the level goes on from its pause and the overlay goes.
+	/// </summary>
+	protected void Resume() {
+		Scene.level.OnResume(true);
+		OnDone();
+		Destroy(gameObject);
+	}
+
+	/// <summary>
 	/// Opens the shop; its back button returns to this level where it stopped, as the hangar does.
 	/// </summary>
 	protected void BuyDiamonds() {

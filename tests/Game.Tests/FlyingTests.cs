@@ -1,0 +1,76 @@
+using SimpleJSONOld;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class FlyingTests : System.IDisposable
+{
+    // The game's statics outlive a test as they outlive a scene: leave no level behind, paused or not.
+    public void Dispose()
+    {
+        Scene.Resume();
+        Scene.level = null;
+    }
+
+    // A player past the first game, flying with the keyboard, starts level NUMBER on MAP as the level selection does.
+    static void StartLevel(Level.MapTypes map, int number)
+    {
+        Host.Reset();
+        MyInputManager unused = MyInputManager.Instance;
+        Scene.Started = false;
+        PlayerPrefs.SetString("Controls", "Controllers");
+        PlayerPrefs.SetString("NewFormatUser", JSON.Parse("{\"id\": \"7\", \"username\": \"Ann\", \"avatar\": \"1\", \"progress_state\": \"3\", " +
+            "\"hangar\": {\"bought_planes\": {\"11\": {\"type\": \"11\"}}}}").SaveToBase64());
+        Level.NextLevel = new LevelState(map, number);
+        SceneManager.LoadScene(map.ToString());
+        Host.Frame();
+    }
+
+    [Fact]
+    public void ThePlayerShootsDownTheLastEnemyOfAShortLevelAndWinsIt()
+    {
+        StartLevel(Level.MapTypes.Forest, 91);
+        Host.Run(3.5f);
+        Assert.Matches("WaveText .*: 1/1", Device.Screen());
+        Assert.Matches("AmountOfPlanes .*: x1", Device.Screen());
+
+        // Steer at the enemy and fire until it has crashed.
+        for (int i = 0; i < 300 && Scene.level.State == Level.GameState.BUSY; i++)
+        {
+            GameObject enemy = GameObject.FindWithTag("Enemy");
+            if (enemy != null)
+            {
+                Vector3 to = enemy.GetComponent<Enemy>().plane.position - Scene.level._player.plane.position;
+                Device.Execute("axis Horizontal " + to.x);
+                Device.Execute("axis Vertical " + to.y);
+            }
+            Device.Execute("hold Space 0.1");
+        }
+
+        Assert.Equal(Level.GameState.WON, Scene.level.State);
+        Assert.Equal(0, Scene.level.CurrentEnemyCount);
+        // Each hit scores and the kill adds the plane's 20; the HUD shows the sum.
+        Assert.True(Scene.level.Score > 20);
+        Assert.Equal("+" + Scene.level.Score, Device.FindPath("Main Camera/ScoreNew").GetComponent<TMPro.TextMeshPro>().text);
+        Assert.Equal(1, UserManager.Instance.User.KilledAirplanes);
+    }
+
+    [Fact]
+    public void PStopsTheLevelAndThePauseOverlaysButtonGoesOn()
+    {
+        StartLevel(Level.MapTypes.Forest, 91);
+        Host.Run(1f);
+        Device.Execute("key P");
+        Host.Run(0.5f);
+        Vector3 at = Scene.level._player.plane.position;
+        Host.Run(1f);
+        Assert.True(Scene.IsPaused());
+        Assert.Equal(at, Scene.level._player.plane.position);
+
+        Device.Execute("click Main Camera/Overlay-Pause(Clone)/ButtonResume");
+        Host.Run(0.5f);
+        Assert.False(Scene.IsPaused());
+        Assert.Null(GameObject.Find("Overlay-Pause(Clone)"));
+        Assert.NotEqual(at, Scene.level._player.plane.position);
+    }
+}
