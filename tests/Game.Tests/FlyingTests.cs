@@ -13,13 +13,13 @@ public class FlyingTests : System.IDisposable
     }
 
     // A player past the first game, flying with the keyboard, starts level NUMBER on MAP as the level selection does.
-    static void StartLevel(Level.MapTypes map, int number)
+    static void StartLevel(Level.MapTypes map, int number, string user = "")
     {
         Host.Reset();
         MyInputManager unused = MyInputManager.Instance;
         Scene.Started = false;
         PlayerPrefs.SetString("Controls", "Controllers");
-        PlayerPrefs.SetString("NewFormatUser", JSON.Parse("{\"id\": \"7\", \"username\": \"Ann\", \"avatar\": \"1\", \"progress_state\": \"3\", " +
+        PlayerPrefs.SetString("NewFormatUser", JSON.Parse("{" + user + "\"id\": \"7\", \"username\": \"Ann\", \"avatar\": \"1\", \"progress_state\": \"3\", " +
             "\"hangar\": {\"bought_planes\": {\"11\": {\"type\": \"11\"}}}}").SaveToBase64());
         Level.NextLevel = new LevelState(map, number);
         SceneManager.LoadScene(map.ToString());
@@ -49,10 +49,45 @@ public class FlyingTests : System.IDisposable
 
         Assert.Equal(Level.GameState.WON, Scene.level.State);
         Assert.Equal(0, Scene.level.CurrentEnemyCount);
-        // Each hit scores and the kill adds the plane's 20; the HUD shows the sum.
-        Assert.True(Scene.level.Score > 20);
+        // Each hit scores and the kill adds the plane's 30; the HUD shows the sum.
+        Assert.True(Scene.level.Score > 30);
         Assert.Equal("+" + Scene.level.Score, Device.FindPath("Main Camera/ScoreNew").GetComponent<TMPro.TextMeshPro>().text);
         Assert.Equal(1, UserManager.Instance.User.KilledAirplanes);
+    }
+
+    // Aims the plane at a point and lets a tenth of a second pass.
+    static void SteerAt(Vector3 point)
+    {
+        Vector3 to = point - Scene.level._player.plane.position;
+        Device.Execute("axis Horizontal " + to.x);
+        Device.Execute("axis Vertical " + to.y);
+        Device.Execute("wait 0.1");
+    }
+
+    [Fact]
+    public void APickedUpBombDroppedWithBDestroysTheCannonBelow()
+    {
+        StartLevel(Level.MapTypes.Forest, 92, "\"did_bomb_tutorial\": \"True\", ");
+        TMPro.TextMeshPro bombs = Device.FindPath("Main Camera/ButtonSpecial/Count").GetComponent<TMPro.TextMeshPro>();
+        Host.Run(5.5f);
+        // Fly into the crate of bombs as it falls.
+        for (int i = 0; i < 300 && bombs.text != "3"; i++)
+            SteerAt(GameObject.Find("Item-Bombs(Clone)").transform.position);
+        Assert.Equal("3", bombs.text);
+
+        // Low over the cannon, heading right, one is dropped.
+        Cannon cannon = Object.FindObjectOfType<Cannon>();
+        for (int i = 0; i < 300 && Vector3.Distance(Scene.level._player.plane.position, cannon.transform.position + new Vector3(-6, 2.5f)) > 0.5f; i++)
+            SteerAt(cannon.transform.position + new Vector3(-6, 2.5f));
+        for (int i = 0; i < 100 && Scene.level._player.plane.position.x < cannon.transform.position.x - 0.8f; i++)
+            SteerAt(Scene.level._player.plane.position + new Vector3(1, cannon.transform.position.y + 2.5f - Scene.level._player.plane.position.y));
+        Device.Execute("key B");
+        Assert.Equal("2", bombs.text);
+        Host.Run(2f);
+
+        Assert.Equal(Cannon.States.Death, cannon.State);
+        Assert.Equal(1, UserManager.Instance.User.KilledCannons);
+        Assert.Equal(Level.GameState.WON, Scene.level.State);
     }
 
     [Fact]
