@@ -1,7 +1,10 @@
 // The game-server stand-in's record of one player, named field for field as UserRequest.FromJson and
-// PurchasedPlaneItem.FromJson read it. A new one starts as a new User of the game does.
+// PurchasedPlaneItem.FromJson read it, with the player's camp (/camp) and mails (/mail) beside it. A new one starts as a new
+// User of the game does.
 using System;
 using System.Collections.Generic;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace GameServerStandIn
 {
@@ -46,6 +49,42 @@ namespace GameServerStandIn
         public int seaplanerank = 1;
         public string planebegin = GameServer.Date(DateTime.MinValue);
         public string seaplanebegin = GameServer.Date(DateTime.MinValue);
+        // The camp, as CampRequest.FromJson reads it; not part of the /user reply.
+        [JsonIgnore] public List<Building> objects = new List<Building>();
+        [JsonIgnore] public List<JObject> squadron = new List<JObject>();
+        // The player's mails (/mail).
+        [JsonIgnore] public List<Mail> mails = new List<Mail>();
+
+        // One camp object, as BuildingItem.FromJson reads it (type, state and prizetype by their enum names).
+        public sealed class Building
+        {
+            public int id;
+            public int camp;
+            public string type;
+            public string state = "Mining";
+            public string state_start;
+            public int state_end;
+            public int x;
+            public int y;
+            public int level = 1;
+            public bool flipped;
+            public int prize;
+            public string prizetype = "diamonds";
+            public int health;
+            public List<JObject> queue = new List<JObject>();
+        }
+
+        // One mail, as MailItem.FromJson reads it; data is an attack's id, or "-1" for none.
+        public sealed class Mail
+        {
+            public int id;
+            public int user;
+            public string subject = "";
+            public int type;
+            public string data = "-1";
+            public string datetime;
+            public bool unread = true;
+        }
 
         public sealed class Plane
         {
@@ -54,15 +93,16 @@ namespace GameServerStandIn
             public bool bought;
             public double time_left;
             public bool repairing;
-            public int FireSize;
-            public int FireFormation;
-            public int Defense;
-            public int Speed;
-            public int Health;
-            public int Invisible;
-            public int Bombs;
-            public int SpreadFire;
-            public int Agility;
+            // Item levels; a plane bought here starts with each at 1, as a new MyPlane.
+            public int FireSize = 1;
+            public int FireFormation = 1;
+            public int Defense = 1;
+            public int Speed = 1;
+            public int Health = 1;
+            public int Invisible = 1;
+            public int Bombs = 1;
+            public int SpreadFire = 1;
+            public int Agility = 1;
         }
     }
 }

@@ -13,6 +13,7 @@ public class MultiplayerLoaderTests
         using (GameServer server = GameServer.Start())
         {
             Host.HostMap["tools.server.example"] = server.Url;
+            server.Seed("{\"players\": [{\"id\": 7, \"username\": \"Ann\", \"avatar\": 1, \"progress_state\": 3, \"objects\": [{\"type\": \"MainBuilding\", \"x\": 28, \"y\": 12}]}]}");
             Host.Reset();
             PlayerPrefs.SetString("Controls", "Touch");
             PlayerPrefs.SetString("NewFormatUser", JSON.Parse("{\"id\": \"7\", \"username\": \"Ann\", \"avatar\": \"1\", \"progress_state\": \"3\"}").SaveToBase64());
@@ -21,8 +22,7 @@ public class MultiplayerLoaderTests
 
             Assert.NotNull(ServerCaller.Instance.airplaneInfo);
             Assert.InRange((ServerCaller.Instance.GetNow() - DateTime.UtcNow).TotalSeconds, -2, 2);
-            // The camp comes with a later issue.
-            Assert.Contains(Host.Errors, e => e.Contains("Scene 'MultiplayerMain'"));
+            Assert.Equal("MultiplayerMain", Application.loadedLevelName);
         }
     }
 }
