@@ -1,3 +1,4 @@
+using System.Linq;
 using GameServerStandIn;
 using SimpleJSONOld;
 using UnityEngine;
@@ -49,6 +50,89 @@ public class OneVsOneTests : System.IDisposable
             Device.Execute("wait 2");
             Assert.Equal(-10f, Door.localPosition.x, 2);
             Assert.Equal("Hangar", Application.loadedLevelName);
+        }
+    }
+
+    // Multiplayer in the hangar; Bob joins the room and his client puts his plane into the arena (level 2: Forest).
+    static PhotonPlayer IntoTheArenaWithBob()
+    {
+        SearchingInTheHangar();
+        Device.Execute("wait 3");
+        PhotonPlayer bob = PhotonNetwork.OtherPlayerJoins("Bob");
+        Device.Execute("wait 0.5");
+        Assert.Equal("Forest", Application.loadedLevelName);
+        PhotonNetwork.OtherPlayerInstantiates(bob, "Player", new Vector3(-16.96984f, -1.067491f, 0), Quaternion.identity,
+            new object[] { "DH2Normal", 100, 1, 1, 1, 1 });
+        // The countdown 3, 2, 1; then the master begins the game.
+        Device.Execute("wait 7");
+        return bob;
+    }
+
+    [Fact]
+    public void BobsPlaneFollowsHisPositionAndShotAndLeavingTheMatchGoesBackToTheHangar()
+    {
+        using (GameServer server = GameServer.Start())
+        {
+            Host.HostMap["tools.server.example"] = server.Url;
+            PhotonPlayer bob = IntoTheArenaWithBob();
+            Player[] players = Object.FindObjectsOfType<Player>();
+            Player mine = players.Single(p => p.photonView.isMine), his = players.Single(p => !p.photonView.isMine);
+            Assert.Equal(HittableObject.Teams.Player, mine.Team);
+            Assert.Equal(HittableObject.Teams.MultiPlayer, his.Team);
+            Assert.Equal("FokkerE3Normal(Clone)", mine.plane.name);
+            Assert.Equal("DH2Normal(Clone)", his.plane.name);
+            Assert.Matches(@"Player\(Clone\)/PlayerName\(Clone\) .*: Bob", Device.Screen());
+            Assert.False(Scene.IsPaused());
+            // The master's first wave.
+            Device.Execute("wait 3");
+            Assert.Matches("WaveText .*: 1/3", Device.Screen());
+
+            PhotonNetwork.OtherPlayerRaisesEvent(bob, (byte)NetworkManager.EventType.Position, new Vector2(5, 2));
+            PhotonNetwork.OtherPlayerRaisesEvent(bob, (byte)NetworkManager.EventType.Shoot, (byte)1);
+            Device.Execute("wait 0.1");
+            Assert.Equal(new Vector3(5, 2, his.plane.position.z), his.plane.position);
+            Assert.Contains(Object.FindObjectsOfType<Bullet>(), b => b.Owner == his);
+
+            Device.Execute("key P");
+            Device.Execute("wait 0.5");
+            Device.Execute("click Main Camera/Overlay-MultiplayerPause(Clone)/ButtonLeave");
+            Device.Execute("wait 0.5");
+            Device.Execute("click Main Camera/Overlay-Lose(Clone)/ButtonHangar");
+            Device.Execute("wait 0.5");
+            Assert.Equal("Hangar", Application.loadedLevelName);
+            Assert.Null(PhotonNetwork.room);
+        }
+    }
+
+    [Fact]
+    public void BobGoingDownTheThirdTimeWinsTheMatch()
+    {
+        using (GameServer server = GameServer.Start())
+        {
+            Host.HostMap["tools.server.example"] = server.Url;
+            IntoTheArenaWithBob();
+            // What Bob's client writes when his plane goes down the third time.
+            PhotonNetwork.room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "gamesAWon", 3 } });
+            Device.Execute("wait 0.5");
+            Assert.Equal(Level.GameState.WON, Scene.level.State);
+            Assert.Contains("GameOver\nYou Win\n3 - 0", Device.Screen());
+            Device.Execute("click Main Camera/Overlay-Win(Clone)/ButtonHangar");
+            Device.Execute("wait 0.5");
+            Assert.Equal("Hangar", Application.loadedLevelName);
+        }
+    }
+
+    [Fact]
+    public void BobLeavingInTheMiddleOfTheMatchSendsThePlayerBackToTheHangar()
+    {
+        using (GameServer server = GameServer.Start())
+        {
+            Host.HostMap["tools.server.example"] = server.Url;
+            PhotonPlayer bob = IntoTheArenaWithBob();
+            PhotonNetwork.OtherPlayerLeaves(bob);
+            Device.Execute("wait 0.5");
+            Assert.Equal("Hangar", Application.loadedLevelName);
+            Assert.False(PhotonNetwork.connected);
         }
     }
 }
