@@ -41,10 +41,9 @@ public class LevelSelectionTests
             Host.Run(0.5f);
         }
 
-        Assert.Equal(Level.MapTypes.GrassField, Level.NextLevel.Map);
-        Assert.Equal(1, Level.NextLevel.LevelNumber);
-        // The map scenes come with the flying issue.
-        Assert.Contains(Host.Errors, e => e.Contains("Scene 'GrassField'"));
+        // The map scene takes the level over.
+        Assert.Equal(Level.MapTypes.GrassField, Scene.level.MapType);
+        Assert.Equal(1, Scene.level.LevelNumber);
     }
 
     [Fact]
@@ -59,8 +58,8 @@ public class LevelSelectionTests
 
         Device.Execute("click PopupBackground(Clone)/3");
         Host.Run(1f);
-        Assert.Equal(Level.MapTypes.Forest, Level.NextLevel.Map);
-        Assert.Equal(3, Level.NextLevel.LevelNumber);
+        Assert.Equal(Level.MapTypes.Forest, Scene.level.MapType);
+        Assert.Equal(3, Scene.level.LevelNumber);
     }
 
     [Fact]
