@@ -36,6 +36,8 @@ namespace GameServerStandIn
         public int KilledAirplanes;
         public int KilledCannons;
         public int KilledBalloons;
+        // Kept as posted (UserManager.ToServerJson: each {level, score}); UserRequest does not read it back.
+        public List<JObject> highScores = new List<JObject>();
         public int diamonds = 20;
         public string version = GameServer.Date(DateTime.MinValue);
         public int maxPlanes = 10;
