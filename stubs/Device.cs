@@ -100,13 +100,15 @@ namespace UnityEngine
 
         static string PathOf(Transform t) { return t.parent == null ? t.gameObject.name : PathOf(t.parent) + "/" + t.gameObject.name; }
 
-        // A path of names from a root object ("Root/Child/Grandchild"), among active objects.
+        // A path of names from a root object ("Root/Child/Grandchild"), among active objects: of same-named
+        // objects on the way (copies of one prefab), the first whose path leads to an active object.
         public static GameObject FindPath(string path)
         {
-            var parts = path.Split(new[] { '/' }, 2);
-            return Engine.Objects.Where(g => g.transform.parent == null && g.activeInHierarchy && g.name == parts[0])
-                .Select(g => parts.Length == 1 ? g.transform : g.transform.Find(parts[1]))
-                .FirstOrDefault(t => t != null && t.gameObject.activeInHierarchy)?.gameObject;
+            var parts = path.Split('/');
+            var found = Engine.Objects.Where(g => g.transform.parent == null && g.name == parts[0]).Select(g => g.transform);
+            foreach (var part in parts.Skip(1))
+                found = found.SelectMany(t => t.Cast<Transform>().Where(c => c.gameObject.name == part));
+            return found.FirstOrDefault(t => t.gameObject.activeInHierarchy)?.gameObject;
         }
 
         public static string Screen()

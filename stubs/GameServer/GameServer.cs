@@ -1,14 +1,17 @@
-// Stands in for the game's HTTP servers (the API under MultiplayerSettings.Domain, whose host the engine
-// stand-in's host map sends here), on 127.0.0.1 only, with its state in memory. Each route answers the
-// JSON that the game's FromJson readers parse.
+// Stands in for the game's HTTP servers (the API under MultiplayerSettings.Domain, and the achievements and
+// Facebook-registration tools, whose hosts the engine stand-in's host map sends here), on 127.0.0.1 only,
+// with its state in memory. Each API route answers the JSON that the game's FromJson readers parse; each
+// tool reads a form and answers plain text.
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
+using System.Web;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -21,6 +24,7 @@ namespace GameServerStandIn
 
         readonly HttpListener listener = new HttpListener();
         readonly Dictionary<string, Func<ApiCall, JObject>> routes = new Dictionary<string, Func<ApiCall, JObject>>();
+        readonly Dictionary<string, Func<NameValueCollection, string>> tools = new Dictionary<string, Func<NameValueCollection, string>>();
 
         public int Port { get; }
         public string Url { get { return "http://127.0.0.1:" + Port; } }
@@ -31,7 +35,11 @@ namespace GameServerStandIn
         {
             Port = port;
             routes[Api + "/info"] = new InfoApi(Path.Combine(AppContext.BaseDirectory, "info.json")).Handle;
-            routes[Api + "/user"] = new UserApi().Handle;
+            UserApi users = new UserApi();
+            routes[Api + "/user"] = users.Handle;
+            // Achievements.achievementsUrl and FacebookRegistration.registerUrl.
+            tools["/games/management/minidogfight/achievements.php"] = new AchievementsTool(users.players, Path.Combine(AppContext.BaseDirectory, "achievements.json")).Handle;
+            tools["/service/management/minidogfight/registerfacebook.php"] = new FacebookTool().Handle;
 
             listener.Prefixes.Add(Url + "/");
             listener.Start();
@@ -97,6 +105,12 @@ namespace GameServerStandIn
         void Answer(HttpListenerContext context)
         {
             HttpListenerRequest request = context.Request;
+            Func<NameValueCollection, string> tool;
+            if (tools.TryGetValue(request.Url.AbsolutePath, out tool))
+            {
+                AnswerTool(context, tool);
+                return;
+            }
             int status = 200;
             JObject reply;
             try
@@ -138,6 +152,30 @@ namespace GameServerStandIn
             byte[] bytes = Encoding.UTF8.GetBytes(text);
             context.Response.StatusCode = status;
             context.Response.ContentType = "application/json; charset=utf-8";
+            context.Response.ContentLength64 = bytes.Length;
+            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            context.Response.Close();
+        }
+
+        void AnswerTool(HttpListenerContext context, Func<NameValueCollection, string> tool)
+        {
+            HttpListenerRequest request = context.Request;
+            string body = new StreamReader(request.InputStream, Encoding.UTF8).ReadToEnd();
+            int status = 200;
+            string text;
+            try
+            {
+                text = tool(HttpUtility.ParseQueryString(body));
+            }
+            catch (Exception e)
+            {
+                status = e is ApiError ? 400 : 500;
+                text = e.Message;
+            }
+            Log?.WriteLine(request.HttpMethod + " " + request.Url.AbsolutePath + " " + body + " -> " + status + " " + text);
+            byte[] bytes = Encoding.UTF8.GetBytes(text);
+            context.Response.StatusCode = status;
+            context.Response.ContentType = "text/plain; charset=utf-8";
             context.Response.ContentLength64 = bytes.Length;
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
             context.Response.Close();

@@ -13,7 +13,8 @@ namespace GameServerStandIn
         // Posted values ("750", "True") into the record's types; a posted list replaces the stored one.
         static readonly JsonSerializer Reader = JsonSerializer.Create(new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace });
 
-        readonly Dictionary<int, Player> players = new Dictionary<int, Player>();
+        // Also the achievements tool's, which credits a claim's diamonds.
+        internal readonly Dictionary<int, Player> players = new Dictionary<int, Player>();
 
         public JObject Handle(ApiCall call)
         {

@@ -1,0 +1,54 @@
+using System.Collections.Generic;
+using System.Net.Http;
+using GameServerStandIn;
+using Newtonsoft.Json.Linq;
+using SimpleJSONOld;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class AchievementsTests
+{
+    // What the achievements tool holds for the player, as the game's check asks it.
+    static string Check(GameServer server, int user)
+    {
+        var form = new FormUrlEncodedContent(new Dictionary<string, string> { ["operation"] = "check", ["userid"] = user.ToString(),
+            ["aclist"] = Achievements.DESTROY30BALLOONS.Id + "," + Achievements.BOMB25.Id });
+        return new HttpClient().PostAsync(server.Url + "/games/management/minidogfight/achievements.php", form).Result.Content.ReadAsStringAsync().Result;
+    }
+
+    [Fact]
+    public void TheThirtiethBalloonUnlocksItsAchievementAndTheListClaimsItsDiamonds()
+    {
+        using (GameServer server = GameServer.Start())
+        {
+            Host.HostMap["tools.server.example"] = Host.HostMap["tools.game-services.example"] = server.Url;
+            Host.Reset();
+            PlayerPrefs.SetInt("introVideoPlayed", 1);
+            PlayerPrefs.SetString("Controls", "Touch");
+            PlayerPrefs.SetString("NewFormatUser", JSON.Parse("{\"id\": \"0\", \"username\": \"Ann\", \"avatar\": \"3\", \"progress_state\": \"4\", \"killed_balloons\": \"29\"}").SaveToBase64());
+            SceneManager.LoadScene("EntryScene");
+            // The splash, then the loader, where the tracker asks about Google Play.
+            Host.Run(4);
+            Device.Execute("answer No");
+            User user = UserManager.Instance.User;
+            Assert.Equal(1, user.Id);
+
+            user.KilledBalloons++;
+            Host.Run(0.5f);
+            Assert.Matches(@"Main Camera/Achievement\(Clone\)/Description .*: Burst 30 balloons", Device.Screen());
+            Assert.Equal(Achievements.DESTROY30BALLOONS.Id + ",1," + Achievements.BOMB25.Id + ",0", Check(server, 1));
+
+            SceneManager.LoadScene("Achievements");
+            Host.Run(1);
+            Device.Execute("click Achievements/Holder/AchievementItem(Clone)/Claim");
+            Host.Run(1);
+
+            Assert.Equal(Achievements.DESTROY30BALLOONS.Id + ",2," + Achievements.BOMB25.Id + ",0", Check(server, 1));
+            JObject stored = JObject.Parse(new HttpClient().GetStringAsync(server.Url + "/api/user?user=1").Result);
+            Assert.Equal(40, (int)stored["diamonds"]);
+            Assert.Equal(40, UserManager.Instance.User.Diamonds);
+            Assert.Equal(2, PlayerPrefs.GetInt("ACH" + Achievements.DESTROY30BALLOONS.Id));
+        }
+    }
+}
