@@ -283,6 +283,7 @@ public class FacebookRegistration : MonoBehaviour
 
         loginSucceededEvent -= fbInviteLogin;
         loginFailedEvent -= fbInviteFailed;
+        privInviteFriends(inviteTitle);
     }
 
 }

@@ -3,7 +3,7 @@
 // MiniJSON, which the game only imports. FB.Init initialises at once; nobody is logged in, and a login answers
 // cancelled unless a test or the host has set an account with FB.SetAccount. FB.API("me") then answers that
 // account's requested fields (id, first_name, last_name, name, email: those it has). AppRequest records the
-// invite's message in FB.Invites; no friend is ever picked, so it answers cancelled.
+// invite's message in FB.Invites (listed in the screen dump); no friend is ever picked, so it answers cancelled.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -50,7 +50,11 @@ namespace Facebook.Unity
         public static IReadOnlyList<string> Invites { get { return invites; } }
 
         [System.Runtime.CompilerServices.ModuleInitializer]
-        internal static void Init() { Host.OnReset += Reset; }
+        internal static void Init()
+        {
+            Host.OnReset += Reset;
+            Host.ScreenExtras.Add(() => invites.Select(m => "facebook invite: " + m).ToList());
+        }
 
         static void Reset()
         {

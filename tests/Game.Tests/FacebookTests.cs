@@ -1,0 +1,42 @@
+using System.IO;
+using Facebook.Unity;
+using GameServerStandIn;
+using SimpleJSONOld;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class FacebookTests
+{
+    [Fact]
+    public void TheInviteButtonLogsInRegistersAndThenSendsTheInvite()
+    {
+        using (GameServer server = GameServer.Start())
+        {
+            StringWriter log = new StringWriter();
+            server.Log = log;
+            Host.HostMap["tools.server.example"] = Host.HostMap["tools.example"] = server.Url;
+            Host.Reset();
+            PlayerPrefs.SetInt("introVideoPlayed", 1);
+            PlayerPrefs.SetString("Controls", "Touch");
+            PlayerPrefs.SetString("NewFormatUser", JSON.Parse("{\"id\": \"0\", \"username\": \"Ann\", \"avatar\": \"3\", \"progress_state\": \"4\"}").SaveToBase64());
+            SceneManager.LoadScene("EntryScene");
+            Host.Run(4);
+
+            // Nobody is signed in to Facebook: the login is cancelled and nothing is sent.
+            FacebookRegistration.Instance.InviteFriends("Are you better than me at Mini Dogfight school?");
+            Host.Run(0.5f);
+            Assert.Contains(Host.Errors, e => e.Contains("Facebook login failed: Login cancelled by Player"));
+            Assert.Equal("0", FacebookRegistration.Instance.fbId);
+            Assert.Empty(FB.Invites);
+
+            FB.SetAccount("1001", "Ann", "Smith", "ann@example.com");
+            FacebookRegistration.Instance.InviteFriends("Are you better than me at Mini Dogfight school?");
+            Host.Run(0.5f);
+            Assert.Equal("1001", PlayerPrefs.GetString("fbId"));
+            Assert.Equal("Ann S.", PlayerPrefs.GetString("fullName"));
+            Assert.Contains("registerfacebook.php userid=1&fbid=1001&operation=register", log.ToString());
+            Assert.Equal(new[] { "Are you better than me at Mini Dogfight school?" }, FB.Invites);
+        }
+    }
+}
