@@ -35,7 +35,7 @@ namespace GameServerStandIn
         {
             Port = port;
             routes[Api + "/info"] = new InfoApi(Path.Combine(AppContext.BaseDirectory, "info.json")).Handle;
-            UserApi users = new UserApi();
+            UserApi users = new UserApi(Path.Combine(AppContext.BaseDirectory, "airplaneprices.json"));
             routes[Api + "/user"] = users.Handle;
             // Achievements.achievementsUrl and FacebookRegistration.registerUrl.
             tools["/games/management/minidogfight/achievements.php"] = new AchievementsTool(users.players, Path.Combine(AppContext.BaseDirectory, "achievements.json")).Handle;
