@@ -37,6 +37,9 @@ namespace UnityEngine
 
         internal static void Clear()
         {
+            // The run before ends as when the player quits: each live script gets OnDestroy.
+            foreach (var c in Objects.ToList().SelectMany(g => g.components.ToArray()))
+                if (c.awoken) Call(c, "OnDestroy");
             foreach (var go in Objects)
             {
                 go.destroyed = true;
@@ -294,6 +297,8 @@ namespace UnityEngine
             var name = PendingScene;
             PendingScene = null;
             foreach (var go in Objects.Where(g => g.transform.parent == null && !g.keepOnLoad).ToList()) DestroyNow(go);
+            // A load asked for by the old scene's OnDestroy (a singleton's getter finding none) is dropped.
+            PendingScene = null;
             var roots = SceneLoader.LoadScene(name);
             Application.loadedLevelName = name;
             Bring(roots.ToArray());

@@ -58,6 +58,9 @@ namespace GameServerStandIn
                 case "changeavatar":
                     Find(call).avatar = int.Parse(call.Param("avatar"));
                     return new JObject { ["error"] = false };
+                case "buydiamonds":
+                    Find(call).diamonds += int.Parse(call.Param("amount"));
+                    return new JObject { ["error"] = false };
                 case "buyairplane":
                     return BuyAirplane(Find(call), int.Parse(call.Param("airplane")));
                 case "repairairplane":
