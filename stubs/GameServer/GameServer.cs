@@ -42,7 +42,7 @@ namespace GameServerStandIn
             routes[Api + "/user"] = users.Handle;
             routes[Api + "/camp"] = new CampApi(users, ParseJson(File.ReadAllText(info))).Handle;
             routes[Api + "/mail"] = (mails = new MailApi(users)).Handle;
-            routes[Api + "/attack"] = (attacks = new AttackApi(users)).Handle;
+            routes[Api + "/attack"] = (attacks = new AttackApi(users, mails)).Handle;
             // Achievements.achievementsUrl and FacebookRegistration.registerUrl.
             tools["/games/management/minidogfight/achievements.php"] = new AchievementsTool(users.players, Path.Combine(AppContext.BaseDirectory, "achievements.json")).Handle;
             tools["/service/management/minidogfight/registerfacebook.php"] = new FacebookTool().Handle;

@@ -174,6 +174,11 @@ namespace GameServerStandIn
             }
         }
 
+        internal IEnumerable<Player> All
+        {
+            get { return players.Values; }
+        }
+
         // UserManager.ToServerJson: what the device keeps (money, progress, avatar, planes, counters).
         Player Take(Player player, JObject posted)
         {
