@@ -7,8 +7,15 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-public class AchievementsTests
+public class AchievementsTests : System.IDisposable
 {
+    // The level's statics outlive the test as they outlive a scene (a crash pauses it).
+    public void Dispose()
+    {
+        Scene.Resume();
+        Scene.level = null;
+    }
+
     // What the achievements tool holds for the player, as the game's check asks it.
     static string Check(GameServer server, int user)
     {
@@ -24,18 +31,23 @@ public class AchievementsTests
         {
             Host.HostMap["tools.server.example"] = Host.HostMap["tools.game-services.example"] = server.Url;
             Host.Reset();
+            Scene.Started = false;
             PlayerPrefs.SetInt("introVideoPlayed", 1);
-            PlayerPrefs.SetString("Controls", "Touch");
-            PlayerPrefs.SetString("NewFormatUser", JSON.Parse("{\"id\": \"0\", \"username\": \"Ann\", \"avatar\": \"3\", \"progress_state\": \"4\", \"killed_balloons\": \"29\"}").SaveToBase64());
+            PlayerPrefs.SetString("Controls", "Controllers");
+            PlayerPrefs.SetString("NewFormatUser", JSON.Parse("{\"id\": \"0\", \"username\": \"Ann\", \"avatar\": \"3\", \"progress_state\": \"4\", \"killed_balloons\": \"29\", " +
+                "\"hangar\": {\"bought_planes\": {\"11\": {\"type\": \"11\"}}}}").SaveToBase64());
             SceneManager.LoadScene("EntryScene");
-            // The splash, then the loader, where the tracker asks about Google Play.
+            // The splash, then the loader, where the tracker asks about Google Play, then the camp.
             Host.Run(4);
             Device.Execute("answer No");
-            User user = UserManager.Instance.User;
-            Assert.Equal(1, user.Id);
+            Assert.Equal(1, UserManager.Instance.User.Id);
 
-            user.KilledBalloons++;
-            Host.Run(0.5f);
+            // A level whose one balloon floats ahead of the plane, started as LevelSelection starts one.
+            Level.NextLevel = new LevelState(Level.MapTypes.Forest, 93);
+            SceneManager.LoadScene("Forest");
+            Host.Run(3.5f);
+            // Firing, the plane flies on into it: the balloon bursts.
+            Device.Execute("hold Space 1.5");
             Assert.Matches(@"Main Camera/Achievement\(Clone\)/Description .*: Burst 30 balloons", Device.Screen());
             Assert.Equal(Achievements.DESTROY30BALLOONS.Id + ",1," + Achievements.BOMB25.Id + ",0", Check(server, 1));
 
