@@ -101,20 +101,15 @@ namespace UnityEngine
 
         static string PathOf(Transform t) { return t.parent == null ? t.gameObject.name : PathOf(t.parent) + "/" + t.gameObject.name; }
 
-        // A path of names from a root object ("Root/Child/Grandchild"), among active objects; of same-named
-        // siblings, the one on whose path the object is active.
+        // A path of names from a root object ("Root/Child/Grandchild"), among active objects: of same-named
+        // objects on the way (copies of one prefab), the first whose path leads to an active object.
         public static GameObject FindPath(string path)
         {
             var parts = path.Split('/');
-            return Engine.Objects.Where(g => g.transform.parent == null && g.name == parts[0])
-                .Select(g => FindPath(g.transform, parts, 1)).FirstOrDefault(t => t != null)?.gameObject;
-        }
-
-        static Transform FindPath(Transform t, string[] parts, int i)
-        {
-            if (!t.gameObject.activeInHierarchy) return null;
-            if (i == parts.Length) return t;
-            return t.children.Where(c => c.gameObject.name == parts[i]).Select(c => FindPath(c, parts, i + 1)).FirstOrDefault(c => c != null);
+            var found = Engine.Objects.Where(g => g.transform.parent == null && g.name == parts[0]).Select(g => g.transform);
+            foreach (var part in parts.Skip(1))
+                found = found.SelectMany(t => t.Cast<Transform>().Where(c => c.gameObject.name == part));
+            return found.FirstOrDefault(t => t.gameObject.activeInHierarchy)?.gameObject;
         }
 
         public static string Screen()
