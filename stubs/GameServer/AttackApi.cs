@@ -51,7 +51,7 @@ namespace GameServerStandIn
             Player defender = users.All.Where(p => p.id != player.id && p.objects.Count > 0).OrderBy(p => Math.Abs(p.xp - xp)).ThenBy(p => p.id).FirstOrDefault();
             if (defender == null)
                 throw new ApiError("No camp to attack");
-            return new JObject { ["error"] = false, ["user"] = JObject.FromObject(defender), ["camp"] = Camp(defender) };
+            return new JObject { ["error"] = false, ["user"] = JObject.FromObject(defender), ["camp"] = CampApi.Camp(defender) };
         }
 
         // The attack as the attacker's device saw it: the won gold and oil (as much as the defender has) go over, a won
@@ -68,8 +68,8 @@ namespace GameServerStandIn
             Add(attack);
             defender.gold -= attack.won_gold;
             defender.oil -= attack.won_oil;
-            attacker.gold = Math.Min(attacker.gold + attack.won_gold, attacker.max_gold);
-            attacker.oil = Math.Min(attacker.oil + attack.won_oil, attacker.max_oil);
+            attacker.Credit("gold", attack.won_gold);
+            attacker.Credit("oil", attack.won_oil);
             int points = attack.win == 1 ? BattlePoints : -BattlePoints;
             attacker.battlepoints = Math.Max(0, attacker.battlepoints + points);
             defender.battlepoints = Math.Max(0, defender.battlepoints - points);
@@ -82,16 +82,6 @@ namespace GameServerStandIn
             return new JObject { ["error"] = false, ["user"] = JObject.FromObject(attacker), ["won_gold"] = attack.won_gold, ["won_oil"] = attack.won_oil };
         }
 
-        // The player's camp, as CampRequest.FromJson reads it.
-        static JObject Camp(Player player)
-        {
-            return new JObject
-            {
-                ["id"] = player.camp, ["user"] = player.id,
-                ["objects"] = JArray.FromObject(player.objects), ["squadron"] = new JArray(player.squadron)
-            };
-        }
-
         JObject GetAttack(string id)
         {
             Attack attack = attacks.FirstOrDefault(a => a.id.ToString(CultureInfo.InvariantCulture) == id);
@@ -102,7 +92,7 @@ namespace GameServerStandIn
             reply["events"] = JArray.FromObject(attack.events.OrderBy(e => e.seconds));
             return new JObject
             {
-                ["error"] = false, ["defender"] = JObject.FromObject(defender), ["attack"] = reply, ["camp"] = Camp(defender)
+                ["error"] = false, ["defender"] = JObject.FromObject(defender), ["attack"] = reply, ["camp"] = CampApi.Camp(defender)
             };
         }
 

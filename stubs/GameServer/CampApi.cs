@@ -33,11 +33,9 @@ namespace GameServerStandIn
             if (call.Method == "GET")
             {
                 TrainAndUpgrade(player);
-                return new JObject
-                {
-                    ["error"] = false, ["id"] = player.camp, ["user"] = player.id,
-                    ["objects"] = JArray.FromObject(player.objects), ["squadron"] = new JArray(player.squadron)
-                };
+                JObject camp = Camp(player);
+                camp.AddFirst(new JProperty("error", false));
+                return camp;
             }
 
             string action = call.Param("action");
@@ -67,10 +65,8 @@ namespace GameServerStandIn
                     // Its prize (a tree's) goes to the player.
                     if (demolished.prizetype == "diamonds")
                         player.diamonds += demolished.prize;
-                    else if (demolished.prizetype == "gold")
-                        player.gold = Math.Min(player.gold + demolished.prize, player.max_gold);
                     else
-                        player.oil = Math.Min(player.oil + demolished.prize, player.max_oil);
+                        player.Credit(demolished.prizetype, demolished.prize);
                     return new JObject
                     {
                         ["error"] = false, ["maxgold"] = player.max_gold, ["maxoil"] = player.max_oil, ["xp"] = player.xp,
@@ -102,6 +98,16 @@ namespace GameServerStandIn
             throw new ApiError("Unknown camp action: " + action);
         }
 
+        // The player's camp, as CampRequest.FromJson reads it.
+        internal static JObject Camp(Player player)
+        {
+            return new JObject
+            {
+                ["id"] = player.camp, ["user"] = player.id,
+                ["objects"] = JArray.FromObject(player.objects), ["squadron"] = new JArray(player.squadron)
+            };
+        }
+
         // What a mine or well has filled since its state_start (its level's production an hour, up to its
         // level's maximum) goes to the player, up to the storage's maximum; it starts filling again now.
         JObject Gather(Player player, Player.Building mine)
@@ -110,10 +116,7 @@ namespace GameServerStandIn
                 throw new ApiError("Nothing to gather");
             double hours = (DateTime.UtcNow - Date(mine.state_start)).TotalHours;
             int amount = (int)Math.Min(hours * Table(mine, "productionEachHour"), Table(mine, "maxAmountToMine"));
-            if (mine.type == "GoldMine")
-                player.gold = Math.Min(player.gold + amount, player.max_gold);
-            else
-                player.oil = Math.Min(player.oil + amount, player.max_oil);
+            player.Credit(mine.type == "GoldMine" ? "gold" : "oil", amount);
             mine.state_start = GameServer.Date(DateTime.UtcNow);
             return new JObject { ["error"] = false, ["gold"] = player.gold, ["oil"] = player.oil, ["state_start"] = mine.state_start };
         }

@@ -165,12 +165,7 @@ namespace GameServerStandIn
 
             string text = reply.ToString(Formatting.None);
             Log?.WriteLine(request.HttpMethod + " " + request.Url.PathAndQuery + " -> " + status + " " + (text.Length > 200 ? text.Substring(0, 200) + "…" : text));
-            byte[] bytes = Encoding.UTF8.GetBytes(text);
-            context.Response.StatusCode = status;
-            context.Response.ContentType = "application/json; charset=utf-8";
-            context.Response.ContentLength64 = bytes.Length;
-            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-            context.Response.Close();
+            Write(context, status, "application/json", text);
         }
 
         void AnswerTool(HttpListenerContext context, Func<NameValueCollection, string> tool)
@@ -189,9 +184,14 @@ namespace GameServerStandIn
                 text = e.Message;
             }
             Log?.WriteLine(request.HttpMethod + " " + request.Url.AbsolutePath + " " + body + " -> " + status + " " + text);
+            Write(context, status, "text/plain", text);
+        }
+
+        static void Write(HttpListenerContext context, int status, string type, string text)
+        {
             byte[] bytes = Encoding.UTF8.GetBytes(text);
             context.Response.StatusCode = status;
-            context.Response.ContentType = "text/plain; charset=utf-8";
+            context.Response.ContentType = type + "; charset=utf-8";
             context.Response.ContentLength64 = bytes.Length;
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
             context.Response.Close();

@@ -1,6 +1,6 @@
 // The game-server stand-in's record of one player, named field for field as UserRequest.FromJson and
-// PurchasedPlaneItem.FromJson read it, with the player's camp (/camp) and mails (/mail) beside it. A new one starts as a new
-// User of the game does.
+// PurchasedPlaneItem.FromJson read it, with the player's camp (/camp) and mails (/mail) beside it. A new
+// one starts as a new User of the game does.
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
@@ -56,6 +56,15 @@ namespace GameServerStandIn
         [JsonIgnore] public List<JObject> squadron = new List<JObject>();
         // The player's mails (/mail).
         [JsonIgnore] public List<Mail> mails = new List<Mail>();
+
+        // Gold (or else oil) that the player gets, up to the storage's maximum.
+        public void Credit(string resource, int amount)
+        {
+            if (resource == "gold")
+                gold = Math.Min(gold + amount, max_gold);
+            else
+                oil = Math.Min(oil + amount, max_oil);
+        }
 
         // One camp object, as BuildingItem.FromJson reads it (type, state and prizetype by their enum names).
         public sealed class Building

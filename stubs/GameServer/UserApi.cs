@@ -116,10 +116,7 @@ namespace GameServerStandIn
             if (diamonds > player.diamonds)
                 throw new ApiError("Not enough diamonds");
             player.diamonds -= diamonds;
-            if (resource == "gold")
-                player.gold = Math.Min(player.gold + amount, player.max_gold);
-            else
-                player.oil = Math.Min(player.oil + amount, player.max_oil);
+            player.Credit(resource, amount);
             return new JObject { ["error"] = false, ["gold"] = player.gold, ["oil"] = player.oil, ["diamonds"] = player.diamonds };
         }
 
