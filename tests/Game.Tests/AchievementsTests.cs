@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Net.Http;
 using GameServerStandIn;
-using Newtonsoft.Json.Linq;
 using SimpleJSONOld;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -27,15 +26,13 @@ public class AchievementsTests : System.IDisposable
     [Fact]
     public void TheThirtiethBalloonUnlocksItsAchievementAndTheListClaimsItsDiamonds()
     {
-        using (GameServer server = GameServer.Start())
+        using (GameServer server = Play.Server())
         {
-            Host.HostMap["tools.server.example"] = Host.HostMap["tools.game-services.example"] = server.Url;
-            Host.Reset();
+            Host.HostMap["tools.game-services.example"] = server.Url;
+            Play.Player("Controllers", "{\"id\": \"0\", \"username\": \"Ann\", \"avatar\": \"3\", \"progress_state\": \"4\", \"killed_balloons\": \"29\", " +
+                "\"hangar\": {\"bought_planes\": {\"11\": {\"type\": \"11\"}}}}");
             Scene.Started = false;
             PlayerPrefs.SetInt("introVideoPlayed", 1);
-            PlayerPrefs.SetString("Controls", "Controllers");
-            PlayerPrefs.SetString("NewFormatUser", JSON.Parse("{\"id\": \"0\", \"username\": \"Ann\", \"avatar\": \"3\", \"progress_state\": \"4\", \"killed_balloons\": \"29\", " +
-                "\"hangar\": {\"bought_planes\": {\"11\": {\"type\": \"11\"}}}}").SaveToBase64());
             SceneManager.LoadScene("EntryScene");
             // The splash, then the loader, where the tracker asks about Google Play, then the camp.
             Host.Run(4);
@@ -57,8 +54,7 @@ public class AchievementsTests : System.IDisposable
             Host.Run(1);
 
             Assert.Equal(Achievements.DESTROY30BALLOONS.Id + ",2," + Achievements.BOMB25.Id + ",0", Check(server, 1));
-            JObject stored = JObject.Parse(new HttpClient().GetStringAsync(server.Url + "/api/user?user=1").Result);
-            Assert.Equal(40, (int)stored["diamonds"]);
+            Assert.Equal(40, (int)Play.Stored(server, "user?user=1")["diamonds"]);
             Assert.Equal(40, UserManager.Instance.User.Diamonds);
             Assert.Equal(2, PlayerPrefs.GetInt("ACH" + Achievements.DESTROY30BALLOONS.Id));
         }

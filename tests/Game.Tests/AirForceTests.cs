@@ -1,9 +1,6 @@
-using System.Net.Http;
 using GameServerStandIn;
 using Newtonsoft.Json.Linq;
-using SimpleJSONOld;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class AirForceTests
@@ -12,27 +9,17 @@ public class AirForceTests
     // in the camp with the building of that type selected and its special button clicked.
     static GameServer Camp(string building, string button)
     {
-        GameServer server = GameServer.Start();
-        Host.HostMap["tools.server.example"] = server.Url;
-        server.Seed("{\"players\": [{\"id\": 3, \"username\": \"Ann\", \"avatar\": 1, \"progress_state\": 4, \"multiplayer_progress_state\": 13, \"oil\": 1200, \"max_oil\": 1500, \"objects\": [" +
+        GameServer server = Play.Server();
+        Play.Camp(server, "{\"players\": [{\"id\": 3, \"username\": \"Ann\", \"avatar\": 1, \"progress_state\": 4, \"multiplayer_progress_state\": 13, \"oil\": 1200, \"max_oil\": 1500, \"objects\": [" +
             "{\"type\": \"MainBuilding\", \"x\": 28, \"y\": 12}, {\"type\": \"Hangar\", \"x\": 13, \"y\": 18}, {\"type\": \"AirField\", \"x\": 47, \"y\": 18}, " +
-            "{\"type\": \"Armery\", \"x\": 64, \"y\": 24}]}]}");
-        Host.Reset();
-        PlayerPrefs.SetString("Controls", "Touch");
-        PlayerPrefs.SetString("NewFormatUser", JSON.Parse("{\"id\": \"3\", \"username\": \"Ann\", \"avatar\": \"1\", \"progress_state\": \"4\", " +
-            "\"oil\": \"1200\", \"max_oil\": \"1500\", \"planerank\": \"1\", \"seaplanerank\": \"1\"}").SaveToBase64());
-        SceneManager.LoadScene("MultiplayerLoader");
-        Host.Run(1f);
+            "{\"type\": \"Armery\", \"x\": 64, \"y\": 24}]}]}",
+            "{\"id\": \"3\", \"username\": \"Ann\", \"avatar\": \"1\", \"progress_state\": \"4\", " +
+            "\"oil\": \"1200\", \"max_oil\": \"1500\", \"planerank\": \"1\", \"seaplanerank\": \"1\"}");
         Device.Execute("click " + building + "(Clone)");
         Host.Run(0.5f);
         Device.Execute("click Main Camera/Interface/MenuBottom/SpecialButtons/" + button);
         Host.Run(1f);
         return server;
-    }
-
-    static JObject Get(GameServer server, string path)
-    {
-        return JObject.Parse(new HttpClient().GetStringAsync(server.Url + "/api/" + path + "?user=3").Result);
     }
 
     [Fact]
@@ -48,14 +35,14 @@ public class AirForceTests
             GameObject amount = GameObject.Find("HangarController/Airplane/Amount");
             Assert.Equal("1x", amount.GetComponent<TextMesh>().text);
             Assert.Equal(1100, UserManager.Instance.User.Oil);
-            Assert.Equal(1100, (int)Get(server, "user")["oil"]);
+            Assert.Equal(1100, (int)Play.Stored(server, "user?user=3")["oil"]);
             // The rank's training time of info.json (5 s) passes; then the bar's next tick and the second it waits.
             Device.Execute("pass 5.5");
             Host.Run(2.5f);
 
             Assert.Equal("1/10", GameObject.Find("HangarController/UsedSpace").GetComponent<TMPro.TextMeshPro>().text);
             Assert.False(amount.activeSelf);
-            JObject camp = Get(server, "camp");
+            JObject camp = Play.Stored(server, "camp?user=3");
             Assert.Equal(1, (int)camp["squadron"][0]["amount"]);
             Assert.Empty(camp["objects"][1]["queue"]);
         }
@@ -73,7 +60,7 @@ public class AirForceTests
             Host.Run(0.5f);
 
             Assert.Equal(200, UserManager.Instance.User.Oil);
-            JObject user = Get(server, "user");
+            JObject user = Play.Stored(server, "user?user=3");
             Assert.Equal(200, (int)user["oil"]);
             Assert.NotEqual("0001-01-01T00:00:00", (string)user["planebegin"]);
         }

@@ -1,10 +1,7 @@
 using System.Linq;
-using System.Net.Http;
 using GameServerStandIn;
 using Newtonsoft.Json.Linq;
-using SimpleJSONOld;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class AttackTests
@@ -16,20 +13,9 @@ public class AttackTests
         "{\"type\": \"MainBuilding\", \"x\": 28, \"y\": 12}, {\"type\": \"Hangar\", \"x\": 13, \"y\": 18, \"queue\": [{\"user\": 5, \"building\": 2, " +
         "\"airplanetype\": 1, \"rank\": 1, \"amount\": 2, \"secondsPerPlane\": 30, \"begintime\": \"2026-01-01T00:00:00\"}]}]}";
 
-    static JObject Stored(GameServer server, string path)
-    {
-        return JObject.Parse(new HttpClient().GetStringAsync(server.Url + "/api/" + path).Result);
-    }
-
     static void StartInCamp(GameServer server, string seed)
     {
-        Host.HostMap["tools.server.example"] = server.Url;
-        server.Seed(seed);
-        Host.Reset();
-        PlayerPrefs.SetString("Controls", "Touch");
-        PlayerPrefs.SetString("NewFormatUser", JSON.Parse("{\"id\": \"5\", \"username\": \"Ann\", \"avatar\": \"1\", \"progress_state\": \"4\", \"oil\": \"100\"}").SaveToBase64());
-        SceneManager.LoadScene("MultiplayerLoader");
-        Host.Run(1f);
+        Play.Camp(server, seed, "{\"id\": \"5\", \"username\": \"Ann\", \"avatar\": \"1\", \"progress_state\": \"4\", \"oil\": \"100\"}");
         Device.Execute(Attack);
         Host.Run(1f);
     }
@@ -37,7 +23,7 @@ public class AttackTests
     [Fact]
     public void TheSquadronDestroysTheOpponentsCampAndTheServerMovesTheWonOilAndPointsAndMailsTheDefender()
     {
-        using (GameServer server = GameServer.Start())
+        using (GameServer server = Play.Server())
         {
             // Bob (6): a full oil well (3) and a cannon (4).
             StartInCamp(server, "{\"players\": [" + Ann + ", {\"id\": 6, \"username\": \"Bob\", \"oil\": 300, \"battlepoints\": 20, \"objects\": [" +
@@ -53,11 +39,11 @@ public class AttackTests
             // Back in the own camp with the won oil (Bob's 300 of the well's 500).
             Assert.Equal(CampManager.Modes.Design, CampManager.Instance.Mode);
             Assert.Equal(400, UserManager.Instance.User.Oil);
-            Assert.Equal(new[] { 400, 17 }, new[] { (int)Stored(server, "user?user=5")["oil"], (int)Stored(server, "user?user=5")["battlepoints"] });
-            JObject bob = Stored(server, "user?user=6");
+            Assert.Equal(new[] { 400, 17 }, new[] { (int)Play.Stored(server, "user?user=5")["oil"], (int)Play.Stored(server, "user?user=5")["battlepoints"] });
+            JObject bob = Play.Stored(server, "user?user=6");
             Assert.Equal(new[] { 0, 15, 1 }, new[] { (int)bob["oil"], (int)bob["battlepoints"], (int)bob["unreadMessages"] });
-            JObject mail = (JObject)Stored(server, "mail?user=6")["mails"][0];
-            JObject attack = (JObject)Stored(server, "attack?user=6&method=getattack&param=" + mail["data"])["attack"];
+            JObject mail = (JObject)Play.Stored(server, "mail?user=6")["mails"][0];
+            JObject attack = (JObject)Play.Stored(server, "attack?user=6&method=getattack&param=" + mail["data"])["attack"];
             Assert.Equal(new[] { 4, 0, 0, 1, 1, 5 }, attack["events"].Where(e => (int)e["type"] != 3).Select(e => (int)e["type"]));
             Assert.Equal(new[] { "3", "4" }, attack["events"].Where(e => (int)e["type"] == 1).Select(e => (string)e["data"]).OrderBy(d => d));
             Assert.DoesNotContain(Host.Errors, e => !e.StartsWith("Error: "));
@@ -67,7 +53,7 @@ public class AttackTests
     [Fact]
     public void WithNoOtherCampThePopupShowsTheServersMessageAndTheCampStays()
     {
-        using (GameServer server = GameServer.Start())
+        using (GameServer server = Play.Server())
         {
             StartInCamp(server, "{\"players\": [" + Ann + "]}");
 

@@ -1,10 +1,7 @@
 using System.Linq;
-using System.Net.Http;
 using GameServerStandIn;
 using Newtonsoft.Json.Linq;
-using SimpleJSONOld;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class CampBuildingTests
@@ -12,7 +9,7 @@ public class CampBuildingTests
     [Fact]
     public void AGoldMineChosenOnTheBuildScreenIsPlacedBuiltAndSpedUpThroughTheServer()
     {
-        using (GameServer server = GameServer.Start())
+        using (GameServer server = Play.Server())
         {
             EnterCamp(server, 500);
             PlaceGhost("GoldMine");
@@ -20,7 +17,7 @@ public class CampBuildingTests
             JToken mine = Camp(server).Single(o => (string)o["type"] == "GoldMine");
             Assert.Equal(new[] { 27, 6 }, new[] { (int)mine["x"], (int)mine["y"] });
             Assert.Equal("Building", (string)mine["state"]);
-            Assert.Equal(150, (int)User(server)["oil"]);
+            Assert.Equal(150, (int)Play.Stored(server, "user?user=3")["oil"]);
 
             Device.Execute("click GoldMine(Clone)");
             Host.Run(1f);
@@ -34,7 +31,7 @@ public class CampBuildingTests
             mine = Camp(server).Single(o => (string)o["type"] == "GoldMine");
             Assert.Equal("Mining", (string)mine["state"]);
             Assert.Equal(1, (int)mine["level"]);
-            Assert.Equal(19, (int)User(server)["diamonds"]);
+            Assert.Equal(19, (int)Play.Stored(server, "user?user=3")["diamonds"]);
             Assert.Equal(19, UserManager.Instance.User.Diamonds);
             Assert.Equal(1, CampManager.Instance.GetBuildingsWithType(BuildingItem.types.GoldMine)[0].Data.Level);
             Assert.Empty(Host.Errors);
@@ -44,7 +41,7 @@ public class CampBuildingTests
     [Fact]
     public void BuildingWithTooLittleGoldOffersTheExchangeWhoseDiamondsBuyTheMissingGoldAndBuild()
     {
-        using (GameServer server = GameServer.Start())
+        using (GameServer server = Play.Server())
         {
             EnterCamp(server, 100);
             // An oil well costs 150 gold: the 50 missing cost 5 diamonds, then it is built.
@@ -55,7 +52,7 @@ public class CampBuildingTests
             Host.Run(1f);
 
             Assert.Equal("Building", (string)Camp(server).Single(o => (string)o["type"] == "OilWell")["state"]);
-            JObject user = User(server);
+            JObject user = Play.Stored(server, "user?user=3");
             Assert.Equal(0, (int)user["gold"]);
             Assert.Equal(15, (int)user["diamonds"]);
             Assert.Equal(0, UserManager.Instance.User.Gold);
@@ -66,15 +63,10 @@ public class CampBuildingTests
     // A seeded player with that much gold, in the camp: a main building, 20 diamonds, 300 oil.
     static void EnterCamp(GameServer server, int gold)
     {
-        Host.HostMap["tools.server.example"] = server.Url;
-        server.Seed("{\"players\": [{\"id\": 3, \"username\": \"Ann\", \"progress_state\": 4, \"multiplayer_progress_state\": 13, \"gold\": " + gold + ", \"max_gold\": 500, " +
-            "\"oil\": 300, \"diamonds\": 20, \"objects\": [{\"type\": \"MainBuilding\", \"x\": 28, \"y\": 12, \"level\": 2}]}]}");
-        Host.Reset();
-        PlayerPrefs.SetString("Controls", "Touch");
-        PlayerPrefs.SetString("NewFormatUser", JSON.Parse("{\"id\": \"3\", \"username\": \"Ann\", \"progress_state\": \"4\", \"gold\": \"" + gold +
-            "\", \"max_gold\": \"500\", \"oil\": \"300\", \"max_oil\": \"500\", \"diamonds\": \"20\", \"amountOfWorkers\": \"1\", \"planerank\": \"1\"}").SaveToBase64());
-        SceneManager.LoadScene("MultiplayerLoader");
-        Host.Run(1f);
+        Play.Camp(server, "{\"players\": [{\"id\": 3, \"username\": \"Ann\", \"progress_state\": 4, \"multiplayer_progress_state\": 13, \"gold\": " + gold + ", \"max_gold\": 500, " +
+            "\"oil\": 300, \"diamonds\": 20, \"objects\": [{\"type\": \"MainBuilding\", \"x\": 28, \"y\": 12, \"level\": 2}]}]}",
+            "{\"id\": \"3\", \"username\": \"Ann\", \"progress_state\": \"4\", \"gold\": \"" + gold +
+            "\", \"max_gold\": \"500\", \"oil\": \"300\", \"max_oil\": \"500\", \"diamonds\": \"20\", \"amountOfWorkers\": \"1\", \"planerank\": \"1\"}");
     }
 
     // From the camp's Build button, the resources' item of that type; its ghost goes where the camera
@@ -99,11 +91,6 @@ public class CampBuildingTests
 
     static JToken[] Camp(GameServer server)
     {
-        return JObject.Parse(new HttpClient().GetStringAsync(server.Url + "/api/camp?user=3").Result)["objects"].ToArray();
-    }
-
-    static JObject User(GameServer server)
-    {
-        return JObject.Parse(new HttpClient().GetStringAsync(server.Url + "/api/user?user=3").Result);
+        return Play.Stored(server, "camp?user=3")["objects"].ToArray();
     }
 }

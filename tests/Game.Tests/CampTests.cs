@@ -1,9 +1,6 @@
 using System;
 using System.Globalization;
-using System.Net.Http;
 using GameServerStandIn;
-using Newtonsoft.Json.Linq;
-using SimpleJSONOld;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -13,19 +10,13 @@ public class CampTests
     [Fact]
     public void ASeededPlayerReachesTheCampAndGathersAMineUpToTheStoragesMaximum()
     {
-        using (GameServer server = GameServer.Start())
+        using (GameServer server = Play.Server())
         {
-            Host.HostMap["tools.server.example"] = server.Url;
             // A level 1 gold mine fills 200 an hour; the player has room for 100 more gold.
             string hourAgo = DateTime.UtcNow.AddHours(-1).ToString("yyyy-MM-dd'T'HH:mm:ss", CultureInfo.InvariantCulture);
-            server.Seed("{\"players\": [{\"id\": 3, \"username\": \"Ann\", \"avatar\": 1, \"progress_state\": 4, \"multiplayer_progress_state\": 13, \"gold\": 400, \"max_gold\": 500, \"planerank\": 2, \"amountOfWorkers\": 2, \"objects\": [" +
-                "{\"type\": \"MainBuilding\", \"x\": 28, \"y\": 12}, {\"type\": \"GoldMine\", \"x\": 3, \"y\": 9, \"state_start\": \"" + hourAgo + "\"}]}]}");
-            Host.Reset();
-            PlayerPrefs.SetString("Controls", "Touch");
-            PlayerPrefs.SetString("NewFormatUser", JSON.Parse("{\"id\": \"3\", \"username\": \"Ann\", \"avatar\": \"1\", \"progress_state\": \"4\", " +
-                "\"gold\": \"400\", \"max_gold\": \"500\", \"planerank\": \"2\", \"amountOfWorkers\": \"2\"}").SaveToBase64());
-            SceneManager.LoadScene("MultiplayerLoader");
-            Host.Run(1f);
+            Play.Camp(server, "{\"players\": [{\"id\": 3, \"username\": \"Ann\", \"avatar\": 1, \"progress_state\": 4, \"multiplayer_progress_state\": 13, \"gold\": 400, \"max_gold\": 500, \"planerank\": 2, \"amountOfWorkers\": 2, \"objects\": [" +
+                "{\"type\": \"MainBuilding\", \"x\": 28, \"y\": 12}, {\"type\": \"GoldMine\", \"x\": 3, \"y\": 9, \"state_start\": \"" + hourAgo + "\"}]}]}",
+                "{\"id\": \"3\", \"username\": \"Ann\", \"avatar\": \"1\", \"progress_state\": \"4\", \"gold\": \"400\", \"max_gold\": \"500\", \"planerank\": \"2\", \"amountOfWorkers\": \"2\"}");
 
             Assert.Equal("MultiplayerMain", Application.loadedLevelName);
             // Each scene reloads the user from the device.
@@ -36,8 +27,7 @@ public class CampTests
 
             Assert.Equal("+200", GameObject.Find("AmountLabel(Clone)").GetComponent<TMPro.TextMeshPro>().text);
             Assert.Equal(500, UserManager.Instance.User.Gold);
-            JObject stored = JObject.Parse(new HttpClient().GetStringAsync(server.Url + "/api/user?user=3").Result);
-            Assert.Equal(500, (int)stored["gold"]);
+            Assert.Equal(500, (int)Play.Stored(server, "user?user=3")["gold"]);
             Assert.Empty(Host.Errors);
         }
     }
@@ -49,9 +39,7 @@ public class CampTests
         using (GameServer server = GameServer.Start())
             url = server.Url;
         Host.HostMap["tools.server.example"] = url;
-        Host.Reset();
-        PlayerPrefs.SetString("Controls", "Touch");
-        PlayerPrefs.SetString("NewFormatUser", JSON.Parse("{\"id\": \"3\", \"username\": \"Ann\", \"avatar\": \"1\", \"progress_state\": \"4\"}").SaveToBase64());
+        Play.Player("Touch", "{\"id\": \"3\", \"username\": \"Ann\", \"avatar\": \"1\", \"progress_state\": \"4\"}");
         SceneManager.LoadScene("MultiplayerLoader");
         Host.Run(0.5f);
 

@@ -1,7 +1,6 @@
 using System.IO;
 using Facebook.Unity;
 using GameServerStandIn;
-using SimpleJSONOld;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -11,14 +10,12 @@ public class FacebookTests
     [Fact]
     public void TheInviteButtonLogsInRegistersAndThenSendsTheInvite()
     {
-        using (GameServer server = GameServer.Start())
+        using (GameServer server = Play.Server())
         {
             StringWriter log = new StringWriter();
             server.Log = log;
-            Host.HostMap["tools.server.example"] = Host.HostMap["tools.example"] = server.Url;
-            Host.Reset();
-            PlayerPrefs.SetString("Controls", "Touch");
-            PlayerPrefs.SetString("NewFormatUser", JSON.Parse("{\"id\": \"0\", \"username\": \"Ann\", \"avatar\": \"3\", \"progress_state\": \"4\"}").SaveToBase64());
+            Host.HostMap["tools.example"] = server.Url;
+            Play.Player("Touch", "{\"id\": \"0\", \"username\": \"Ann\", \"avatar\": \"3\", \"progress_state\": \"4\"}");
             SceneManager.LoadScene("MainMenu");
             Host.Run(1);
 

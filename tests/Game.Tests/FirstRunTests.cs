@@ -1,4 +1,3 @@
-using System.Net.Http;
 using GameServerStandIn;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -9,9 +8,8 @@ public class FirstRunTests
     [Fact]
     public void ANewPlayerGoesFromTheSplashThroughTheVideoControlsNameAndPilotOnToTheHangar()
     {
-        using (GameServer server = GameServer.Start())
+        using (GameServer server = Play.Server())
         {
-            Host.HostMap["tools.server.example"] = server.Url;
             Play.Scene("EntryScene");
             Host.Run(2.5f);
             Assert.Equal("IntroVideo", Application.loadedLevelName);
@@ -25,7 +23,7 @@ public class FirstRunTests
             Assert.Equal("Hangar", Application.loadedLevelName);
             Assert.Equal("Controllers", PlayerPrefs.GetString("Controls"));
             Assert.Equal(User.ProgressStates.IntroHangar, UserManager.Instance.User.ProgressState);
-            JObject stored = JObject.Parse(new HttpClient().GetStringAsync(server.Url + "/api/user?user=" + UserManager.Instance.User.Id).Result);
+            JObject stored = Play.Stored(server, "user?user=" + UserManager.Instance.User.Id);
             Assert.Equal("Ann", (string)stored["username"]);
             Assert.Equal((int)User.Avatars.Zorra, (int)stored["avatar"]);
         }

@@ -1,4 +1,3 @@
-using SimpleJSONOld;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -15,12 +14,10 @@ public class FlyingTests : System.IDisposable
     // A player past the first game, flying with the keyboard, starts level NUMBER on MAP as the level selection does.
     static void StartLevel(Level.MapTypes map, int number, string user = "")
     {
-        Host.Reset();
+        Play.Player("Controllers", "{" + user + "\"id\": \"7\", \"username\": \"Ann\", \"avatar\": \"1\", \"progress_state\": \"3\", " +
+            "\"hangar\": {\"bought_planes\": {\"11\": {\"type\": \"11\"}}}}");
         MyInputManager unused = MyInputManager.Instance;
         Scene.Started = false;
-        PlayerPrefs.SetString("Controls", "Controllers");
-        PlayerPrefs.SetString("NewFormatUser", JSON.Parse("{" + user + "\"id\": \"7\", \"username\": \"Ann\", \"avatar\": \"1\", \"progress_state\": \"3\", " +
-            "\"hangar\": {\"bought_planes\": {\"11\": {\"type\": \"11\"}}}}").SaveToBase64());
         Level.NextLevel = new LevelState(map, number);
         SceneManager.LoadScene(map.ToString());
         Host.Frame();

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Net.Http;
 using GameServerStandIn;
 using Newtonsoft.Json.Linq;
 using SimpleJSONOld;
@@ -12,23 +11,20 @@ public class HangarTests
     // A player of the device, without a server id yet, as PlayerPrefs keeps it.
     static void Player(string json)
     {
-        Host.Reset();
-        PlayerPrefs.SetString("Controls", "Controllers");
-        PlayerPrefs.SetString("NewFormatUser", JSON.Parse(json).SaveToBase64());
+        Play.Player("Controllers", json);
         SceneManager.LoadScene("Hangar");
     }
 
     static JObject Stored(GameServer server)
     {
-        return JObject.Parse(new HttpClient().GetStringAsync(server.Url + "/api/user?user=" + UserManager.Instance.User.Id).Result);
+        return Play.Stored(server, "user?user=" + UserManager.Instance.User.Id);
     }
 
     [Fact]
     public void ANewPlayerIsShownAroundTheHangarAndBuysTheFirstPlane()
     {
-        using (GameServer server = GameServer.Start())
+        using (GameServer server = Play.Server())
         {
-            Host.HostMap["tools.server.example"] = server.Url;
             Player("{\"username\": \"Ann\", \"avatar\": \"3\", \"progress_state\": \"2\"}");
             foreach (string command in new[] { "wait 3", "click TutorialController-Door(Clone)/Cloud/Ok", "wait 3", "click HangarController/Left",
                 "wait 3", "click TutorialController-TopRight(Clone)/Cloud/Ok", "wait 3", "click HangarController/HolderButtonBuy/Buy", "wait 1" })
@@ -49,9 +45,8 @@ public class HangarTests
     [Fact]
     public void RepairNowTakesADiamondForEachMinuteOfRepairLeft()
     {
-        using (GameServer server = GameServer.Start())
+        using (GameServer server = Play.Server())
         {
-            Host.HostMap["tools.server.example"] = server.Url;
             Player("{\"username\": \"Ann\", \"avatar\": \"3\", \"progress_state\": \"3\", \"plane_type\": \"5\", \"hangar\": {\"available_planes\": [\"11\", \"5\"]," +
                 " \"bought_planes\": {\"5\": {\"type\": \"5\", \"time_left\": \"100\", \"items\": {}}}}}");
             Device.Execute("wait 1");

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Net.Http;
 using GameServerStandIn;
 using Newtonsoft.Json.Linq;
 using SimpleJSONOld;
@@ -20,25 +19,17 @@ public class LevelEndTests : System.IDisposable
     // the forest as the level selection does.
     static GameServer StartLevel2()
     {
-        GameServer server = GameServer.Start();
+        GameServer server = Play.Server();
         server.Seed("{\"players\": [{\"id\": 7, \"username\": \"Ann\", \"avatar\": 3, \"progress_state\": 4, \"plane_type\": 11, \"max_level\": 2, " +
             "\"money\": 300, \"purchasedPlanes\": [{\"type\": 11, \"bought\": true}]}]}");
-        Host.HostMap["tools.server.example"] = server.Url;
-        Host.Reset();
-        MyInputManager unused = MyInputManager.Instance;
-        PlayerPrefs.SetString("Controls", "Controllers");
-        PlayerPrefs.SetString("NewFormatUser", JSON.Parse("{\"id\": \"7\", \"username\": \"Ann\", \"avatar\": \"3\", \"progress_state\": \"4\", \"plane_type\": \"11\", " +
+        Play.Player("Controllers", "{\"id\": \"7\", \"username\": \"Ann\", \"avatar\": \"3\", \"progress_state\": \"4\", \"plane_type\": \"11\", " +
             "\"max_level\": \"2\", \"money\": \"300\", \"diamonds\": \"20\", \"did_crash_tutorial\": \"True\", " +
-            "\"hangar\": {\"available_planes\": [\"11\"], \"bought_planes\": {\"11\": {\"type\": \"11\"}}}}").SaveToBase64());
+            "\"hangar\": {\"available_planes\": [\"11\"], \"bought_planes\": {\"11\": {\"type\": \"11\"}}}}");
+        MyInputManager unused = MyInputManager.Instance;
         Level.NextLevel = new LevelState(Level.MapTypes.Forest, 2);
         SceneManager.LoadScene("Forest");
         Host.Run(1);
         return server;
-    }
-
-    static JObject Stored(GameServer server)
-    {
-        return JObject.Parse(new HttpClient().GetStringAsync(server.Url + "/api/user?user=7").Result);
     }
 
     [Fact]
@@ -55,7 +46,7 @@ public class LevelEndTests : System.IDisposable
             Host.Run(1);
             Assert.Equal("LevelSelection", Application.loadedLevelName);
             Assert.Equal(3, JSONNode.LoadFromBase64(PlayerPrefs.GetString("NewFormatUser"))["max_level"].AsInt);
-            JObject stored = Stored(server);
+            JObject stored = Play.Stored(server, "user?user=7");
             Assert.Equal(3, (int)stored["max_level"]);
             Assert.Equal(450, (int)stored["money"]);
         }
@@ -76,7 +67,7 @@ public class LevelEndTests : System.IDisposable
             Assert.Null(GameObject.Find("Overlay-Repair(Clone)"));
             // Too damaged to fly on: the lose overlay offers the hangar alone.
             Assert.Null(GameObject.Find("Overlay-Lose(Clone)/ButtonLevelSelection"));
-            Assert.True((double)Stored(server)["purchasedPlanes"].Single(p => (int)p["type"] == 11)["time_left"] > 0);
+            Assert.True((double)Play.Stored(server, "user?user=7")["purchasedPlanes"].Single(p => (int)p["type"] == 11)["time_left"] > 0);
             Device.Execute("click Main Camera/Overlay-Lose(Clone)/ButtonHangar");
             Host.Run(1);
             Assert.Equal("Hangar", Application.loadedLevelName);
@@ -98,7 +89,7 @@ public class LevelEndTests : System.IDisposable
             Assert.False(Scene.IsPaused());
             Assert.Equal(PlaneController.AI_STATE.IDLE, Scene.level._player.ai_state);
             Assert.Equal(19, UserManager.Instance.User.Diamonds);
-            Assert.Equal(19, (int)Stored(server)["diamonds"]);
+            Assert.Equal(19, (int)Play.Stored(server, "user?user=7")["diamonds"]);
         }
     }
 }

@@ -10,10 +10,8 @@ public class LevelSelectionTests
     // A player past the hangar's first steps, on keyboard, who has reached maxLevel.
     static void Open(int maxLevel)
     {
-        Host.Reset();
+        Play.Player("Controllers", "{\"id\": \"7\", \"username\": \"Ann\", \"avatar\": \"1\", \"progress_state\": \"3\", \"max_level\": \"" + maxLevel + "\"}");
         Level.NextLevel = null;
-        PlayerPrefs.SetString("Controls", "Controllers");
-        PlayerPrefs.SetString("NewFormatUser", JSON.Parse("{\"id\": \"7\", \"username\": \"Ann\", \"avatar\": \"1\", \"progress_state\": \"3\", \"max_level\": \"" + maxLevel + "\"}").SaveToBase64());
         SceneManager.LoadScene("LevelSelection");
         Host.Run(1.5f);
     }

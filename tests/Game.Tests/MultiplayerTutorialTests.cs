@@ -1,8 +1,5 @@
 using System.Linq;
-using System.Net.Http;
 using GameServerStandIn;
-using Newtonsoft.Json.Linq;
-using SimpleJSONOld;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -11,13 +8,10 @@ using Xunit;
 public class MultiplayerTutorialTests
 {
     // A player past the first game, new to the server: getOrCreate gives the starting camp.
-    static void EnterTheCamp(GameServer server, string tutorialStep)
+    static void EnterTheCamp(string tutorialStep)
     {
-        Host.HostMap["tools.server.example"] = server.Url;
-        Host.Reset();
-        PlayerPrefs.SetString("Controls", "Touch");
-        PlayerPrefs.SetString("NewFormatUser", JSON.Parse("{\"username\": \"Bob\", \"avatar\": \"1\", \"progress_state\": \"4\", " +
-            "\"multiplayer_progress_state\": \"" + tutorialStep + "\"}").SaveToBase64());
+        Play.Player("Touch", "{\"username\": \"Bob\", \"avatar\": \"1\", \"progress_state\": \"4\", " +
+            "\"multiplayer_progress_state\": \"" + tutorialStep + "\"}");
         SceneManager.LoadScene("MultiplayerLoader");
         Host.Run(5f);
     }
@@ -30,16 +24,15 @@ public class MultiplayerTutorialTests
 
     static int StoredStep(GameServer server)
     {
-        JObject stored = JObject.Parse(new HttpClient().GetStringAsync(server.Url + "/api/user?user=" + UserManager.Instance.User.Id).Result);
-        return (int)stored["multiplayer_progress_state"];
+        return (int)Play.Stored(server, "user?user=" + UserManager.Instance.User.Id)["multiplayer_progress_state"];
     }
 
     [Fact]
     public void ANewCampIsWelcomedThroughThreeCloudsAndTheServerKeepsTheStepOfBuildingAGoldMine()
     {
-        using (GameServer server = GameServer.Start())
+        using (GameServer server = Play.Server())
         {
-            EnterTheCamp(server, "0");
+            EnterTheCamp("0");
             Assert.Equal("MultiplayerMain", Application.loadedLevelName);
             Assert.StartsWith("Welcome to your own camp", Said("TutorialWelcome1(Clone)"));
             Assert.False(MenuBottom.Instance.gameObject.activeSelf);
@@ -65,9 +58,9 @@ public class MultiplayerTutorialTests
     [Fact]
     public void TheTreesToRemoveAreCountedOnceTheCampHasLoaded()
     {
-        using (GameServer server = GameServer.Start())
+        using (GameServer server = Play.Server())
         {
-            EnterTheCamp(server, ((int)User.MultiplayerProgressStates.RemoveTree).ToString());
+            EnterTheCamp(((int)User.MultiplayerProgressStates.RemoveTree).ToString());
             Assert.StartsWith("Trees are in the way", Said("TutorialWelcome2(Clone)"));
             Assert.Equal(3, Object.FindObjectsOfType<MyButton>().Count(b => b.name == "RemoveTreeCircle(Clone)"));
 
@@ -84,16 +77,13 @@ public class MultiplayerTutorialTests
     [Fact]
     public void TheLastTreeRemovedLeadsOnToBuildingTheHangar()
     {
-        using (GameServer server = GameServer.Start())
+        using (GameServer server = Play.Server())
         {
-            Host.HostMap["tools.server.example"] = server.Url;
             // The last tree in the way is demolished by now: the camp's first refresh reports it.
             server.Seed("{\"players\": [{\"id\": 4, \"username\": \"Bob\", \"avatar\": 1, \"progress_state\": 4, \"multiplayer_progress_state\": 8, \"objects\": [" +
                 "{\"type\": \"MainBuilding\", \"x\": 28, \"y\": 12}, {\"type\": \"Tree\", \"x\": 22, \"y\": 6, \"state\": \"Demolishing\", \"state_end\": 10, " +
                 "\"state_start\": \"2020-01-01T00:00:00\"}]}]}");
-            Host.Reset();
-            PlayerPrefs.SetString("Controls", "Touch");
-            PlayerPrefs.SetString("NewFormatUser", JSON.Parse("{\"id\": \"4\", \"username\": \"Bob\", \"avatar\": \"1\", \"progress_state\": \"4\"}").SaveToBase64());
+            Play.Player("Touch", "{\"id\": \"4\", \"username\": \"Bob\", \"avatar\": \"1\", \"progress_state\": \"4\"}");
             SceneManager.LoadScene("MultiplayerLoader");
             Host.Run(5f);
 

@@ -1,6 +1,5 @@
 using System.Linq;
 using GameServerStandIn;
-using SimpleJSONOld;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -19,13 +18,11 @@ public class OneVsOneTests : System.IDisposable
     // A player past the tutorial with the Fokker bought, in the hangar with its doors open; Multiplayer pressed.
     static void SearchingInTheHangar()
     {
-        Host.Reset();
+        Play.Player("Controllers", "{\"username\": \"Ann\", \"avatar\": \"3\", \"progress_state\": \"3\", \"plane_type\": \"5\"," +
+            " \"hangar\": {\"available_planes\": [\"11\", \"5\"], \"bought_planes\": {\"5\": {\"type\": \"5\", \"time_left\": \"0\", \"items\": {}}}}}");
         MyInputManager unused = MyInputManager.Instance;
         // A level another test chose would open the reduced hangar.
         Level.NextLevel = null;
-        PlayerPrefs.SetString("Controls", "Controllers");
-        PlayerPrefs.SetString("NewFormatUser", JSON.Parse("{\"username\": \"Ann\", \"avatar\": \"3\", \"progress_state\": \"3\", \"plane_type\": \"5\"," +
-            " \"hangar\": {\"available_planes\": [\"11\", \"5\"], \"bought_planes\": {\"5\": {\"type\": \"5\", \"time_left\": \"0\", \"items\": {}}}}}").SaveToBase64());
         SceneManager.LoadScene("Hangar");
         Device.Execute("wait 2");
         Device.Execute("click HangarController/Actions/Multiplayer");
@@ -34,9 +31,8 @@ public class OneVsOneTests : System.IDisposable
     [Fact]
     public void WithNobodyJoiningTheCountdownCancelsTheSearchAndOpensTheDoors()
     {
-        using (GameServer server = GameServer.Start())
+        using (GameServer server = Play.Server())
         {
-            Host.HostMap["tools.server.example"] = server.Url;
             SearchingInTheHangar();
             Device.Execute("wait 3");
             Assert.Equal("59", GameObject.Find("HangarController/Loading/Counter").GetComponent<TMPro.TextMeshPro>().text);
@@ -71,9 +67,8 @@ public class OneVsOneTests : System.IDisposable
     [Fact]
     public void BobsPlaneFollowsHisPositionAndShotAndLeavingTheMatchGoesBackToTheHangar()
     {
-        using (GameServer server = GameServer.Start())
+        using (GameServer server = Play.Server())
         {
-            Host.HostMap["tools.server.example"] = server.Url;
             PhotonPlayer bob = IntoTheArenaWithBob();
             Player[] players = Object.FindObjectsOfType<Player>();
             Player mine = players.Single(p => p.photonView.isMine), his = players.Single(p => !p.photonView.isMine);
@@ -107,9 +102,8 @@ public class OneVsOneTests : System.IDisposable
     [Fact]
     public void BobGoingDownTheThirdTimeWinsTheMatch()
     {
-        using (GameServer server = GameServer.Start())
+        using (GameServer server = Play.Server())
         {
-            Host.HostMap["tools.server.example"] = server.Url;
             IntoTheArenaWithBob();
             // What Bob's client writes when his plane goes down the third time.
             PhotonNetwork.room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "gamesAWon", 3 } });
@@ -125,9 +119,8 @@ public class OneVsOneTests : System.IDisposable
     [Fact]
     public void BobLeavingInTheMiddleOfTheMatchSendsThePlayerBackToTheHangar()
     {
-        using (GameServer server = GameServer.Start())
+        using (GameServer server = Play.Server())
         {
-            Host.HostMap["tools.server.example"] = server.Url;
             PhotonPlayer bob = IntoTheArenaWithBob();
             PhotonNetwork.OtherPlayerLeaves(bob);
             Device.Execute("wait 0.5");

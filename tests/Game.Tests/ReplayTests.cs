@@ -1,10 +1,6 @@
 using System.Linq;
-using System.Net.Http;
 using GameServerStandIn;
-using Newtonsoft.Json.Linq;
-using SimpleJSONOld;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class ReplayTests
@@ -15,22 +11,17 @@ public class ReplayTests
     [Fact]
     public void TheMailOfAnAttackReplaysItOnTheCampAndLeadsBackToTheOwnCampForASecondReplay()
     {
-        using (GameServer server = GameServer.Start())
+        using (GameServer server = Play.Server())
         {
-            Host.HostMap["tools.server.example"] = server.Url;
             // The camp's objects get ids 1, 2, 3; the attack id 1. Combat begins at 0.1 s, a plane comes at 0.5 s,
             // the oil well (3) goes at 1 s, the combat ends at 4.5 s.
-            server.Seed("{\"players\": [{\"id\": 5, \"username\": \"Ann\", \"avatar\": 1, \"progress_state\": 4, \"multiplayer_progress_state\": 13, \"objects\": [" +
+            Play.Camp(server, "{\"players\": [{\"id\": 5, \"username\": \"Ann\", \"avatar\": 1, \"progress_state\": 4, \"multiplayer_progress_state\": 13, \"objects\": [" +
                 "{\"type\": \"MainBuilding\", \"x\": 28, \"y\": 12}, {\"type\": \"Cannon\", \"x\": 2, \"y\": 15}, {\"type\": \"OilWell\", \"x\": 8, \"y\": 9}]}]," +
                 "\"attacks\": [{\"attacker\": 2, \"defender\": 5, \"events\": [{\"seconds\": 4.5, \"type\": 5}, {\"seconds\": 0.1, \"type\": 4}," +
                 "{\"seconds\": 0.5, \"type\": 0, \"x\": 3.5, \"y\": 6.5, \"data\": \"Airplane:1\"}, {\"seconds\": 1, \"type\": 1, \"data\": \"3\"}]}]," +
                 "\"mails\": [{\"user\": 5, \"subject\": \"Welcome\", \"datetime\": \"2026-01-01T10:00:00\"}," +
-                "{\"user\": 5, \"subject\": \"Bob attacked\", \"data\": \"1\", \"datetime\": \"2026-01-02T10:00:00\"}]}");
-            Host.Reset();
-            PlayerPrefs.SetString("Controls", "Touch");
-            PlayerPrefs.SetString("NewFormatUser", JSON.Parse("{\"id\": \"5\", \"username\": \"Ann\", \"avatar\": \"1\", \"progress_state\": \"4\"}").SaveToBase64());
-            SceneManager.LoadScene("MultiplayerLoader");
-            Host.Run(1f);
+                "{\"user\": 5, \"subject\": \"Bob attacked\", \"data\": \"1\", \"datetime\": \"2026-01-02T10:00:00\"}]}",
+                "{\"id\": \"5\", \"username\": \"Ann\", \"avatar\": \"1\", \"progress_state\": \"4\"}");
 
             Assert.Equal("2", MenuBottom.Instance.UnreadMessages.text);
             Assert.True(MenuBottom.Instance.UnreadMessages.transform.parent.gameObject.activeInHierarchy);
@@ -39,8 +30,7 @@ public class ReplayTests
 
             Assert.Equal(new[] { "Bob attacked", "Welcome" }, Object.FindObjectsOfType<MailPopupItem>().Select(i => Helper.FindInChild(i.transform, "Subject").GetComponent<TMPro.TextMeshPro>().text));
             Assert.Equal(0, UserManager.Instance.User.UnreadMessages);
-            JObject stored = JObject.Parse(new HttpClient().GetStringAsync(server.Url + "/api/user?user=5").Result);
-            Assert.Equal(0, (int)stored["unreadMessages"]);
+            Assert.Equal(0, (int)Play.Stored(server, "user?user=5")["unreadMessages"]);
 
             for (int replay = 1; replay <= 2; replay++)
             {

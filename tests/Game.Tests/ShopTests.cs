@@ -1,7 +1,5 @@
 using System.Net.Http;
 using GameServerStandIn;
-using Newtonsoft.Json.Linq;
-using SimpleJSONOld;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
@@ -12,14 +10,10 @@ public class ShopTests
     [Fact]
     public void APaidPackRaisesTheDiamondsOnTheDeviceAndOnTheServer()
     {
-        using (GameServer server = GameServer.Start())
+        using (GameServer server = Play.Server())
         {
-            HttpClient http = new HttpClient();
-            http.PostAsync(server.Url + "/api/user", new StringContent("{\"action\": \"getOrCreate\"}")).Result.EnsureSuccessStatusCode();
-            Host.HostMap["tools.server.example"] = server.Url;
-            Host.Reset();
-            PlayerPrefs.SetString("Controls", "Touch");
-            PlayerPrefs.SetString("NewFormatUser", JSON.Parse("{\"id\": \"1\", \"username\": \"Ann\", \"avatar\": \"1\", \"progress_state\": \"4\", \"diamonds\": \"20\"}").SaveToBase64());
+            new HttpClient().PostAsync(server.Url + "/api/user", new StringContent("{\"action\": \"getOrCreate\"}")).Result.EnsureSuccessStatusCode();
+            Play.Player("Touch", "{\"id\": \"1\", \"username\": \"Ann\", \"avatar\": \"1\", \"progress_state\": \"4\", \"diamonds\": \"20\"}");
             SceneManager.LoadScene("Shop");
             Host.Run(1);
 
@@ -29,8 +23,7 @@ public class ShopTests
 
             Assert.Equal(320, UserManager.Instance.User.Diamonds);
             Assert.Equal("320", Device.FindPath("Shop/Diamonds").GetComponent<TMPro.TextMeshPro>().text);
-            JObject stored = JObject.Parse(http.GetStringAsync(server.Url + "/api/user?user=1").Result);
-            Assert.Equal(320, (int)stored["diamonds"]);
+            Assert.Equal(320, (int)Play.Stored(server, "user?user=1")["diamonds"]);
         }
     }
 

@@ -1,3 +1,7 @@
+using System.Net.Http;
+using GameServerStandIn;
+using Newtonsoft.Json.Linq;
+using SimpleJSONOld;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -12,5 +16,36 @@ static class Play
         Host.Reset();
         SceneManager.LoadScene(name);
         Host.Frame();
+    }
+
+    // The game-server stand-in, run in-process, with the game's server host mapped to it.
+    public static GameServer Server()
+    {
+        GameServer server = GameServer.Start();
+        Host.HostMap["tools.server.example"] = server.Url;
+        return server;
+    }
+
+    // A fresh engine whose device keeps these controls and this player (NewFormatUser, as JSON).
+    public static void Player(string controls, string user)
+    {
+        Host.Reset();
+        PlayerPrefs.SetString("Controls", controls);
+        PlayerPrefs.SetString("NewFormatUser", JSON.Parse(user).SaveToBase64());
+    }
+
+    // The server seeded, the player on a touch device, in the camp the multiplayer loader leads to.
+    public static void Camp(GameServer server, string seed, string user)
+    {
+        server.Seed(seed);
+        Player("Touch", user);
+        SceneManager.LoadScene("MultiplayerLoader");
+        Host.Run(1f);
+    }
+
+    // What the server answers to /api/PATH.
+    public static JObject Stored(GameServer server, string path)
+    {
+        return JObject.Parse(new HttpClient().GetStringAsync(server.Url + "/api/" + path).Result);
     }
 }
