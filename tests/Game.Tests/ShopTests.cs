@@ -42,4 +42,20 @@ public class ShopTests
         Assert.Equal("Credits", Application.loadedLevelName);
         Assert.Equal("", Menu.BackScene);
     }
+
+    [Fact]
+    public void TheMainMenusShopLeadsBackToTheMainMenu()
+    {
+        Play.Player("Touch", "{\"id\": \"1\", \"username\": \"Ann\", \"avatar\": \"1\", \"progress_state\": \"4\"}");
+        Menu.BackScene = "";
+        SceneManager.LoadScene("MainMenu");
+        Host.Run(1);
+
+        Device.Execute("click MainMenu/Shop");
+        Host.Run(2);
+        Assert.Equal("Shop", Application.loadedLevelName);
+        Device.Execute("click Shop/Back");
+        Host.Run(2);
+        Assert.Equal("MainMenu", Application.loadedLevelName);
+    }
 }
