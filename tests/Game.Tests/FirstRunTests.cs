@@ -13,6 +13,9 @@ public class FirstRunTests
             Play.Scene("EntryScene");
             Host.Run(2.5f);
             Assert.Equal("IntroVideo", Application.loadedLevelName);
+            // The subtitles follow the wall clock from the video's start.
+            Device.Execute("pass 2");
+            Assert.Equal("The war in the skies has begun.", Device.FindPath("IntroVideo/Subtitle").GetComponent<TMPro.TextMeshPro>().text);
 
             foreach (string command in new[] { "key Space", "wait 0.5", "click ChooseControls/Language/English", "wait 2",
                 "click ChooseControls/Controls/Keyboard", "wait 2", "click ChooseControls/Info/Continue", "wait 7.5",
