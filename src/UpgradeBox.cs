@@ -117,9 +117,10 @@ public class UpgradeBox : MonoBehaviour {
 				(UserRequest userRequest) =>
 				{
 					purchasing = false;
-					// Money is taken and the level raised only after the save succeeds.
+					// Money is taken and the level raised only after the save succeeds, then saved again.
 					UserManager.Instance.User.Money -= Price;
 					UserManager.Instance.User.hangar.LevelUpItemOfPlane (ActivePlaneType, Type);
+					UserManager.Instance.SaveUser ();
 					DisplayItems (ActivePlaneType);
 					Scene.DisplayMessage(Scene.i18n.t("Successfully upgraded", true));
 					Hangar.ShowPlane(ActivePlaneType);

@@ -62,4 +62,21 @@ public class HangarTests
             Assert.Equal(0, (double)stored["purchasedPlanes"].Single(p => (int)p["type"] == (int)PlaneType.FokkerE3Normal)["time_left"]);
         }
     }
+
+    [Fact]
+    public void AnUpgradeIsKeptOnTheServer()
+    {
+        using (GameServer server = Play.Server())
+        {
+            Player("{\"username\": \"Ann\", \"avatar\": \"3\", \"progress_state\": \"3\", \"money\": \"2000\", \"plane_type\": \"5\", \"hangar\": {\"available_planes\": [\"11\", \"5\"]," +
+                " \"bought_planes\": {\"5\": {\"type\": \"5\", \"time_left\": \"0\", \"items\": {}}}}}");
+            foreach (string command in new[] { "wait 1", "click HangarController/Actions/Upgrade", "wait 1", "click HangarController/UpgradeBoxes/Speed/BuyButton", "wait 1" })
+                Device.Execute(command);
+
+            Assert.Equal(1400, UserManager.Instance.User.Money);
+            JObject stored = Stored(server);
+            Assert.Equal(1400, (int)stored["money"]);
+            Assert.Equal(2, (int)stored["purchasedPlanes"].Single(p => (int)p["type"] == (int)PlaneType.FokkerE3Normal)["Speed"]);
+        }
+    }
 }
