@@ -61,14 +61,20 @@ public class LevelSelectionTests
     }
 
     [Fact]
-    public void EveryLevelNamesAMapAndHasABriefing()
+    public void EveryLevelNamesAMapAndHasABriefingAndEnemiesTheFirstPlaneShootsDown()
     {
         Host.Reset();
+        PlaneProperties first = Resources.Load<PlaneProperties>("Planes/DH2Normal");
         for (int n = 1; n < Level.TOTAL_AMOUNT_OF_LEVELS; n++)
         {
             var data = new LevelData(n);
             Level.ParseMapType(data.GetMap());
             Assert.True(data.GetWaves().Count > 0, "level " + n);
+            foreach (string plane in data.GetPlaneNames())
+            {
+                PlaneProperties enemy = Resources.Load<PlaneProperties>("Planes/" + plane);
+                Assert.True(enemy.Health / Level.GetDamage(first.GetAttack(), enemy.GetDefense()) < 20, "level " + n + ": " + plane);
+            }
             JSONNode story = data.GetStories()[0];
             Assert.Equal("level-selection", story["type"].Value);
             Assert.NotNull(Resources.Load("Stories/" + story["prefab"].Value));
