@@ -231,11 +231,14 @@ public class AttackManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows what was won; the player's new figures apply in the own camp, where the player returns.
+    /// Shows what was won; the player's new figures are kept on the device and apply in the own camp,
+    /// where the player returns.
     /// </summary>
     private void OnAttackFinish(AttackFinishRequest attackFinish)
     {
         Multiplayer.Instance.UserData = attackFinish.user;
+        UserManager.Instance.FromUserItem(attackFinish.user);
+        UserManager.Instance.SaveUser(false);
         MessageController.Instance.Spawn(string.Format(i18n.i.t("AttackFinished"), attackFinish.won_gold, attackFinish.won_oil));
         Invoke("ReturnToCamp", 4f);
     }

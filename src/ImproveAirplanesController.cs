@@ -137,6 +137,8 @@ public class ImproveAirplanesController : MonoBehaviour
             return;
         }
         goingBack = true;
+        // The camp's UserManager loads the user from the device.
+        UserManager.Instance.SaveUser(false);
         UnitySceneManager.LoadScene("MultiplayerMain");
     }
 

@@ -172,6 +172,8 @@ public class MultiplayerHangarController : MonoBehaviour
             return;
         }
         goingBack = true;
+        // The camp's UserManager loads the user from the device.
+        UserManager.Instance.SaveUser(false);
         UnitySceneManager.LoadScene("MultiplayerMain");
     }
 

@@ -45,6 +45,11 @@ public class AirForceTests
             JObject camp = Play.Stored(server, "camp?user=3");
             Assert.Equal(1, (int)camp["squadron"][0]["amount"]);
             Assert.Empty(camp["objects"][1]["queue"]);
+
+            // Back in the camp, the device keeps the oil paid.
+            Device.Execute("click HangarController/ButtonBack");
+            Host.Run(1f);
+            Assert.Equal(1100, Play.DeviceUser()["oil"].AsInt);
         }
     }
 
@@ -63,6 +68,13 @@ public class AirForceTests
             JObject user = Play.Stored(server, "user?user=3");
             Assert.Equal(200, (int)user["oil"]);
             Assert.NotEqual("0001-01-01T00:00:00", (string)user["planebegin"]);
+
+            // Back in the camp, the device keeps the oil paid and the upgrade's start.
+            Device.Execute("click ImproveAirplanesController/ButtonBack");
+            Host.Run(1f);
+            Assert.Equal("MultiplayerMain", Application.loadedLevelName);
+            Assert.Equal(200, Play.DeviceUser()["oil"].AsInt);
+            Assert.NotEqual(System.DateTime.MinValue, UserManager.Instance.User.planebegin);
         }
     }
 }

@@ -40,6 +40,7 @@ public class AttackTests
             Assert.Equal(CampManager.Modes.Design, CampManager.Instance.Mode);
             Assert.Equal(400, UserManager.Instance.User.Oil);
             Assert.Equal(new[] { 400, 17 }, new[] { (int)Play.Stored(server, "user?user=5")["oil"], (int)Play.Stored(server, "user?user=5")["battlepoints"] });
+            Assert.Equal(new[] { 400, 17 }, new[] { Play.DeviceUser()["oil"].AsInt, Play.DeviceUser()["battlepoints"].AsInt });
             JObject bob = Play.Stored(server, "user?user=6");
             Assert.Equal(new[] { 0, 15, 1 }, new[] { (int)bob["oil"], (int)bob["battlepoints"], (int)bob["unreadMessages"] });
             JObject mail = (JObject)Play.Stored(server, "mail?user=6")["mails"][0];

@@ -1,7 +1,6 @@
 using System.Linq;
 using GameServerStandIn;
 using Newtonsoft.Json.Linq;
-using SimpleJSONOld;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -34,7 +33,7 @@ public class HangarTests
             // The tutorial's update, posted in the same click, leaves the purchase standing.
             Assert.True(UserManager.Instance.User.hangar.IsBought(PlaneType.DH2Normal));
             Assert.Equal(250, UserManager.Instance.User.Money);
-            Assert.Equal(250, JSONNode.LoadFromBase64(PlayerPrefs.GetString("NewFormatUser"))["money"].AsInt);
+            Assert.Equal(250, Play.DeviceUser()["money"].AsInt);
             JObject stored = Stored(server);
             Assert.Equal(250, (int)stored["money"]);
             Assert.Equal((int)User.ProgressStates.FirstGame, (int)stored["progress_state"]);

@@ -43,6 +43,12 @@ static class Play
         Host.Run(1f);
     }
 
+    // The player that the device keeps (NewFormatUser).
+    public static JSONNode DeviceUser()
+    {
+        return JSONNode.LoadFromBase64(PlayerPrefs.GetString("NewFormatUser"));
+    }
+
     // What the server answers to /api/PATH.
     public static JObject Stored(GameServer server, string path)
     {
