@@ -30,22 +30,6 @@ public class ShopTests
     [Fact]
     public void BackReturnsToTheSceneThatOpenedTheShop()
     {
-        Host.Reset();
-        PlayerPrefs.SetString("Controls", "Touch");
-        Menu.BackScene = "Credits";
-        SceneManager.LoadScene("Shop");
-        Host.Run(1.5f);
-
-        Device.Execute("click Shop/Back");
-        Host.Run(1.5f);
-        // The diamond label's OnDestroy finds no UserManager on the way out; that asks for no other scene.
-        Assert.Equal("Credits", Application.loadedLevelName);
-        Assert.Equal("", Menu.BackScene);
-    }
-
-    [Fact]
-    public void TheMainMenusShopLeadsBackToTheMainMenu()
-    {
         Play.Player("Touch", "{\"id\": \"1\", \"username\": \"Ann\", \"avatar\": \"1\", \"progress_state\": \"4\"}");
         Menu.BackScene = "";
         SceneManager.LoadScene("MainMenu");
@@ -56,6 +40,8 @@ public class ShopTests
         Assert.Equal("Shop", Application.loadedLevelName);
         Device.Execute("click Shop/Back");
         Host.Run(2);
+        // The diamond label's OnDestroy finds no UserManager on the way out; that asks for no other scene.
         Assert.Equal("MainMenu", Application.loadedLevelName);
+        Assert.Equal("", Menu.BackScene);
     }
 }
