@@ -8,6 +8,8 @@ public class ChooseControlsTests
     public void TheChosenLanguageTranslatesTheControlsAndTouchGoesOnWithoutTheKeyboardHelp()
     {
         Play.Scene("ChooseControls");
+        // Buttons share a 0.3 s click throttle on the real-time clock, which runs on from the test before.
+        Host.Run(0.5f);
         Device.Execute("click ChooseControls/Language/Spanish");
         Host.Run(2);
         Assert.Equal("¿Cómo quieres volar?", GameObject.Find("ChooseControls/Controls/Title").GetComponent<TextMeshPro>().text);
