@@ -6,6 +6,7 @@
 using System;
 using System.Collections.Generic;
 using System.Net;
+using System.Web;
 
 namespace YoutubeExtractor
 {
@@ -21,9 +22,13 @@ namespace YoutubeExtractor
             if (Uri.TryCreate(videoUrl.Trim(), UriKind.Absolute, out Uri uri))
             {
                 if (uri.Host == "youtu.be")
+                {
                     id = uri.AbsolutePath.Trim('/');
+                }
                 else if ((uri.Host == "youtube.com" || uri.Host.EndsWith(".youtube.com")) && uri.AbsolutePath == "/watch")
-                    id = System.Web.HttpUtility.ParseQueryString(uri.Query)["v"];
+                {
+                    id = HttpUtility.ParseQueryString(uri.Query)["v"];
+                }
             }
             if (string.IsNullOrEmpty(id))
             {
