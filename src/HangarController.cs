@@ -75,7 +75,7 @@ public class HangarController : MonoBehaviour
         {
             Debug.Log("Beginning tutorial, progressstate:" + TutorialManager.Instance.CurrentStage);
             GameObject go = new GameObject("HangarTutorialController", typeof(HangarTutorialController));
-            Tutorial = Instantiate(go).GetComponent<HangarTutorialController>();
+            Tutorial = go.GetComponent<HangarTutorialController>();
             Tutorial.Init(this);
         }
         else if (TutorialManager.Instance.CurrentStage == User.ProgressStates.FirstGame && UserManager.Instance.User.MaxLevel > 2)
@@ -605,9 +605,9 @@ public class HangarController : MonoBehaviour
         }
         else if (UserManager.Instance.User.hangar.IsDamaged(Type))
         {
-            UpdateRepairTime();
             color.a = 1f;
             RepairHolder.gameObject.SetActive(true);
+            UpdateRepairTime();
             HolderButtonBuy.SetActive(false);
         }
         else

@@ -37,9 +37,7 @@ public class HangarTutorialController : MonoBehaviour {
     }
 
     private void ShowNavigateTutorial(bool reverse) {
-        // Destroy on the component removes only the TutorialController, not the instantiated
-        // prefab object.
-        Destroy(Tutorial);
+        Destroy(Tutorial.gameObject);
         GameObject ObjTutorial = (GameObject)GameObject.Instantiate(Resources.Load("Hangar/TutorialController-TopLeft"));
         Tutorial = ObjTutorial.GetComponent<TutorialController>();
         Scene.i18n.TranslateGameObject(ObjTutorial);
@@ -56,7 +54,7 @@ public class HangarTutorialController : MonoBehaviour {
         _Hangar.ButtonLeft.Click -= ShowSpecTutorial;
         _Hangar.ButtonRight.Click -= ShowSpecTutorial;
         Tutorial.OnOk();
-        Destroy(Tutorial);
+        Destroy(Tutorial.gameObject);
         GameObject ObjTutorial = (GameObject)GameObject.Instantiate(Resources.Load("Hangar/TutorialController-TopRight"));
         Tutorial = ObjTutorial.GetComponent<TutorialController>();
         Scene.i18n.TranslateGameObject(ObjTutorial);

@@ -56,12 +56,12 @@ public class MapOverviewButton : MyButton
             if (i + 1 <= UserManager.Instance.User.MaxLevel)
             {
                 prefab = (GameObject)Instantiate(Resources.Load("LevelButton-" + (i + 1)),
-                    Vector3.zero, new Quaternion(0, 0, 0, 0));
+                    Vector3.zero, Quaternion.identity);
             }
             else
             {
                 prefab = (GameObject)Instantiate(Resources.Load("LevelButton-Closed"),
-                    Vector3.zero, new Quaternion(0, 0, 0, 0));
+                    Vector3.zero, Quaternion.identity);
             }
 
             // The button name holds the level number, parsed back in OnLevelSelected.

@@ -6,7 +6,7 @@ public class MapOverviewController : MonoBehaviour {
 	private GameObject Popup;
 	private Animator SergantShark;
 	/// <summary>
-	/// Once set this never resets, so back is handled only once per scene load.
+	/// Set once back leaves for the hangar, so that scene load is asked for only once.
 	/// </summary>
 	private bool BackButtonDown;
 
@@ -20,7 +20,6 @@ public class MapOverviewController : MonoBehaviour {
 		if (InputMine.IsBackPressed() && !BackButtonDown) {
 			Debug.Log ("Back button up!");
 			OnBackButton();
-			BackButtonDown = true;
 		} 
 		
 	}
@@ -32,6 +31,7 @@ public class MapOverviewController : MonoBehaviour {
 			Destroy(Popup);
 		} else{ 
 			SceneManager.LoadScene("Hangar");
+			BackButtonDown = true;
 		}
 	}
 	
@@ -42,7 +42,7 @@ public class MapOverviewController : MonoBehaviour {
 		}	
 		// Only one popup exists at a time; it sits one unit toward the camera so it draws in
 		// front.
-		Popup = (GameObject) GameObject.Instantiate(Resources.Load("PopupBackground"), Vector3.zero+Vector3.back*1f, new Quaternion(0,0,0,0));
+		Popup = (GameObject) GameObject.Instantiate(Resources.Load("PopupBackground"), Vector3.zero+Vector3.back*1f, Quaternion.identity);
 		
 		return Popup;
 	}

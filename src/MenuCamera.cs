@@ -62,7 +62,9 @@ public class MenuCamera : MonoBehaviour {
 	void DoBackButtonAction (bool reverse)
 	{
 		// Each Done handler removes itself before loading so it never fires again.
-		DoorLeft.Done -= DoBackButtonAction;
+		if (DoorLeft != null) {
+			DoorLeft.Done -= DoBackButtonAction;
+		}
 		Debug.Log ("DoBackButtonAction: " + Menu.BackScene);
 		
 		// A stored BackScene takes priority over the button's own scene.

@@ -58,13 +58,13 @@ public class MissionOverview : MonoBehaviour
 			// These plane names are left out of the briefing's plane list.
 			if (PlaneName == "Gotha1" || PlaneName == "GothaG5" || PlaneName == "Zeppelin")
 				continue;
-			Sprite sp = UnityEngine.Object.Instantiate(Resources.Load<Sprite>(PlaneName + "/" + PlaneName + "1"));
+			Sprite sp = Resources.Load<Sprite>(PlaneName + "/" + PlaneName + "1");
 			if (sp != null)
 			{
-				GameObject g = UnityEngine.Object.Instantiate(new GameObject());
+				GameObject g = new GameObject();
 				g.name = PlaneName;
 				SpriteRenderer sr = g.AddComponent<SpriteRenderer>();
-				sr.sprite = sp;
+				sr.sprite = UnityEngine.Object.Instantiate(sp);
 				g.transform.parent = Planes.transform;
 				// Plane icons are laid out three per row with rows 0.5 apart; e.g. i = 4 sits at
 				// (1, -0.5).

@@ -118,13 +118,11 @@ public class NewUserController : MonoBehaviour
 	{
 		Debug.Log("on next");
 
-		// Retries once the user has loaded. This subscription is never removed.
+		// Retries once the user has loaded, once however often Next was pressed meanwhile.
 		if (UserManager.Instance.IsLoadingUser)
 		{
-			UserManager.Instance.OnUserLoaded += () =>
-			{
-				OnNext();
-			};
+			UserManager.Instance.OnUserLoaded -= OnUserLoaded;
+			UserManager.Instance.OnUserLoaded += OnUserLoaded;
 			return;
 		}
 
@@ -146,6 +144,12 @@ public class NewUserController : MonoBehaviour
 				Analytics.SendEvent("tutorial:step:1");
 				SceneManager.LoadScene("SelectPilot");
 			});
+	}
+
+	private void OnUserLoaded()
+	{
+		UserManager.Instance.OnUserLoaded -= OnUserLoaded;
+		OnNext();
 	}
 
 	private void ResetSergeant(TutorialController Controller)

@@ -64,6 +64,7 @@ public class RatingOverlay : MonoBehaviour {
 		get{
 			int rated = PlayerPreferences.GetInt ("ratedVersion");
 			if (rated != 0 && rated != version) {
+				HasRatedGame = false;
 				LastTimeAsked = DateTime.UtcNow.AddDays (-2);
 				return false;
 			}

@@ -72,6 +72,8 @@ public class ShopController : MonoBehaviour {
     }
 
     private void Move(int n) {
+        if (i + n < -1 || i + n > 2)
+            return;
         i += n;
         // Each page is 3.3 units wide; the holder slides left as the index goes up.
         HolderMotion.MoveTo(new Vector3(i * -3.3f, 0, 0), 6f);

@@ -78,4 +78,34 @@ public class HangarTests
             Assert.Equal(2, (int)stored["purchasedPlanes"].Single(p => (int)p["type"] == (int)PlaneType.FokkerE3Normal)["Speed"]);
         }
     }
+
+    [Fact]
+    public void TheIntroTutorialIsMadeOnce()
+    {
+        Player("{\"username\": \"Ann\", \"avatar\": \"3\", \"progress_state\": \"2\"}");
+        Device.Execute("wait 1");
+        Assert.Single(Object.FindObjectsOfType<HangarTutorialController>());
+    }
+
+    [Fact]
+    public void TheTempHangarShowsTheRepairOfTheDamagedPlaneItTurnsTo()
+    {
+        Level.NextLevel = new LevelState(Level.MapTypes.GrassField, 2);
+        try
+        {
+            Player("{\"username\": \"Ann\", \"avatar\": \"3\", \"progress_state\": \"3\", \"plane_type\": \"11\", \"hangar\": {\"available_planes\": [\"11\", \"5\"]," +
+                " \"bought_planes\": {\"11\": {\"type\": \"11\", \"time_left\": \"0\", \"items\": {}}, \"5\": {\"type\": \"5\", \"time_left\": \"100\", \"items\": {}}}}}");
+            foreach (string command in new[] { "wait 1", "click HangarController/Right", "wait 0.5" })
+                Device.Execute(command);
+
+            Assert.True(Device.FindPath("HangarController/Temp").activeSelf);
+            Hangar hangar = UserManager.Instance.User.hangar;
+            Assert.Equal(hangar.GetHealth(PlaneType.FokkerE3Normal) + "%", Device.FindPath("HangarController/RepairHolder/Time").GetComponent<TextMesh>().text);
+            Assert.Equal("x" + hangar.GetDiamondsForRepair(PlaneType.FokkerE3Normal), Device.FindPath("HangarController/RepairHolder/Diamonds").GetComponent<TextMesh>().text);
+        }
+        finally
+        {
+            Level.NextLevel = null;
+        }
+    }
 }

@@ -44,4 +44,24 @@ public class ShopTests
         Assert.Equal("MainMenu", Application.loadedLevelName);
         Assert.Equal("", Menu.BackScene);
     }
+
+    [Fact]
+    public void SwipesStopAtTheFirstAndTheLastPage()
+    {
+        Play.Player("Touch", "{\"id\": \"1\", \"username\": \"Ann\", \"avatar\": \"1\", \"progress_state\": \"4\"}");
+        SceneManager.LoadScene("Shop");
+        Host.Run(1);
+        Transform holder = Device.FindPath("Shop/Holder").transform;
+
+        Device.Execute("swipe Shop/Holder/Pack3 right");
+        Host.Run(1);
+        Assert.Equal(3.3f, holder.localPosition.x, 2);
+        Assert.Equal(0.5f, Device.FindPath("Shop/Left").GetComponent<SpriteRenderer>().color.a);
+
+        for (int i = 0; i < 4; i++)
+            Device.Execute("swipe Shop/Holder/Pack3 left");
+        Host.Run(1);
+        Assert.Equal(-6.6f, holder.localPosition.x, 2);
+        Assert.Equal(0.5f, Device.FindPath("Shop/Right").GetComponent<SpriteRenderer>().color.a);
+    }
 }
