@@ -82,8 +82,8 @@ public class BackgroundMusic : MonoBehaviour
     private void OnMusicVolumeChange(float volume)
     {
         Debug.Log("OnMusicVolumeChange " + volume);
-        // A volume change during a fade-in does not update MaxVolume, so the fade still ends at
-        // the old level.
+        // MaxVolume follows the change, so a fade-in still running ends at the new level.
         GetComponent<AudioSource>().volume = InitialVolume * volume;
+        MaxVolume = InitialVolume * volume;
     }
 }

@@ -67,7 +67,7 @@ public class ButtonController : MonoBehaviour
 	/// </summary>
 	public void SelectButton (int n, int StartN = -1)
 	{
-		if (Buttons [SelectedIndex] != null) {
+		if (SelectedIndex != -1 && Buttons [SelectedIndex] != null) {
 			Buttons [SelectedIndex].Deselect ();
 		}
 		SelectedIndex += n;
@@ -93,7 +93,7 @@ public class ButtonController : MonoBehaviour
 		if (i >= Buttons.Length) {
 			return;
 		}
-		if (Buttons [SelectedIndex] != null) {
+		if (SelectedIndex != -1 && Buttons [SelectedIndex] != null) {
 			Buttons [SelectedIndex].Deselect ();
 		}
 		// The deselect happens now and the select after the delay, so nothing is highlighted in
@@ -133,7 +133,7 @@ public class ButtonController : MonoBehaviour
 
 	public void PressButton ()
 	{	
-		if (Buttons [SelectedIndex] != null) {		
+		if (SelectedIndex != -1 && Buttons [SelectedIndex] != null) {		
 			Debug.Log ("Press button: " + SelectedIndex + " buttonname:" + Buttons [SelectedIndex].name);
 			Buttons [SelectedIndex].OnClick ();
 		}
@@ -158,7 +158,7 @@ public class ButtonController : MonoBehaviour
 			MyButton Temp = null;
 			// Shifts the later buttons right by one to make room at i.
 			for (; i < Buttons.Length; i++) {
-				if (Temp == null) {
+				if (i == SelectButtonIndex) {
 					Temp = Buttons [i];
 					Buttons [i] = Button;
 				} else {

@@ -40,8 +40,9 @@ public class ConfirmOverlay : Overlay
 		{
 			return;
 		}
-		// The handler is unhooked before dissolving so a second tap cannot raise Result twice.
+		// Both handlers are unhooked before dissolving so a second tap cannot raise Result again.
 		this.ButtonOk.Click -= this.OnOk;
+		this.ButtonCancel.Click -= this.OnCancel;
 		this.Dissolve(null);
 		this.OnResult(true);
 	}
@@ -52,6 +53,7 @@ public class ConfirmOverlay : Overlay
 		{
 			return;
 		}
+		this.ButtonOk.Click -= this.OnOk;
 		this.ButtonCancel.Click -= this.OnCancel;
 		this.Dissolve(null);
 		this.OnResult(false);

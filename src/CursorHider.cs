@@ -8,6 +8,10 @@ public class CursorHider : MonoBehaviour
 
     void Update()
     {
+        if (LastCursorPosition != InputMine.mousePosition)
+        {
+            CancelInvoke("HideCursor");
+        }
         if (!Hidden && LastCursorPosition == InputMine.mousePosition)
         {
             Invoke("HideCursor", 3);

@@ -18,6 +18,7 @@ public class FadeIn : MonoBehaviour
     public float Speed = 1;				    //The speed to fly in/fade in	
     public float Delay;                     //The delay of the fade in
     private float OriginalDelay;
+    private float SpeedMultiplier = 1;
     public bool manualStart;
 
     public bool IsDone, IsStarted;
@@ -74,9 +75,8 @@ public class FadeIn : MonoBehaviour
             }
         }
 
-        // The AudioSource is added only when Sound is set, so a SoundReverse without Sound has no
-        // source to play on.
-        if (Sound != null && this.GetComponent<AudioSource>() == null) {
+        // The AudioSource is added when either sound is set, so OnStart has a source to play on.
+        if ((Sound != null || SoundReverse != null) && this.GetComponent<AudioSource>() == null) {
             this.gameObject.AddComponent<AudioSource>();
             this.GetComponent<AudioSource>().playOnAwake = false;
         }
@@ -113,12 +113,13 @@ public class FadeIn : MonoBehaviour
     //Manually trigger the fade in/out
     public void ManualStart(float ExtraDelay = 0f, bool ForceZeroDelay = false, float speedMultiplier = 1)
     {
-        Speed = Speed * speedMultiplier;
+        Speed = Speed / SpeedMultiplier * speedMultiplier;
+        SpeedMultiplier = speedMultiplier;
         IsDone = false;
         manualStart = false;
         reverse = false;
         if (ForceZeroDelay) {
-            Delay = 0f;
+            Delay = RealTimeInLevel();
         } else {
             Delay = OriginalDelay + ExtraDelay + RealTimeInLevel();
         }

@@ -254,7 +254,7 @@ public class MyButton : MonoBehaviour
 
     void OnMouseExit()
     {
-        if (ForceHover && (!Hover || Scene.Control == Scene.Controls.Touch))
+        if (!ForceHover && (!Hover || Scene.Control == Scene.Controls.Touch))
         {
             return;
         }
@@ -286,7 +286,7 @@ public class MyButton : MonoBehaviour
             Text2.gameObject.GetComponent<Renderer>().material.color = new Color(1, 1, 1);
         }
 
-        if (Icon != null)
+        if (Icon != null && IconHoverSprite != null)
         {
             Icon.sprite = IconHoverSprite;
         }
@@ -315,7 +315,7 @@ public class MyButton : MonoBehaviour
             Text2.gameObject.GetComponent<Renderer>().material.color = new Color(1, 1, 1);
         }
 
-        if (Icon != null)
+        if (Icon != null && IconSprite != null)
         {
             Icon.sprite = IconSprite;
         }

@@ -45,8 +45,8 @@ public class SwipeListener : MonoBehaviour
                     float swipeDist = (touch.position - startPos).magnitude;
 
                     // Up and Down need horizontal drift under comfortZoneVerticalSwipe. Mathf.Sign
-                    // returns 1 for zero, so no vertical change counts toward Up.
-                    if ((Mathf.Abs(touch.position.x - startPos.x) < comfortZoneVerticalSwipe) && (swipeTime < maxSwipeTime) && (swipeDist > minSwipeDistance) && (Mathf.Sign(touch.position.y - startPos.y) > 0))
+                    // returns 1 for zero, so Up and Right test the change itself.
+                    if ((Mathf.Abs(touch.position.x - startPos.x) < comfortZoneVerticalSwipe) && (swipeTime < maxSwipeTime) && (swipeDist > minSwipeDistance) && (touch.position.y - startPos.y > 0))
                     {
                         OnSwipe(Directions.Up);
                     }
@@ -60,7 +60,7 @@ public class SwipeListener : MonoBehaviour
                     {
                         OnSwipe(Directions.Left);
                     }
-                    if ((Mathf.Abs(touch.position.y - startPos.y) < comfortZoneHorizontalSwipe) && (swipeTime < maxSwipeTime) && (swipeDist > minSwipeDistance) && (Mathf.Sign(touch.position.x - startPos.x) > 0))
+                    if ((Mathf.Abs(touch.position.y - startPos.y) < comfortZoneHorizontalSwipe) && (swipeTime < maxSwipeTime) && (swipeDist > minSwipeDistance) && (touch.position.x - startPos.x > 0))
                     {
                         OnSwipe(Directions.Right);
                     }

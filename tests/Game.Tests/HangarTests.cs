@@ -78,4 +78,25 @@ public class HangarTests
             Assert.Equal(2, (int)stored["purchasedPlanes"].Single(p => (int)p["type"] == (int)PlaneType.FokkerE3Normal)["Speed"]);
         }
     }
+
+    [Fact]
+    public void AQuickSwipeGoesOneWayOnly()
+    {
+        using (GameServer server = Play.Server())
+        {
+            Player("{\"username\": \"Ann\", \"avatar\": \"3\", \"progress_state\": \"3\", \"plane_type\": \"11\", \"hangar\": {\"available_planes\": [\"11\", \"5\", \"0\"]," +
+                " \"bought_planes\": {\"11\": {\"type\": \"11\", \"time_left\": \"0\", \"items\": {}}}}}");
+            Device.Execute("wait 1");
+            var swipes = new System.Collections.Generic.List<SwipeListener.Directions>();
+            Object.FindObjectOfType<SwipeListener>().Swipe += d => swipes.Add(d);
+            // Two swipes of 30 pixels to the left, each the next plane, then one straight up.
+            foreach (string command in new[] { "mousedrag HangarController/Plane -30 0", "wait 1", "mousedrag HangarController/Plane -30 0", "wait 1" })
+                Device.Execute(command);
+            Assert.Equal("Sopwith Camel", Device.FindPath("HangarController/Name").GetComponent<TextMesh>().text);
+            Device.Execute("mousedrag HangarController/Plane 0 30");
+            Device.Execute("wait 1");
+
+            Assert.Equal(new[] { SwipeListener.Directions.Left, SwipeListener.Directions.Left, SwipeListener.Directions.Up }, swipes);
+        }
+    }
 }
