@@ -102,7 +102,7 @@ public class Cannon : HittableObject
 		{
 			this.Spawn();
 		}
-		else if (this.State != Cannon.States.Idle)
+		else if (this.State != Cannon.States.Death)
 		{
 			this.Move();
 		}
@@ -135,14 +135,14 @@ public class Cannon : HittableObject
 	private void Move()
 	{
 		// Patrol stays within plus or minus half the map width; at an edge it turns round instead
-		// of moving that frame.
+		// of moving that frame. Translate moves along the cannon's own x axis, its facing.
 		if (base.transform.right.x > 0f && base.transform.position.x < MapManager.Instance.MapWidth / 2f)
 		{
 			base.transform.Translate(0.53f * Time.deltaTime, 0f, 0f);
 		}
 		else if (base.transform.right.x < 0f && base.transform.position.x > -(MapManager.Instance.MapWidth / 2f))
 		{
-			base.transform.Translate(-0.53f * Time.deltaTime, 0f, 0f);
+			base.transform.Translate(0.53f * Time.deltaTime, 0f, 0f);
 		}
 		else
 		{

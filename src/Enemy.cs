@@ -263,7 +263,7 @@ public class Enemy : PlaneController
 		Debug.LogError("enemy ondie");
 		// Points text and score are handled before base.OnDie, so the score is added even if
 		// base.OnDie returns false.
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("PointsText"), base.transform.position + Vector3.up * 0.5f, new Quaternion(0f, 0f, 0f, 0f));
+		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("PointsText"), base.transform.position + Vector3.up * 0.5f, Quaternion.identity);
 		gameObject.GetComponent<PointsText>().points = (int)this.Props.PointsForKill;
 		gameObject.transform.localScale += Vector3.one * 0.05f;
 		Scene.level.AddScore(this.Props.PointsForKill);

@@ -115,7 +115,10 @@ public class Level {
 		// reports enemies for that wave.
 		if (CurrentEnemyCount == 0 && _WaveController.GetWaveEnemyCount() > 0) {
 			if (_WaveController.Done()) {
+				// After a loss, the last kill does not win the level.
+				if (State != GameState.LOST) {
 					Win ();
+				}
 			} else {
 				// After a loss, kills do not start the next wave.
 				if (State != GameState.LOST) {
@@ -200,14 +203,14 @@ public class Level {
 
 		Scene.Pause (ByPlayer);
 		if (Pause != null) {
-			// Subscribers get the oldest key, which is then dropped from the queue.
+			// Subscribers get the oldest key, which then leaves the queue, heard or not.
 			Pause (ByPlayer, PauseKeys[0]);
-			PauseKeys.Remove (PauseKeys[0]);
 		}
+		PauseKeys.Remove (PauseKeys[0]);
 	}
 	public bool IsPaused (){
-		// True only when more than one key is queued.
-		return PauseKeys.Count > 1;
+		// The key of the pause being shown has left the queue, so the scene's flag tells.
+		return Scene.IsPaused ();
 	}
 	public delegate void OnResumeEventHandler (bool ByPlayer = true);
 	public event OnResumeEventHandler Resume;
@@ -218,7 +221,9 @@ public class Level {
 		// scene.
 		if (PauseKeys.Count > 0) {
 			Debug.Log ("Other pause to go, pause with key [" + PauseKeys[0] + "]");
-			Pause (false, PauseKeys[0]);
+			if (Pause != null) {
+				Pause (false, PauseKeys[0]);
+			}
 			PauseKeys.Remove (PauseKeys[0]);
 		} else {
 			Scene.Resume ();

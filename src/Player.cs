@@ -24,7 +24,7 @@ public class Player : PlaneController {
 			// The instantiation data is read by index: 0 is the plane resource name, 1 the health
 			// percent, 2 to 5 the property levels. The master client's plane spawns one unit up
 			// and everyone else's one unit down, so the two planes do not overlap.
-			GameObject plane = (GameObject)Instantiate(Resources.Load("Planes/" + photonView.instantiationData[0]), transform.position + Vector3.up * (PhotonNetwork.isMasterClient ? 1.0f : -1.0f), new Quaternion(0,0,0,0), transform);
+			GameObject plane = (GameObject)Instantiate(Resources.Load("Planes/" + photonView.instantiationData[0]), transform.position + Vector3.up * (photonView.isMine == PhotonNetwork.isMasterClient ? 1.0f : -1.0f), new Quaternion(0,0,0,0), transform);
 			plane.GetComponent<PlaneProperties>().SetProperties((int)photonView.instantiationData[2], (int)photonView.instantiationData[3], (int)photonView.instantiationData[4], (int)photonView.instantiationData[5]);
 
 			MyPhotonTransformView photonTransformView = plane.AddComponent<MyPhotonTransformView>();
@@ -72,7 +72,7 @@ public class Player : PlaneController {
 	/// <summary>
 	/// Every Player instance receives every event. Shoot, HealthChange, Position and Respawn apply
 	/// only to the remote copy. ItemPickedUp applies only where the view id in the data matches this
-	/// view.
+	/// view. SpawnPickup spawns once a client, through its own player.
 	/// </summary>
 	private void OnEvent(byte eventcode,object content,int senderid){
 		switch(eventcode){
@@ -113,7 +113,8 @@ public class Player : PlaneController {
 				// Pickup data layout is type, level, then world position.
 				Vector2 Position = (Vector2)PickupData[2];
 
-				Scene.level._Scene.SpawnPickupFromNetwork((Item.Types)PickupData[0], (int)PickupData[1], Position.x, Position.y);
+				if(photonView.isMine)
+					Scene.level._Scene.SpawnPickupFromNetwork((Item.Types)PickupData[0], (int)PickupData[1], Position.x, Position.y);
 
 				break;
 

@@ -94,6 +94,8 @@ public class PointsText : MonoBehaviour {
 		Color color = GetComponent<Renderer>().material.color;
 		color.a = 1;
 		GetComponent<Renderer>().material.color = color;
+		// The fade starts over from full alpha.
+		originalAlpha = 1;
 	}
 
 	public void SetText(string text) {

@@ -100,8 +100,7 @@ public class Scene : MonoBehaviour {
 		Debug.Log("FirstAwake");
 		Awaken = true;
 		
-		// This return only leaves FirstAwake. Awake itself keeps running after the loader scene
-		// load is requested.
+		// This return only leaves FirstAwake; Awake makes the same check and returns too.
 		if( UserManager.Instance == null ) {
 			SceneManager.LoadScene("MultiplayerLoader");
 			return;
@@ -138,6 +137,9 @@ public class Scene : MonoBehaviour {
 	}
 	private void Awake() {
 		if(!Awaken) FirstAwake();
+		// The level of the scene before is let go; only a level scene that builds its own sets it.
+		level = null;
+		if(UserManager.Instance == null) return;
 		TimeSinceLevelStart = 0f;
 
 		//Dimensions of the screen area in world dimensions
@@ -246,7 +248,8 @@ public class Scene : MonoBehaviour {
 		// subscription per scene instance.
 		Achievements.achievementUnlocked += ShowAchievement;
 		Achievements.achievementClaimed += AchievementClaimed;
-		if(sceneType == SceneType.LEVEL) {
+		// A level scene whose Awake stopped early has no level to start.
+		if(sceneType == SceneType.LEVEL && level != null) {
 			level.Start();
 			// level.AfterStart runs 0.1 s after level.Start rather than in the same frame.
 			Invoke("AfterStart", 0.1F);

@@ -38,7 +38,7 @@ public class SharkTalk : MonoBehaviour {
 
 	public void PlayClip()
 	{
-		int index = (int)Mathf.Floor(Random.value * Clips.Length);
+		int index = Random.Range(0, Clips.Length);
 		// Recurses until a different index comes up; with a single clip the repeat is allowed to
 		// avoid endless recursion.
 		if (LastClipIndex == index && Clips.Length > 1) {

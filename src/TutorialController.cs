@@ -147,6 +147,8 @@ public class TutorialController : MonoBehaviour {
 					// An empty "shade", "reversed" or "arrow" value falls back to true, false and
 					// true.
 					StartTutorial(new Tutorial(Position.x, Position.y, TutorialNode["message"].Value, TutorialNode, true, TutorialNode["shade"].Value!=""?TutorialNode["shade"].AsBool:true, TutorialNode["reversed"].Value!=""?TutorialNode["reversed"].AsBool:false, TutorialNode["arrow"].Value!=""?TutorialNode["arrow"].AsBool:true, TutorialNode["shade-prefab"]));
+					// One tutorial a wave start; StartTutorial has taken its entry out of the list.
+					break;
 			}
 		}
 	}
@@ -234,7 +236,7 @@ public class TutorialController : MonoBehaviour {
 				
 				// Follow-ups skip the fade-ins because the speaker and cloud are still visible.
 				// HideTutorial returns before hiding them.
-				StartFollowupTutorial(new Tutorial(Position.x, Position.y, TutorialNode["message"].Value, TutorialNode, true, TutorialNode["shade"].Value!=""?TutorialNode["shade"].AsBool:true, TutorialNode["reversed"].Value!=""?TutorialNode["reversed"].AsBool:false, TutorialNode["arrow"].Value!=""?TutorialNode["arrow"].AsBool:true));
+				StartFollowupTutorial(new Tutorial(Position.x, Position.y, TutorialNode["message"].Value, TutorialNode, true, TutorialNode["shade"].Value!=""?TutorialNode["shade"].AsBool:true, TutorialNode["reversed"].Value!=""?TutorialNode["reversed"].AsBool:false, TutorialNode["arrow"].Value!=""?TutorialNode["arrow"].AsBool:true, TutorialNode["shade-prefab"].Value));
 				
 				return true;
 			}
@@ -336,6 +338,8 @@ public class TutorialController : MonoBehaviour {
 		
 		TypingText Text=Message.GetComponent<TypingText>();
 		Text.SetText(Scene.i18n.t(ActiveTutorial.message));
+		// One subscription, however many messages are shown.
+		Text.Done-=new TypingText.OnDoneEventHandler(OnDoneTyping);
 		Text.Done+=new TypingText.OnDoneEventHandler(OnDoneTyping);
 	
 	}

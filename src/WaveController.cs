@@ -244,6 +244,8 @@ public class WaveController : MonoBehaviour
 			{
 				SpawnPickup(PickupsToSpawn[x].AsObject);
 				PickupsToSpawn.Remove(PickupsToSpawn[x]);
+				// The index steps back so the shifted element is still checked.
+				--x;
 			}
 		}
 	}

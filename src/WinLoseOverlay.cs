@@ -160,12 +160,13 @@ public class WinLoseOverlay : Overlay
 
 		if (ActivePlusMoney != null) {
 			// Counts the front prize down one step per frame. Above 100 the step is a hundredth of
-			// the prize, using integer division before Ceil, so 250 steps by 2; at 100 or less it
-			// steps by 1.
+			// the prize, using integer division before Ceil, so 250 steps by 2, and the last step
+			// takes only what is left; at 100 or less it steps by 1.
 			if (IsPlusMoneyInPlace) {	
 				if (MoneyPrizes [0] > 100) {
-					MoneyPrizeToGo -= (int)Mathf.Ceil (MoneyPrizes [0] / 100);
-					MoneyBeforePrizes += (int)Mathf.Ceil (MoneyPrizes [0] / 100);
+					int Step = Mathf.Min ((int)Mathf.Ceil (MoneyPrizes [0] / 100), MoneyPrizeToGo);
+					MoneyPrizeToGo -= Step;
+					MoneyBeforePrizes += Step;
 				} else {
 					MoneyPrizeToGo -= 1;
 					MoneyBeforePrizes += 1;
@@ -181,7 +182,7 @@ public class WinLoseOverlay : Overlay
 					// Remove drops the first element equal to this value, which is the front prize
 					// itself.
 					MoneyPrizes.Remove (MoneyPrizes [0]);
-					Destroy (ActivePlusMoney);
+					Destroy (ActivePlusMoney.gameObject);
 				}
 			}
 		} else {

@@ -11,14 +11,15 @@ public class FlyingTests : System.IDisposable
         Scene.level = null;
     }
 
-    // A player past the first game, flying with the keyboard, starts level NUMBER on MAP as the level selection does.
-    static void StartLevel(Level.MapTypes map, int number, string user = "")
+    // A player past the first game, flying with the keyboard, starts level NUMBER on MAP as the level selection does
+    // (or at WAVE, as a repair in the hangar goes back to it).
+    static void StartLevel(Level.MapTypes map, int number, string user = "", int wave = 0)
     {
         Play.Player("Controllers", "{" + user + "\"id\": \"7\", \"username\": \"Ann\", \"avatar\": \"1\", \"progress_state\": \"3\", " +
             "\"hangar\": {\"bought_planes\": {\"11\": {\"type\": \"11\"}}}}");
         MyInputManager unused = MyInputManager.Instance;
         Scene.Started = false;
-        Level.NextLevel = new LevelState(map, number);
+        Level.NextLevel = new LevelState(map, number, wave, 0);
         SceneManager.LoadScene(map.ToString());
         Host.Frame();
     }
@@ -104,5 +105,56 @@ public class FlyingTests : System.IDisposable
         Assert.False(Scene.IsPaused());
         Assert.Null(GameObject.Find("Overlay-Pause(Clone)"));
         Assert.NotEqual(at, Scene.level._player.plane.position);
+    }
+
+    [Fact]
+    public void ACannonDrivesInThenPatrolsTheWayItFacesAndADeadOneStandsStill()
+    {
+        // Level 2's last wave: a mortar drives in from the right to x 12.
+        StartLevel(Level.MapTypes.Forest, 2, "", 3);
+        Host.Run(4f);
+        Cannon cannon = Object.FindObjectOfType<Cannon>();
+        for (int i = 0; i < 40 && cannon.State == Cannon.States.Spawning; i++)
+            Host.Run(1f);
+        Assert.Equal(Cannon.States.Idle, cannon.State);
+
+        float x = cannon.transform.position.x;
+        Host.Run(1f);
+        Assert.True(cannon.transform.position.x < x - 0.4f, "at " + cannon.transform.position.x + " from " + x);
+
+        // What a lethal hit calls: the cannon goes invisible and is removed after its explosion sound.
+        cannon.OnDie();
+        float at = cannon.transform.position.x;
+        Host.Frame();
+        Assert.Equal(at, cannon.transform.position.x, 4);
+    }
+
+    [Fact]
+    public void TheLastEnemyFallingAfterThePlayerGaveUpWinsNothing()
+    {
+        StartLevel(Level.MapTypes.Forest, 91);
+        Host.Run(3.5f);
+        // What giving up in the repair overlay calls.
+        Scene.level.Lose();
+        Host.Run(1f);
+        Object.FindObjectOfType<Enemy>().OnDie();
+        Host.Run(1f);
+
+        Assert.Equal(Level.GameState.LOST, Scene.level.State);
+        Assert.Null(GameObject.Find("Overlay-Win(Clone)"));
+        Assert.NotNull(GameObject.Find("Overlay-Lose(Clone)"));
+    }
+
+    [Fact]
+    public void AMapSceneOpenedWithoutAChosenLevelRunsNoLevelNotEvenTheOneBefore()
+    {
+        StartLevel(Level.MapTypes.Forest, 91);
+        Host.Run(1f);
+        Level.NextLevel = null;
+        SceneManager.LoadScene("Forest");
+        Host.Run(1f);
+
+        Assert.Null(Scene.level);
+        Assert.DoesNotContain(Host.Errors, e => e.StartsWith("Scene."));
     }
 }

@@ -92,4 +92,18 @@ public class LevelEndTests : System.IDisposable
             Assert.Equal(19, (int)Play.Stored(server, "user?user=7")["diamonds"]);
         }
     }
+
+    [Fact]
+    public void AScoreThatIsNoMultipleOfItsCountingStepCountsExactlyIntoTheMoney()
+    {
+        using (GameServer server = StartLevel2())
+        {
+            // 201 counts down by 2 a frame: its last step is the 1 left.
+            Scene.level.AddScore(201);
+            Scene.level.Win();
+            Host.Run(15);
+            Assert.Equal("651", Device.FindPath("Main Camera/Overlay-Win(Clone)/Money").GetComponent<TMPro.TextMeshPro>().text);
+            Assert.Equal(651, UserManager.Instance.User.Money);
+        }
+    }
 }

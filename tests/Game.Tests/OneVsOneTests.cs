@@ -128,4 +128,17 @@ public class OneVsOneTests : System.IDisposable
             Assert.False(PhotonNetwork.connected);
         }
     }
+
+    [Fact]
+    public void APickupThatBobsClientDropsFallsOnce()
+    {
+        using (GameServer server = Play.Server())
+        {
+            PhotonPlayer bob = IntoTheArenaWithBob();
+            int before = Object.FindObjectsOfType<PickupItem>().Length;
+            PhotonNetwork.OtherPlayerRaisesEvent(bob, (byte)NetworkManager.EventType.SpawnPickup, new object[] { Item.Types.Health, 1, new Vector2(0, 5) });
+            Device.Execute("wait 0.1");
+            Assert.Equal(before + 1, Object.FindObjectsOfType<PickupItem>().Length);
+        }
+    }
 }

@@ -22,4 +22,24 @@ public class PointsTextTests
         Host.Run(0.6f);
         Assert.Null(Device.FindPath("Points"));
     }
+
+    [Fact]
+    public void MorePointsOnAFadingTextShowItWholeForAnotherSecond()
+    {
+        Play.Scene("TestPointsText");
+        var points = Object.FindObjectOfType<PointsText>();
+        points.points = 10;
+        var text = points.GetComponent<TextMeshPro>();
+        Host.Run(0.5f);
+
+        // A hit soon after on the same target adds to the text, as HittableObject does.
+        points.points += 10;
+        Host.Run(0.1f);
+        Assert.Equal("+20", text.text);
+        Assert.Equal(0.9f, text.color.a, 1);
+        Host.Run(0.6f);
+        Assert.NotNull(Device.FindPath("Points"));
+        Host.Run(0.5f);
+        Assert.Null(Device.FindPath("Points"));
+    }
 }
