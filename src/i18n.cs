@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using System.Xml.Linq;
@@ -104,10 +105,11 @@ public class i18n : MonoBehaviour
                         Language = SupportedLanguages.Dutch;
                         break;
 
-                    // An unsupported system language opens the chooser and returns before the
-                    // dictionaries are built, so strings and scales stay null.
+                    // An unsupported system language opens the chooser, unless it is already open, and
+                    // returns before the dictionaries are built, so strings and scales stay null.
                     default:
-                        SceneManager.LoadScene("ChooseControls");
+                        if (Application.loadedLevelName != "ChooseControls")
+                            SceneManager.LoadScene("ChooseControls");
                         return;
                 }
             }
@@ -129,9 +131,9 @@ public class i18n : MonoBehaviour
             {
                 Debug.LogWarning("Key " + node.Attribute("key").Value + " already exists");
             }
-            if (node.Attribute("scale") != null)
+            if (node.Attribute("scale") != null && !scales.ContainsKey(node.Attribute("key").Value))
             {
-                scales.Add(node.Attribute("key").Value, Convert.ToSingle(node.Attribute("scale").Value));
+                scales.Add(node.Attribute("key").Value, Convert.ToSingle(node.Attribute("scale").Value, CultureInfo.InvariantCulture));
             }
         }
 
@@ -139,7 +141,7 @@ public class i18n : MonoBehaviour
 
     public string t(string key, bool logWarning = true)
     {
-        if (strings.ContainsKey(key))
+        if (strings != null && strings.ContainsKey(key))
         {
             return strings[key];
         }

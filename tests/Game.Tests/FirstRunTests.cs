@@ -42,4 +42,45 @@ public class FirstRunTests
         Assert.Equal("ChooseControls", Application.loadedLevelName);
         Assert.False(PlayerPrefs.HasKey("videotoplay"));
     }
+
+    [Fact]
+    public void ADeviceInALanguageWithoutTranslationStaysOnTheChooserUntilALanguageIsChosen()
+    {
+        using (GameServer server = Play.Server())
+        {
+            Host.Language = SystemLanguage.German;
+            try
+            {
+                Play.Scene("EntryScene");
+                PlayerPrefs.SetInt("introVideoPlayed", 1);
+                Host.Run(4);
+                // Nothing is translated yet: the tracker asks about Google Play with the texts' keys.
+                Assert.Contains("alert: Google Play: GoogleGameServices [Yes] [No]", Device.Screen());
+                foreach (string command in new[] { "answer No", "click ChooseControls/Language/English", "wait 2",
+                    "click ChooseControls/Controls/Keyboard", "wait 2", "click ChooseControls/Info/Continue", "wait 7.5" })
+                    Device.Execute(command);
+                Assert.Equal("English", PlayerPrefs.GetString("Language"));
+                Assert.Equal("NewUser", Application.loadedLevelName);
+            }
+            finally
+            {
+                Host.Language = SystemLanguage.English;
+            }
+        }
+    }
+
+    [Fact]
+    public void AnOldSaveThatCannotBeReadStartsTheDeviceAsANewPlayer()
+    {
+        using (GameServer server = Play.Server())
+        {
+            Play.Scene("EntryScene");
+            PlayerPrefs.SetInt("introVideoPlayed", 1);
+            PlayerPrefs.SetString("User", "unreadable");
+            Host.Run(2.5f);
+            Assert.Equal("ChooseControls", Application.loadedLevelName);
+            Assert.Equal(1, UserManager.Instance.User.Id);
+            Assert.False(PlayerPrefs.HasKey("User"));
+        }
+    }
 }
