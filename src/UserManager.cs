@@ -185,19 +185,19 @@ public class UserManager : MonoBehaviour {
     private bool DeserializeUser(string data)
     {
         XmlSerializer ser = new XmlSerializer(typeof(User));
-        using (MemoryStream memoryStream = new MemoryStream(Convert.FromBase64String(data)))
-            try
-            {
+        try
+        {
+            using (MemoryStream memoryStream = new MemoryStream(Convert.FromBase64String(data)))
                 User = (User)ser.Deserialize(memoryStream);
-                Debug.Log("Succesfuly deserialized user");
-                return true;
-            }
-            catch (Exception e)
-            {
-                Debug.LogError("Error while deserializing user (old method):");
-                Debug.LogError(e.Message);
-                return false;
-            }
+            Debug.Log("Succesfuly deserialized user");
+            return true;
+        }
+        catch (Exception e)
+        {
+            Debug.LogError("Error while deserializing user (old method):");
+            Debug.LogError(e.Message);
+            return false;
+        }
     }
     ///Save the user and (maybe) upload the data to the server
 	public void SaveUser(bool saveOnServer = true, Action<UserRequest> doneCreate = null, Action<string> error = null ){
