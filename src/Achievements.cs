@@ -472,7 +472,7 @@ public class Achievements : MonoBehaviour
         {
             Achievement achievement = queue[0];
             queue.Remove(achievement);
-            StartCoroutine(registerAchievementInServer(getAchievementById(achievement.Id), achievement.Status));
+            StartCoroutine(registerAchievementInServer(getAchievementById(achievement.Id) ?? achievement, achievement.Status));
         }
     }
 

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Net.Http;
+using System.Xml.Serialization;
 using GameServerStandIn;
 using SimpleJSONOld;
 using UnityEngine;
@@ -57,6 +59,32 @@ public class AchievementsTests : System.IDisposable
             Assert.Equal(40, (int)Play.Stored(server, "user?user=1")["diamonds"]);
             Assert.Equal(40, UserManager.Instance.User.Diamonds);
             Assert.Equal(2, PlayerPrefs.GetInt("ACH" + Achievements.DESTROY30BALLOONS.Id));
+        }
+    }
+
+    [Fact]
+    public void AQueuedRequestForAnAchievementOutsideTheListIsSentAgain()
+    {
+        using (GameServer server = Play.Server())
+        {
+            StringWriter log = new StringWriter();
+            server.Log = log;
+            Host.HostMap["tools.game-services.example"] = server.Url;
+            Play.Player("Controllers", "{\"id\": \"0\", \"username\": \"Ann\", \"avatar\": \"3\", \"progress_state\": \"4\"}");
+            // An unlock that could not reach the server, kept on the device as the tracker keeps its queue.
+            MemoryStream queue = new MemoryStream();
+            new XmlSerializer(typeof(List<Achievement>)).Serialize(queue, new List<Achievement> { new Achievement(Achievements.CONNECTFACEBOOK.Name,
+                Achievements.CONNECTFACEBOOK.Id, Achievements.CONNECTFACEBOOK.Diamonds, AchievementStatus.Unlocked) });
+            PlayerPrefs.SetString("achievementsQueue", System.Convert.ToBase64String(queue.ToArray()));
+            Scene.Started = false;
+            PlayerPrefs.SetInt("introVideoPlayed", 1);
+            SceneManager.LoadScene("EntryScene");
+            Host.Run(4);
+            Device.Execute("answer No");
+            Host.Run(1.5f);
+
+            Assert.Contains("achievements.php operation=register&userid=1&acid=" + Achievements.CONNECTFACEBOOK.Id + "&status=1", log.ToString());
+            Assert.DoesNotContain(Host.Errors, e => e.Contains("NullReferenceException"));
         }
     }
 }
