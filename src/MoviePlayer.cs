@@ -64,11 +64,15 @@ public class MoviePlayer : MonoBehaviour
         var videos2 = videos.ToList();
         VideoInfo videoToDownload = null;
 
-        // First throws when no MP4 stream at the asked resolution exists.
+        // With no MP4 stream at the asked resolution, null is returned, as for no stored video.
         videoToDownload = (from info in videos
             where info.VideoType == VideoType.Mp4 &&
                   info.Resolution == quality
-            select info).First();
+            select info).FirstOrDefault();
+        if (videoToDownload == null)
+        {
+            return null;
+        }
 
         Debug.Log("trying to play in "+quality+"! You can force another quallity when call the video.");
 
@@ -110,7 +114,7 @@ System.Net.Security.SslPolicyErrors sslPolicyErrors)
                     chain.ChainPolicy.RevocationFlag = System.Security.Cryptography.X509Certificates.X509RevocationFlag.EntireChain;
                     chain.ChainPolicy.RevocationMode = System.Security.Cryptography.X509Certificates.X509RevocationMode.Online;
                     chain.ChainPolicy.UrlRetrievalTimeout = new TimeSpan(0, 1, 0);
-                    chain.ChainPolicy.VerificationFlags = System.Security.Cryptography.X509Certificates.X509VerificationFlags.AllFlags;
+                    chain.ChainPolicy.VerificationFlags = System.Security.Cryptography.X509Certificates.X509VerificationFlags.NoFlag;
                     bool chainIsValid = chain.Build((System.Security.Cryptography.X509Certificates.X509Certificate2)certificate);
                     if (!chainIsValid)
                     {
