@@ -353,11 +353,11 @@ public class User
 		return Xp - GetXpForLevel (GetLevel());
 	}
 	/// <summary>
-	/// Threshold is 50 * 2.1^(level - 1), rounded. Level 1 needs 50 and level 2 needs 105. Levels
+	/// Threshold is 50 * 2.1^(level - 1), rounded up. Level 1 needs 50 and level 2 needs 105. Levels
 	/// below 1 return 0.
 	/// </summary>
 	public int GetXpForLevel (int level) {
-		int xp = (int)Mathf.Round(50f*Mathf.Pow(2.1f,(float)(level-1)));
+		int xp = Mathf.CeilToInt(50f*Mathf.Pow(2.1f,(float)(level-1)));
 		if (level >= 1) return xp;
 		return 0;
 	}

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Linq;
+using System.Globalization;
 
 public class pg_Util {
 	public static Color ColorWithString(string value) {
@@ -13,6 +14,6 @@ public class pg_Util {
 		if(rgba.Length < 4)
 			return new Color(1f, 0f, 1f, 1f); // error color // magenta
 		
-		return new Color(float.Parse(rgba[0]), float.Parse(rgba[1]), float.Parse(rgba[2]), float.Parse(rgba[3]));
+		return new Color(float.Parse(rgba[0], CultureInfo.InvariantCulture), float.Parse(rgba[1], CultureInfo.InvariantCulture), float.Parse(rgba[2], CultureInfo.InvariantCulture), float.Parse(rgba[3], CultureInfo.InvariantCulture));
 	}
 }
