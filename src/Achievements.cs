@@ -484,9 +484,9 @@ public class Achievements : MonoBehaviour
         {
             var serializer = new XmlSerializer(typeof(List<Achievement>));
 
-            MemoryStream st = new MemoryStream(Convert.FromBase64String(achievementsQueue));
             try
             {
+                MemoryStream st = new MemoryStream(Convert.FromBase64String(achievementsQueue));
                 queue = (List<Achievement>)serializer.Deserialize(st);
             }
             catch

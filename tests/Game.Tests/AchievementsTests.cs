@@ -87,4 +87,24 @@ public class AchievementsTests : System.IDisposable
             Assert.DoesNotContain(Host.Errors, e => e.Contains("NullReferenceException"));
         }
     }
+
+    [Fact]
+    public void AQueueThatCannotBeReadIsDroppedAndTheTrackerStillChecksTheServer()
+    {
+        using (GameServer server = Play.Server())
+        {
+            StringWriter log = new StringWriter();
+            server.Log = log;
+            Host.HostMap["tools.game-services.example"] = server.Url;
+            Play.Player("Controllers", "{\"id\": \"0\", \"username\": \"Ann\", \"avatar\": \"3\", \"progress_state\": \"4\"}");
+            PlayerPrefs.SetString("achievementsQueue", "unreadable");
+            Scene.Started = false;
+            PlayerPrefs.SetInt("introVideoPlayed", 1);
+            SceneManager.LoadScene("EntryScene");
+            Host.Run(4);
+
+            Assert.Contains("achievements.php operation=check&userid=0&aclist=" + Achievements.UPGRADEMAXPLANE.Id, log.ToString());
+            Assert.False(PlayerPrefs.HasKey("achievementsQueue"));
+        }
+    }
 }
