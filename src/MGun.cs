@@ -25,6 +25,7 @@ public class MGun : MonoBehaviour
 
     public void Start()
     {
+        ShootPoints.Clear();
         foreach (Transform child in transform)
         {
             if (child.name == "ShootPoint")
@@ -65,7 +66,7 @@ public class MGun : MonoBehaviour
         // Nothing happens while the level is paused.
         if (Scene.level != null && Scene.IsPaused()) return;     //We are scrolling through the map; No need to check for things 
 
-        if(NeedsTargetToShoot && Target != null) return;
+        if(NeedsTargetToShoot && Target == null) return;
 
         if (Target != null) FollowTarget();
 

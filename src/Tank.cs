@@ -24,15 +24,6 @@ public class Tank : MultiplayerBuilding {
             return;
 
         SpawnTank();
-
-        // If SpawnTank returned early, TankPrefab stays null after the Destroy above and this loop
-        // would throw.
-        foreach (Transform child in TankPrefab.transform) {
-            if (child.name == "Gun") {
-                MGun gun = child.GetComponent<MGun>();
-                Guns.Add(gun);
-            }
-        }
     }
 
     /// <summary>
@@ -79,6 +70,15 @@ public class Tank : MultiplayerBuilding {
         // The static model is hidden while the tank stands in for it; picking up a selected
         // building restores it.
         LevelPrefab.transform.GetChild(0).gameObject.SetActive(false);
+
+        // The guns are those of the tank just spawned, also when a dropped building spawns it again.
+        Guns.Clear();
+        foreach (Transform child in TankPrefab.transform) {
+            if (child.name == "Gun") {
+                MGun gun = child.GetComponent<MGun>();
+                Guns.Add(gun);
+            }
+        }
     }
 
     void OnMouseDown() {

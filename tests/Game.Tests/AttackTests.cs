@@ -64,4 +64,30 @@ public class AttackTests
             Assert.Equal(CampManager.Modes.Design, CampManager.Instance.Mode);
         }
     }
+
+    [Fact]
+    public void TheDefendersCannonFiresOneBulletFromItsOneShootPoint()
+    {
+        using (GameServer server = Play.Server())
+        {
+            StartInCamp(server, "{\"players\": [" + Ann + ", {\"id\": 6, \"username\": \"Bob\", \"objects\": [{\"type\": \"Cannon\", \"x\": 12, \"y\": 15}]}]}");
+            Device.Execute("click " + Popup + "/ButtonAttack");
+            Host.Run(3f);
+            // The cannon waits its cooldown of 3 seconds from the combat's start, then fires.
+            int frames = 0;
+            while (Object.FindObjectsOfType<Bullet>().Count(b => b.Team == HittableObject.Teams.Enemy) == 0 && frames++ < 90)
+                Host.Frame();
+
+            Assert.Equal(1, Object.FindObjectsOfType<Bullet>().Count(b => b.Team == HittableObject.Teams.Enemy));
+        }
+    }
+
+    [Fact]
+    public void AGunThatNeedsATargetHoldsItsFireWithoutOne()
+    {
+        Play.Scene("TestGun");
+        Host.Run(4f);
+
+        Assert.Empty(Object.FindObjectsOfType<Bullet>());
+    }
 }
