@@ -206,6 +206,7 @@ public class PopupManager : MonoBehaviour {
     /// just shows the previous one and keeps the later ones in the list.
     /// </summary>
     private void OnMotionBackDone() {
+        Motion.Done -= OnMotionBackDone;
         if (ActiveIndex == 0)
             Clear();
     }

@@ -48,4 +48,24 @@ public class CampTests
         Assert.Equal("MultiplayerLoader", Application.loadedLevelName);
         Assert.False(ConnectionChecker.Instance.IsOverlayActive);
     }
+
+    [Fact]
+    public void APopupClosedWithBackLeavesThePopupManagerAtRest()
+    {
+        using (GameServer server = Play.Server())
+        {
+            Play.Camp(server, "{\"players\": [{\"id\": 3, \"username\": \"Ann\", \"progress_state\": 4, \"multiplayer_progress_state\": 13, \"objects\": [" +
+                "{\"type\": \"MainBuilding\", \"x\": 28, \"y\": 12}]}]}", "{\"id\": \"3\", \"username\": \"Ann\", \"progress_state\": \"4\"}");
+            for (int i = 0; i < 2; i++)
+            {
+                Device.Execute("click Main Camera/Interface/MenuBottom/DefaultMenu/ButtonMessages");
+                Host.Run(1f);
+                Device.Execute("click Main Camera/Interface/PopupManager/Popup(Clone)/ButtonBack");
+                Host.Run(1f);
+
+                Assert.Equal(0, PopupManager.Instance.GetPopupCount());
+                Assert.True(PopupManager.Instance.Motion.IsDone);
+            }
+        }
+    }
 }
