@@ -227,8 +227,11 @@ public class CampManager : MonoBehaviour
         }
 
         // Cost is deducted and the state set locally before the server answers, so the UI reflects
-        // it at once; OnBuildData then overwrites with server values.
+        // it at once; OnBuildData then overwrites with server values, and a failed request undoes both.
+        User user = UserManager.Instance.User;
+        int gold = user.Gold, oil = user.Oil, diamonds = user.Diamonds;
         building.Data.DeductPriceToUpgrade(UserManager.Instance.User, -1);
+        gold -= user.Gold; oil -= user.Oil; diamonds -= user.Diamonds;
 
         building.Data.StateStart = ServerCaller.Instance.GetNow();
         building.Data.StateEndInSeconds = building.Data.preCalculateBuildTime();
@@ -237,6 +240,10 @@ public class CampManager : MonoBehaviour
         NetworkAdapter.Instance.BuildObject(UserManager.Instance.User.Id, building, OnBuildData, delegate (string Error)
         {
             MessageController.Instance.Spawn(Error);
+            user.Gold += gold; user.Oil += oil; user.Diamonds += diamonds;
+            Selecter.Instance.Deselect();
+            building.Data.State = BuildingItem.status.Ghost;
+            Remove(building);
         });
         
         return true;

@@ -100,6 +100,8 @@ public class HangarObject : MultiplayerBuilding
                 Data.State = BuildingItem.status.Mining;
                 Data.StateEndInSeconds = 0;
             }
+            ProgressBar.gameObject.SetActive(false);
+            CancelInvoke("EverySecond");
             return;
         }
         // A full squadron pauses training: the bar shows zero and "Paused", and the timer stops.
@@ -181,8 +183,9 @@ public class HangarObject : MultiplayerBuilding
 
         ProgressBar.gameObject.SetActive(true);
 
-        // Starting again while a timer already runs would tick twice a second; EverySecond cancels
+        // A timer that already runs is replaced, so it ticks once a second; EverySecond cancels
         // it whenever the queue empties or the squadron fills.
+        CancelInvoke("EverySecond");
         InvokeRepeating("EverySecond", 0, 1);
     }
 
@@ -197,6 +200,8 @@ public class HangarObject : MultiplayerBuilding
     public int GetAmountInQueue()
     {
         int count = 0;
+        if (Queue == null)
+            return count;
         foreach(var queuepart in Queue)
         {
             count += queuepart.amount * queuepart.space;

@@ -60,6 +60,59 @@ public class CampBuildingTests
         }
     }
 
+    [Fact]
+    public void ABuildThatFailsOnTheServerGivesThePriceBackAndDropsTheBuilding()
+    {
+        using (GameServer server = Play.Server())
+        {
+            EnterCamp(server, 500);
+            // The server is gone when the oil well is confirmed: its build request fails.
+            PlaceGhost("OilWell", server.Dispose);
+            Host.Run(1f);
+
+            Assert.Equal(500, UserManager.Instance.User.Gold);
+            Assert.Empty(CampManager.Instance.GetBuildingsWithType(BuildingItem.types.OilWell));
+            Assert.Equal(0, CampManager.Instance.AmountOfBusyWorkers());
+        }
+    }
+
+    [Fact]
+    public void TheInfoOfAHangarBuiltInTheCampShowsItsEmptyQueue()
+    {
+        using (GameServer server = Play.Server())
+        {
+            Play.Camp(server, "{\"players\": [{\"id\": 3, \"username\": \"Ann\", \"progress_state\": 4, \"multiplayer_progress_state\": 13, \"oil\": 500, \"max_oil\": 500, " +
+                "\"diamonds\": 20, \"objects\": [{\"type\": \"MainBuilding\", \"x\": 28, \"y\": 12, \"level\": 2}, {\"type\": \"GoldMine\", \"x\": 3, \"y\": 9}, " +
+                "{\"type\": \"OilWell\", \"x\": 8, \"y\": 9}]}]}",
+                "{\"id\": \"3\", \"username\": \"Ann\", \"progress_state\": \"4\", \"oil\": \"500\", \"max_oil\": \"500\", \"diamonds\": \"20\", \"amountOfWorkers\": \"1\"}");
+            // The hangar of the build screen's defences goes to cell 27,6, is built and sped up.
+            Device.Execute("click Main Camera/Interface/MenuBottom/DefaultMenu/ButtonBuild");
+            Host.Run(0.5f);
+            Device.Execute("click MultiplayerBuildController/PreMenuHolder/ButtonDefense");
+            Host.Run(0.5f);
+            Device.Execute("click MultiplayerBuildController/DefenseHolder/Hangar");
+            Device.Execute("click MultiplayerBuildController/ShopInfoHolder/ButtonBuild");
+            Host.Run(1f);
+            Device.Execute("mousedrag Selecter -30 -121");
+            Host.Run(0.5f);
+            Device.Execute("click Main Camera/Interface/ButtonConfirm");
+            Host.Run(0.5f);
+            Device.Execute("click Hangar(Clone)");
+            Host.Run(1f);
+            Device.Execute("click Main Camera/Interface/MenuBottom/UpgradingMenu/ButtonSpeedup");
+            Host.Run(0.5f);
+            Device.Execute("click Main Camera/Interface/PopupManager/Confirm(Clone)/ButtonOk");
+            Host.Run(11f);
+
+            Device.Execute("click Hangar(Clone)");
+            Host.Run(1f);
+            Device.Execute("click Main Camera/Interface/MenuBottom/ObjectMenu/ButtonInfo");
+            Host.Run(1f);
+            Assert.StartsWith("0/", GameObject.Find("Main Camera/Interface/PopupManager/Popup(Clone)/PopupInfo(Clone)/Capacity/Label").GetComponent<TextMesh>().text);
+            Assert.Empty(Host.Errors);
+        }
+    }
+
     // A seeded player with that much gold, in the camp: a main building, 20 diamonds, 300 oil.
     static void EnterCamp(GameServer server, int gold)
     {
@@ -71,7 +124,7 @@ public class CampBuildingTests
 
     // From the camp's Build button, the resources' item of that type; its ghost goes where the camera
     // looks (on the headquarters, refused), is dragged to cell 27,6 and confirmed.
-    static void PlaceGhost(string type)
+    static void PlaceGhost(string type, System.Action beforeConfirm = null)
     {
         Device.Execute("click Main Camera/Interface/MenuBottom/DefaultMenu/ButtonBuild");
         Host.Run(0.5f);
@@ -85,6 +138,8 @@ public class CampBuildingTests
         Assert.Equal(BuildingItem.status.Ghost, Selecter.Instance.Active.Building.Data.State);
         Device.Execute("mousedrag Selecter -30 -121");
         Host.Run(0.5f);
+        if (beforeConfirm != null)
+            beforeConfirm();
         Device.Execute("click Main Camera/Interface/ButtonConfirm");
         Host.Run(0.5f);
     }
