@@ -32,12 +32,14 @@ public class ImproveAirplaneScreenItem : MonoBehaviour
 
     void Start()
     {
-        // The controller's RecalculateLevel may already have refreshed this tile, so each call
-        // adds its stars again.
+        // The controller's RecalculateLevel may already have refreshed this tile; each call
+        // replaces its stars.
         RefreshInfo();
     }
     public void RefreshInfo()
     {
+        foreach (Transform star in firstStarPosition)
+            Destroy(star.gameObject);
         if(airplaneType == MultiplayerAirplaneType.None)
         {
             holder.SetActive(false);
@@ -74,7 +76,6 @@ public class ImproveAirplaneScreenItem : MonoBehaviour
             airplaneSprite.sprite = Resources.Load<Sprite>(Type + "256");
             
             var v = firstStarPosition.position;
-            // Stars are added without removing earlier ones, so every refresh stacks another row.
             for (int i = 0; i < plane; i++)
             {
                 var star = (GameObject)Instantiate(starPrefab, v, Quaternion.identity);

@@ -79,8 +79,8 @@ public class ImproveAirplanesController : MonoBehaviour
 
     }
 	/// <summary>
-	/// Takes the oil locally and starts the timer before the server replies; the error callback
-	/// only logs, so on failure the oil and begin time stay changed.
+	/// Takes the oil locally and starts the timer before the server replies; on failure the error
+	/// callback gives the oil back and clears the begin time and the timer.
 	/// </summary>
 	public void OnTrain(GameObject Button)
 	{
@@ -120,9 +120,17 @@ public class ImproveAirplanesController : MonoBehaviour
         }
         
         ActiveItem.QueueOne(ServerCaller.Instance.GetNow(), secondsPerPlane);
+        ImproveAirplaneScreenItem item = ActiveItem;
         NetworkAdapter.Instance.SendUpgradeWeapon(UserManager.Instance.User.Id, ActiveItem.airplaneType, OnUpgradeWeapon, (error)=>
         {
             Debug.LogError("failed:" + error);
+            UserManager.Instance.User.Oil += price;
+            if (item.airplaneType == MultiplayerAirplaneType.Airplane)
+                UserManager.Instance.User.planebegin = DateTime.MinValue;
+            else if (item.airplaneType == MultiplayerAirplaneType.Seaplane)
+                UserManager.Instance.User.seaplanebegin = DateTime.MinValue;
+            item.progressBar._ProgressBar.gameObject.SetActive(false);
+            Select(ActiveItem);
             return;
         });
     }

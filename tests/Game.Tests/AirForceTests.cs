@@ -77,4 +77,22 @@ public class AirForceTests
             Assert.NotEqual(System.DateTime.MinValue, UserManager.Instance.User.planebegin);
         }
     }
+
+    [Fact]
+    public void ARankUpgradeThatFailsOnTheServerGivesTheOilBackAndDoesNotRun()
+    {
+        using (GameServer server = Camp("Armery", "ImproveAirplane"))
+        {
+            Device.Execute("click ImproveAirplanesController/Airplane");
+            Host.Run(0.5f);
+            // The server is gone: the upgrade's request fails.
+            server.Dispose();
+            Device.Execute("click ImproveAirplanesController/ButtonTrain");
+            Host.Run(1f);
+
+            Assert.Equal(1200, UserManager.Instance.User.Oil);
+            Assert.Equal(System.DateTime.MinValue, UserManager.Instance.User.planebegin);
+            Assert.NotNull(GameObject.Find("ImproveAirplanesController/ButtonTrain"));
+        }
+    }
 }
