@@ -44,6 +44,11 @@ public class MultiplayerTutorial : MonoBehaviour {
 	public GameObject TutorialHelper;
 
 	GameObject Arrow;
+
+	// The handlers that the waits below subscribe, kept so that each goes once done or replaced.
+	CampManager.OnBuildingFinishedEventHandler OilWellFinished;
+	CampManager.OnBuildingRemovedEventHandler TreeRemoved;
+	CampManager.OnBuildingFinishedEventHandler HangarFinished;
 	
 	/// <summary>
 	/// Dispatches by scene name. TutorialHelper has to be looked up again in MultiplayerMain
@@ -652,15 +657,18 @@ public class MultiplayerTutorial : MonoBehaviour {
 	void WaitForOilWell()
 	{
 		ShowHelper(i18n.i.t("WaitForOilWell"));
-		CampManager.Instance.OnBuildingFinished += delegate(MultiplayerBuilding Building) {
+		CampManager.Instance.OnBuildingFinished -= OilWellFinished;
+		OilWellFinished = delegate(MultiplayerBuilding Building) {
 			if(Building.Data.Type == BuildingItem.types.OilWell)
 			{
+				CampManager.Instance.OnBuildingFinished -= OilWellFinished;
 				HideHelper();
 				UserManager.Instance.User.MultiplayerProgressState = User.MultiplayerProgressStates.RemoveTree;
 				UserManager.Instance.SaveUser();
 				NextMultiplayerMainTutorial();
 			}
 		};
+		CampManager.Instance.OnBuildingFinished += OilWellFinished;
 	}
 
 	/// <summary>
@@ -714,9 +722,9 @@ public class MultiplayerTutorial : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Returns Buildings.Count, which includes every building in the range and not only trees. The
-	/// closure below keeps its own copy of Count and decrements it only for removed trees. It
-	/// re-runs the state machine when that copy reaches zero.
+	/// Returns the number of trees in the range (CountTrees). The closure below keeps its own copy
+	/// of Count and decrements it for removed trees. It re-runs the state machine when that copy
+	/// reaches zero; a later call replaces it.
 	/// </summary>
 	int HighlightTrees()
 	{
@@ -743,18 +751,21 @@ public class MultiplayerTutorial : MonoBehaviour {
 			};
 		}
 
-		int Count = Buildings.Count;
+		int Count = CountTrees();
 
-		CampManager.Instance.OnBuildingRemoved += delegate(BuildingItem.types Type) {
+		CampManager.Instance.OnBuildingRemoved -= TreeRemoved;
+		TreeRemoved = delegate(BuildingItem.types Type) {
 			if(Type == BuildingItem.types.Tree)
 			{
 				Count--;
 				if(Count == 0)
 				{
+					CampManager.Instance.OnBuildingRemoved -= TreeRemoved;
 					NextMultiplayerMainTutorial();
 				}
 			}
 		};
+		CampManager.Instance.OnBuildingRemoved += TreeRemoved;
 
 		return Count;
 	}
@@ -825,16 +836,19 @@ public class MultiplayerTutorial : MonoBehaviour {
 	void WaitForHangar()
 	{
 		ShowHelper(i18n.i.t("WaitForHangar"));
-		CampManager.Instance.OnBuildingFinished += delegate(MultiplayerBuilding Building) {
+		CampManager.Instance.OnBuildingFinished -= HangarFinished;
+		HangarFinished = delegate(MultiplayerBuilding Building) {
 			Debug.Log("Building finished " + Building.Data.Type.ToString());
 			if(Building.Data.Type == BuildingItem.types.Hangar)
 			{
+				CampManager.Instance.OnBuildingFinished -= HangarFinished;
 				HideHelper();
 				UserManager.Instance.User.MultiplayerProgressState = User.MultiplayerProgressStates.AttackCamp;
 				UserManager.Instance.SaveUser();
 				NextMultiplayerMainTutorial();
 			}
 		};
+		CampManager.Instance.OnBuildingFinished += HangarFinished;
 	}
 
 	/// <summary>

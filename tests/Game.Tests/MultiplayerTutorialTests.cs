@@ -92,4 +92,21 @@ public class MultiplayerTutorialTests
             Assert.Equal((int)User.MultiplayerProgressStates.BuildHangar, StoredStep(server));
         }
     }
+
+    [Fact]
+    public void WithTheTreesGoneABuildingLeftInTheirRowLeadsOnToBuildingTheHangar()
+    {
+        using (GameServer server = Play.Server())
+        {
+            // The trees in the way are gone; an oil well stands in their row.
+            server.Seed("{\"players\": [{\"id\": 4, \"username\": \"Bob\", \"avatar\": 1, \"progress_state\": 4, \"multiplayer_progress_state\": 8, \"objects\": [" +
+                "{\"type\": \"MainBuilding\", \"x\": 28, \"y\": 12}, {\"type\": \"OilWell\", \"x\": 20, \"y\": 6}]}]}");
+            Play.Player("Touch", "{\"id\": \"4\", \"username\": \"Bob\", \"avatar\": \"1\", \"progress_state\": \"4\"}");
+            SceneManager.LoadScene("MultiplayerLoader");
+            Host.Run(5f);
+
+            Assert.StartsWith("Now your squadron needs a home", Said("TutorialWelcome2(Clone)"));
+            Assert.Equal((int)User.MultiplayerProgressStates.BuildHangar, StoredStep(server));
+        }
+    }
 }
