@@ -8,7 +8,7 @@ public class AirField : MultiplayerBuilding {
     private int AirplaneCount = 0;
 
     public void AssignAirplane(PlaneType Type, int space) {
-        GameObject newPlane = Instantiate<GameObject>(new GameObject("Airplane", new System.Type[] { typeof(SpriteRenderer) }));
+        GameObject newPlane = new GameObject("Airplane", new System.Type[] { typeof(SpriteRenderer) });
         newPlane.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>(Type.ToString() + "256");
 
         float PlaneScale = 0.5f;

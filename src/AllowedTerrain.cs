@@ -33,7 +33,7 @@ public class AllowedTerrain : MonoBehaviour {
 	};
 
 	void Start () {
-		Holder = Instantiate (new GameObject ());
+		Holder = new GameObject ();
 		Holder.transform.parent = transform;
 
 		foreach(int[] i in Allowed)

@@ -73,14 +73,14 @@ public class MenuBottom : MonoBehaviour
 
     void SetMailNotification()
     {
-        // The badge is only ever hidden here, never re-shown, so a later nonzero count updates
-        // text on a hidden badge.
+        // The badge shows only while there are unread messages.
         if ( UserManager.Instance.User.UnreadMessages == 0)
         {
             UnreadMessages.transform.parent.gameObject.SetActive(false);
         }
         else
         {
+            UnreadMessages.transform.parent.gameObject.SetActive(true);
             // Counts above nine show as "9+" to fit the badge, e.g. 12 unread shows "9+".
             UnreadMessages.text = UserManager.Instance.User.UnreadMessages > 9 ? "9+" : UserManager.Instance.User.UnreadMessages.ToString();
         }

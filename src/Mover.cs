@@ -118,6 +118,7 @@ public class Mover : MonoBehaviour {
                     }
                 }
             }
+            CollidingWith.RemoveAll(building => collisions == null || !collisions.Contains(building));
             if (collisions != null)
             {
                 foreach (MultiplayerBuilding c in collisions)

@@ -342,9 +342,8 @@ public class Selecter : MonoBehaviour {
 
 	private void OnMouseDown ()
 	{
-		// Dragging starts only for buildings with a MoveableBuilding. This assumes something is
-		// selected.
-		if (Active.GetComponent<MoveableBuilding>() == null)
+		// Dragging starts only for a selected building with a MoveableBuilding.
+		if (Active == null || Active.GetComponent<MoveableBuilding>() == null)
 		{
 			return ;
 		}
