@@ -109,4 +109,56 @@ public class MultiplayerTutorialTests
             Assert.Equal((int)User.MultiplayerProgressStates.BuildHangar, StoredStep(server));
         }
     }
+
+    [Fact]
+    public void ASecondOilWellFinishedAfterTheFirstLeavesTheTreesStepAsItIs()
+    {
+        using (GameServer server = Play.Server())
+        {
+            // Two oil wells are being built: one is done by now, the other in 6 seconds.
+            string now = System.DateTime.UtcNow.ToString("yyyy-MM-dd'T'HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+            server.Seed("{\"players\": [{\"id\": 4, \"username\": \"Bob\", \"avatar\": 1, \"progress_state\": 4, \"multiplayer_progress_state\": 5, \"amountOfWorkers\": 2, \"objects\": [" +
+                "{\"type\": \"MainBuilding\", \"x\": 28, \"y\": 12}, {\"type\": \"Tree\", \"x\": 22, \"y\": 6}, " +
+                "{\"type\": \"OilWell\", \"x\": 8, \"y\": 9, \"level\": 0, \"state\": \"Building\", \"state_end\": 10, \"state_start\": \"2020-01-01T00:00:00\"}, " +
+                "{\"type\": \"OilWell\", \"x\": 3, \"y\": 9, \"level\": 0, \"state\": \"Building\", \"state_end\": 6, \"state_start\": \"" + now + "\"}]}]}");
+            Play.Player("Touch", "{\"id\": \"4\", \"username\": \"Bob\", \"avatar\": \"1\", \"progress_state\": \"4\"}");
+            SceneManager.LoadScene("MultiplayerLoader");
+            Host.Run(5f);
+            Assert.StartsWith("Trees are in the way", Said("TutorialWelcome2(Clone)"));
+            Device.Execute("click Main Camera/Interface/TutorialWelcome2(Clone)/Cloud/Ok");
+            Host.Run(1f);
+            Assert.Equal((int)User.MultiplayerProgressStates.RemovingTrees, StoredStep(server));
+
+            Device.Execute("pass 7");
+            Host.Run(11f);
+            Assert.Equal(2, CampManager.Instance.GetBuildingsWithType(BuildingItem.types.OilWell).Count(o => o.Data.State == BuildingItem.status.Mining));
+            Assert.Equal((int)User.MultiplayerProgressStates.RemovingTrees, StoredStep(server));
+        }
+    }
+
+    [Fact]
+    public void ASecondHangarFinishedAfterTheTutorialLeavesItFinished()
+    {
+        using (GameServer server = Play.Server())
+        {
+            // Two hangars are being built: one is done by now, the other in 6 seconds.
+            string now = System.DateTime.UtcNow.ToString("yyyy-MM-dd'T'HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+            server.Seed("{\"players\": [{\"id\": 4, \"username\": \"Bob\", \"avatar\": 1, \"progress_state\": 4, \"multiplayer_progress_state\": 9, \"amountOfWorkers\": 2, \"objects\": [" +
+                "{\"type\": \"MainBuilding\", \"x\": 28, \"y\": 12}, " +
+                "{\"type\": \"Hangar\", \"x\": 13, \"y\": 18, \"level\": 0, \"state\": \"Building\", \"state_end\": 10, \"state_start\": \"2020-01-01T00:00:00\"}, " +
+                "{\"type\": \"Hangar\", \"x\": 47, \"y\": 18, \"level\": 0, \"state\": \"Building\", \"state_end\": 6, \"state_start\": \"" + now + "\"}]}]}");
+            Play.Player("Touch", "{\"id\": \"4\", \"username\": \"Bob\", \"avatar\": \"1\", \"progress_state\": \"4\"}");
+            SceneManager.LoadScene("MultiplayerLoader");
+            Host.Run(5f);
+            Assert.StartsWith("Your camp is ready", Said("TutorialWelcome2(Clone)"));
+            Device.Execute("click Main Camera/Interface/MenuBottom/DefaultMenu/ButtonAttack");
+            Host.Run(1f);
+            Assert.Equal((int)User.MultiplayerProgressStates.Finish, StoredStep(server));
+
+            Device.Execute("pass 7");
+            Host.Run(11f);
+            Assert.Equal(2, CampManager.Instance.GetBuildingsWithType(BuildingItem.types.Hangar).Count(o => o.Data.State == BuildingItem.status.Mining));
+            Assert.Equal((int)User.MultiplayerProgressStates.Finish, StoredStep(server));
+        }
+    }
 }
