@@ -62,24 +62,31 @@ public class AchievementsTests : System.IDisposable
         }
     }
 
+    // A returning player's start with the tracker's queue stored on the device; what the achievements tool was asked.
+    static StringWriter StartWithQueue(GameServer server, string queue)
+    {
+        StringWriter log = new StringWriter();
+        server.Log = log;
+        Host.HostMap["tools.game-services.example"] = server.Url;
+        Play.Player("Controllers", "{\"id\": \"0\", \"username\": \"Ann\", \"avatar\": \"3\", \"progress_state\": \"4\"}");
+        PlayerPrefs.SetString("achievementsQueue", queue);
+        Scene.Started = false;
+        PlayerPrefs.SetInt("introVideoPlayed", 1);
+        SceneManager.LoadScene("EntryScene");
+        Host.Run(4);
+        return log;
+    }
+
     [Fact]
     public void AQueuedRequestForAnAchievementOutsideTheListIsSentAgain()
     {
         using (GameServer server = Play.Server())
         {
-            StringWriter log = new StringWriter();
-            server.Log = log;
-            Host.HostMap["tools.game-services.example"] = server.Url;
-            Play.Player("Controllers", "{\"id\": \"0\", \"username\": \"Ann\", \"avatar\": \"3\", \"progress_state\": \"4\"}");
             // An unlock that could not reach the server, kept on the device as the tracker keeps its queue.
             MemoryStream queue = new MemoryStream();
             new XmlSerializer(typeof(List<Achievement>)).Serialize(queue, new List<Achievement> { new Achievement(Achievements.CONNECTFACEBOOK.Name,
                 Achievements.CONNECTFACEBOOK.Id, Achievements.CONNECTFACEBOOK.Diamonds, AchievementStatus.Unlocked) });
-            PlayerPrefs.SetString("achievementsQueue", System.Convert.ToBase64String(queue.ToArray()));
-            Scene.Started = false;
-            PlayerPrefs.SetInt("introVideoPlayed", 1);
-            SceneManager.LoadScene("EntryScene");
-            Host.Run(4);
+            StringWriter log = StartWithQueue(server, System.Convert.ToBase64String(queue.ToArray()));
             Device.Execute("answer No");
             Host.Run(1.5f);
 
@@ -93,15 +100,7 @@ public class AchievementsTests : System.IDisposable
     {
         using (GameServer server = Play.Server())
         {
-            StringWriter log = new StringWriter();
-            server.Log = log;
-            Host.HostMap["tools.game-services.example"] = server.Url;
-            Play.Player("Controllers", "{\"id\": \"0\", \"username\": \"Ann\", \"avatar\": \"3\", \"progress_state\": \"4\"}");
-            PlayerPrefs.SetString("achievementsQueue", "unreadable");
-            Scene.Started = false;
-            PlayerPrefs.SetInt("introVideoPlayed", 1);
-            SceneManager.LoadScene("EntryScene");
-            Host.Run(4);
+            StringWriter log = StartWithQueue(server, "unreadable");
 
             Assert.Contains("achievements.php operation=check&userid=0&aclist=" + Achievements.UPGRADEMAXPLANE.Id, log.ToString());
             Assert.False(PlayerPrefs.HasKey("achievementsQueue"));

@@ -110,55 +110,36 @@ public class MultiplayerTutorialTests
         }
     }
 
-    [Fact]
-    public void ASecondOilWellFinishedAfterTheFirstLeavesTheTreesStepAsItIs()
+    // The step that a building's wait leads to is left as it is when a second one of that type is done later.
+    [Theory]
+    [InlineData("OilWell", User.MultiplayerProgressStates.BuildOilWell, "{\"type\": \"Tree\", \"x\": 22, \"y\": 6}, ", 8, 9, 3, "Trees are in the way",
+        "Main Camera/Interface/TutorialWelcome2(Clone)/Cloud/Ok", User.MultiplayerProgressStates.RemovingTrees)]
+    [InlineData("Hangar", User.MultiplayerProgressStates.BuildHangar, "", 13, 18, 47, "Your camp is ready",
+        "Main Camera/Interface/MenuBottom/DefaultMenu/ButtonAttack", User.MultiplayerProgressStates.Finish)]
+    public void ASecondBuildingFinishedAfterTheFirstLeavesTheTutorialStepAsItIs(string type, User.MultiplayerProgressStates step, string others,
+        int x, int y, int x2, string said, string click, User.MultiplayerProgressStates expected)
     {
         using (GameServer server = Play.Server())
         {
-            // Two oil wells are being built: one is done by now, the other in 6 seconds.
+            // Two are being built: one is done by now, the other in 6 seconds.
             string now = System.DateTime.UtcNow.ToString("yyyy-MM-dd'T'HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
-            server.Seed("{\"players\": [{\"id\": 4, \"username\": \"Bob\", \"avatar\": 1, \"progress_state\": 4, \"multiplayer_progress_state\": 5, \"amountOfWorkers\": 2, \"objects\": [" +
-                "{\"type\": \"MainBuilding\", \"x\": 28, \"y\": 12}, {\"type\": \"Tree\", \"x\": 22, \"y\": 6}, " +
-                "{\"type\": \"OilWell\", \"x\": 8, \"y\": 9, \"level\": 0, \"state\": \"Building\", \"state_end\": 10, \"state_start\": \"2020-01-01T00:00:00\"}, " +
-                "{\"type\": \"OilWell\", \"x\": 3, \"y\": 9, \"level\": 0, \"state\": \"Building\", \"state_end\": 6, \"state_start\": \"" + now + "\"}]}]}");
+            server.Seed("{\"players\": [{\"id\": 4, \"username\": \"Bob\", \"avatar\": 1, \"progress_state\": 4, \"multiplayer_progress_state\": " + (int)step + ", \"amountOfWorkers\": 2, \"objects\": [" +
+                "{\"type\": \"MainBuilding\", \"x\": 28, \"y\": 12}, " + others +
+                "{\"type\": \"" + type + "\", \"x\": " + x + ", \"y\": " + y + ", \"level\": 0, \"state\": \"Building\", \"state_end\": 10, \"state_start\": \"2020-01-01T00:00:00\"}, " +
+                "{\"type\": \"" + type + "\", \"x\": " + x2 + ", \"y\": " + y + ", \"level\": 0, \"state\": \"Building\", \"state_end\": 6, \"state_start\": \"" + now + "\"}]}]}");
             Play.Player("Touch", "{\"id\": \"4\", \"username\": \"Bob\", \"avatar\": \"1\", \"progress_state\": \"4\"}");
             SceneManager.LoadScene("MultiplayerLoader");
             Host.Run(5f);
-            Assert.StartsWith("Trees are in the way", Said("TutorialWelcome2(Clone)"));
-            Device.Execute("click Main Camera/Interface/TutorialWelcome2(Clone)/Cloud/Ok");
+            Assert.StartsWith(said, Said("TutorialWelcome2(Clone)"));
+            Device.Execute("click " + click);
             Host.Run(1f);
-            Assert.Equal((int)User.MultiplayerProgressStates.RemovingTrees, StoredStep(server));
+            Assert.Equal((int)expected, StoredStep(server));
 
             Device.Execute("pass 7");
             Host.Run(11f);
-            Assert.Equal(2, CampManager.Instance.GetBuildingsWithType(BuildingItem.types.OilWell).Count(o => o.Data.State == BuildingItem.status.Mining));
-            Assert.Equal((int)User.MultiplayerProgressStates.RemovingTrees, StoredStep(server));
-        }
-    }
-
-    [Fact]
-    public void ASecondHangarFinishedAfterTheTutorialLeavesItFinished()
-    {
-        using (GameServer server = Play.Server())
-        {
-            // Two hangars are being built: one is done by now, the other in 6 seconds.
-            string now = System.DateTime.UtcNow.ToString("yyyy-MM-dd'T'HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
-            server.Seed("{\"players\": [{\"id\": 4, \"username\": \"Bob\", \"avatar\": 1, \"progress_state\": 4, \"multiplayer_progress_state\": 9, \"amountOfWorkers\": 2, \"objects\": [" +
-                "{\"type\": \"MainBuilding\", \"x\": 28, \"y\": 12}, " +
-                "{\"type\": \"Hangar\", \"x\": 13, \"y\": 18, \"level\": 0, \"state\": \"Building\", \"state_end\": 10, \"state_start\": \"2020-01-01T00:00:00\"}, " +
-                "{\"type\": \"Hangar\", \"x\": 47, \"y\": 18, \"level\": 0, \"state\": \"Building\", \"state_end\": 6, \"state_start\": \"" + now + "\"}]}]}");
-            Play.Player("Touch", "{\"id\": \"4\", \"username\": \"Bob\", \"avatar\": \"1\", \"progress_state\": \"4\"}");
-            SceneManager.LoadScene("MultiplayerLoader");
-            Host.Run(5f);
-            Assert.StartsWith("Your camp is ready", Said("TutorialWelcome2(Clone)"));
-            Device.Execute("click Main Camera/Interface/MenuBottom/DefaultMenu/ButtonAttack");
-            Host.Run(1f);
-            Assert.Equal((int)User.MultiplayerProgressStates.Finish, StoredStep(server));
-
-            Device.Execute("pass 7");
-            Host.Run(11f);
-            Assert.Equal(2, CampManager.Instance.GetBuildingsWithType(BuildingItem.types.Hangar).Count(o => o.Data.State == BuildingItem.status.Mining));
-            Assert.Equal((int)User.MultiplayerProgressStates.Finish, StoredStep(server));
+            BuildingItem.types built = (BuildingItem.types)System.Enum.Parse(typeof(BuildingItem.types), type);
+            Assert.Equal(2, CampManager.Instance.GetBuildingsWithType(built).Count(o => o.Data.State == BuildingItem.status.Mining));
+            Assert.Equal((int)expected, StoredStep(server));
         }
     }
 }
