@@ -310,7 +310,7 @@ public class NetworkAdapter
         };
     }
 
-    public void SendBoughtDiamonds(int userId, int amount, string receipt, Action<OkRequest> doneRepair, Action<string> error)
+    public void SendBoughtDiamonds(int userId, int amount, string receipt, Action<OkRequest> diamondsAccepted, Action<string> error)
     {
         OnGoingRequests++;
         ServerCaller.Instance.AppendToUrl = "?user=" + userId;
@@ -330,7 +330,7 @@ public class NetworkAdapter
                 return;
             }
 
-            if (doneRepair != null)
+            if (diamondsAccepted != null)
             {
                 OkRequest u = OkRequest.FromJson(Json);
 
@@ -343,7 +343,7 @@ public class NetworkAdapter
                 }
                 else
                 {
-                    doneRepair(u);
+                    diamondsAccepted(u);
                 }
             }
             OnGoingRequests--;
@@ -390,7 +390,7 @@ public class NetworkAdapter
         };
     }
 
-    public void SendBuyAirplane(int userId, PlaneType airplane, Action<BuyAirplaneRequest> doneRepair, Action<BuyAirplaneRequest> error)
+    public void SendBuyAirplane(int userId, PlaneType airplane, Action<BuyAirplaneRequest> doneBuy, Action<BuyAirplaneRequest> error)
     {
         OnGoingRequests++;
         ServerCaller.Instance.AppendToUrl = "?user=" + userId;
@@ -413,7 +413,7 @@ public class NetworkAdapter
                 return;
             }
 
-            if (doneRepair != null)
+            if (doneBuy != null)
             {
                 BuyAirplaneRequest b = BuyAirplaneRequest.FromJson(Json);
 
@@ -426,7 +426,7 @@ public class NetworkAdapter
                 }
                 else
                 {
-                    doneRepair(b);
+                    doneBuy(b);
                 }
             }
             OnGoingRequests--;
@@ -783,7 +783,7 @@ public class NetworkAdapter
     }
 
 
-    public void SendDoneBuilding(int userId, int buildingId, Action<DoneUpgradingRequest> doneUpgrading, Action<string> error)
+    public void SendDoneBuilding(int userId, int buildingId, Action<DoneUpgradingRequest> doneBuilding, Action<string> error)
     {
         OnGoingRequests++;
         ServerCaller.Instance.AppendToUrl = "?user=" + userId;
@@ -802,7 +802,7 @@ public class NetworkAdapter
                 return;
             }
 
-            if (doneUpgrading != null)
+            if (doneBuilding != null)
             {
                 DoneUpgradingRequest d = DoneUpgradingRequest.FromJson(Json);
 
@@ -815,14 +815,14 @@ public class NetworkAdapter
                 }
                 else
                 {
-                    doneUpgrading(d);
+                    doneBuilding(d);
                 }
             }
             OnGoingRequests--;
         };
     }
 
-    public void SendCancelAction(int userId, MultiplayerBuilding building, Action<CancelRequest, MultiplayerBuilding> onSpeedUp, Action<string> error)
+    public void SendCancelAction(int userId, MultiplayerBuilding building, Action<CancelRequest, MultiplayerBuilding> onCancel, Action<string> error)
     {
         OnGoingRequests++;
         ServerCaller.Instance.AppendToUrl = "?user=" + userId;
@@ -841,7 +841,7 @@ public class NetworkAdapter
                 return;
             }
 
-            if (onSpeedUp != null)
+            if (onCancel != null)
             {
                 CancelRequest s = CancelRequest.FromJson(Json);
 
@@ -854,7 +854,7 @@ public class NetworkAdapter
                 }
                 else
                 {
-                    onSpeedUp(s, building);
+                    onCancel(s, building);
                 }
             }
             OnGoingRequests--;
@@ -980,7 +980,7 @@ public class NetworkAdapter
         };
     }
 
-    public void SendUpgradeWeapon(int userId, MultiplayerAirplaneType type, Action<OkRequest> doneDemolishing, Action<string> error)
+    public void SendUpgradeWeapon(int userId, MultiplayerAirplaneType type, Action<OkRequest> doneUpgradeWeapon, Action<string> error)
     {
         OnGoingRequests++;
         ServerCaller.Instance.AppendToUrl = "?user=" + userId;
@@ -999,7 +999,7 @@ public class NetworkAdapter
                 return;
             }
 
-            if (doneDemolishing != null)
+            if (doneUpgradeWeapon != null)
             {
                 OkRequest s = OkRequest.FromJson(Json);
 
@@ -1012,7 +1012,7 @@ public class NetworkAdapter
                 }
                 else
                 {
-                    doneDemolishing(s);
+                    doneUpgradeWeapon(s);
                 }
             }
             OnGoingRequests--;
