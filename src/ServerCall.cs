@@ -62,14 +62,14 @@ public class ServerCall : MonoBehaviour {
             if (www.text.StartsWith("{\"Message\":\"An error has occurred.\"")) {
                 OnDone(null, "Error calling: " + www.url + ", " + www.text);
             } else {
-                JSONNode json2 = JSONNode.Parse(www.text);
+                JSONNode reply = JSONNode.Parse(www.text);
 
                 // The server may also flag failures inside normal JSON with a true "error" field,
                 // whose "message" becomes the error text.
-                if (json2 != null && json2["error"] != null && json2["error"].AsBool)
-                    OnDone(null, json2["message"].Value);
+                if (reply != null && reply["error"] != null && reply["error"].AsBool)
+                    OnDone(null, reply["message"].Value);
                 else
-                    OnDone(json2);
+                    OnDone(reply);
             }
 
         } else {
