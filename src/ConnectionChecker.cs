@@ -30,7 +30,7 @@ public class ConnectionChecker : MonoBehaviour
     {
         IsOverlayActive = true;
 
-        GameObject instance = (GameObject)Instantiate(OverlayPrefab);
+        GameObject instance = Instantiate(OverlayPrefab);
         i18n.i.TranslateGameObject(instance);
 
         // One unit along z from the camera, so the overlay sits in front of it.

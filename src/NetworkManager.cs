@@ -157,7 +157,7 @@ public class NetworkManager : Photon.PunBehaviour
             PhotonNetwork.AuthValues.UserId = "" + UserManager.Instance.User.Id;
             Hashtable lvl = new Hashtable();
             lvl.Add("lvl", UserManager.Instance.User.MaxLevel - 1);
-            PhotonNetwork.JoinRandomRoom(null, (byte)MaxPlayersPerRoom);
+            PhotonNetwork.JoinRandomRoom(null, MaxPlayersPerRoom);
         }
     }
 

@@ -357,7 +357,7 @@ public class User
 	/// below 1 return 0.
 	/// </summary>
 	public int GetXpForLevel (int level) {
-		int xp = Mathf.CeilToInt(50f*Mathf.Pow(2.1f,(float)(level-1)));
+		int xp = Mathf.CeilToInt(50f*Mathf.Pow(2.1f,level-1));
 		if (level >= 1) return xp;
 		return 0;
 	}
