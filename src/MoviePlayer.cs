@@ -61,7 +61,6 @@ public class MoviePlayer : MonoBehaviour
 
         Debug.Log("for url:" + urlOrId);
         IEnumerable<VideoInfo> videos = DownloadUrlResolver.GetDownloadUrls(urlOrId, false);
-        var videos2 = videos.ToList();
         VideoInfo videoToDownload = null;
 
         // With no MP4 stream at the asked resolution, null is returned, as for no stored video.
