@@ -533,13 +533,13 @@ public class ServerInfoRequest
             // The key read is lowercase "timediff", differing from the field name.
             res.timeDiff = json["timediff"].AsInt;
             res.buildingData = new Dictionary<BuildingItem.types, BuildingModelInfo>();
-            JSONObject arr = json["buildingData"].AsObject;
+            JSONObject buildings = json["buildingData"].AsObject;
             // Keys of buildingData are numeric strings converted to the building type enum.
             // Convert.ToInt32 throws on a non-numeric key, and Dictionary.Add throws if two keys
             // map to the same type, so one bad entry aborts the whole parse.
-            foreach (string key in arr.Keys)
+            foreach (string key in buildings.Keys)
             {
-                res.buildingData.Add((BuildingItem.types)Convert.ToInt32(key), BuildingModelInfo.FromJson(arr[key]));
+                res.buildingData.Add((BuildingItem.types)Convert.ToInt32(key), BuildingModelInfo.FromJson(buildings[key]));
             }
             res.airplaneInfo = AirplaneModelInfo.FromJson(json["airplaneInfo"]);
             res.seaplaneInfo = AirplaneModelInfo.FromJson(json["seaplaneInfo"]);
