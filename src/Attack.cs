@@ -33,7 +33,7 @@ public class Attack : BasicAI
         }
 
 
-        PlaneController plane = (PlaneController)target;
+        PlaneController plane = target;
         // A dead target ends the attack; IsFinished reports true from here on.
         if (plane.ai_state == PlaneController.AI_STATE.DEATH)
         {

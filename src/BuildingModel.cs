@@ -356,7 +356,7 @@ public class BuildingModel : MonoBehaviour
         int btime = GetBuildTime();
 
         if (State == BuildingItem.status.Demolishing)
-            return (int)btime / 2;
+            return btime / 2;
 
         return btime;
     }

@@ -154,7 +154,7 @@ public class CameraLock : MonoBehaviour
                 Vector3 position = obj.transform.position;
                 // Only x follows, scaled by a per-object factor, which gives the parallax.
                 // FactorsToFollowCamera must be at least as long as ObjectsToFollowCamera.
-                position.x = transform.position.x * (float) FactorsToFollowCamera[i];
+                position.x = transform.position.x * FactorsToFollowCamera[i];
                 obj.transform.position = position;
             }
         }

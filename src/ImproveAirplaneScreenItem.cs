@@ -78,7 +78,7 @@ public class ImproveAirplaneScreenItem : MonoBehaviour
             var v = firstStarPosition.position;
             for (int i = 0; i < plane; i++)
             {
-                var star = (GameObject)Instantiate(starPrefab, v, Quaternion.identity);
+                var star = Instantiate(starPrefab, v, Quaternion.identity);
                 star.transform.parent = firstStarPosition.transform;
                 star.transform.localScale = Vector3.one;
                 v.x += 0.3F;
@@ -110,7 +110,7 @@ public class ImproveAirplaneScreenItem : MonoBehaviour
             var v = firstStarPosition.position;
             for (int i = 0; i < plane; i++)
             {
-                var star = (GameObject)Instantiate(starPrefab, v, Quaternion.identity);
+                var star = Instantiate(starPrefab, v, Quaternion.identity);
                 star.transform.parent = firstStarPosition.transform;
                 star.transform.localScale = Vector3.one;
                 v.x += 0.3F;

@@ -348,7 +348,7 @@ public class MultiplayerTutorial : MonoBehaviour {
 	{
 
 		Debug.LogError("pointgoldmine");
-		Arrow = (GameObject)GameObject.Instantiate(ArrowPrefab);
+		Arrow = GameObject.Instantiate(ArrowPrefab);
 		Vector3 scale = Arrow.transform.localScale;
 		scale.y *= -1;
 		Arrow.transform.localScale = scale;
@@ -604,7 +604,7 @@ public class MultiplayerTutorial : MonoBehaviour {
 	/// </summary>
 	void PointOilWell()
 	{
-		GameObject Arrow = (GameObject)GameObject.Instantiate(ArrowPrefab);
+		GameObject Arrow = GameObject.Instantiate(ArrowPrefab);
 		Vector3 scale = Arrow.transform.localScale;
 		scale.y *= -1;
 		Arrow.transform.localScale = scale;
@@ -734,7 +734,7 @@ public class MultiplayerTutorial : MonoBehaviour {
 			// The circle is centred on the tree by adding half of its width and height, converted
 			// from raster to units. It is parented to the tree because the click handler finds the
 			// tree through button.transform.parent.
-			GameObject Circle = (GameObject)GameObject.Instantiate(RemoveTreeCircle, Building.transform.position + new Vector3(MultiplayerSettings.RasterToUnit(Building.Width)/2,  MultiplayerSettings.RasterToUnit(Building.Height)/2, 0), new Quaternion(0,0,0,0));
+			GameObject Circle = GameObject.Instantiate(RemoveTreeCircle, Building.transform.position + new Vector3(MultiplayerSettings.RasterToUnit(Building.Width)/2,  MultiplayerSettings.RasterToUnit(Building.Height)/2, 0), new Quaternion(0,0,0,0));
 			Circle.transform.parent = Building.transform;
 			Circle.GetComponent<MyButton>().Click += delegate(GameObject button) {
 				Selecter.Instance.Select(button.transform.parent.GetComponent<SelectableBuilding>());

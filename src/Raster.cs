@@ -19,7 +19,7 @@ public class Raster : MonoBehaviour
                 GameObject ChildRasterUnit = Instantiate(RasterUnit,
                     new Vector3((MultiplayerSettings.RasterUnitSize / 2f) - (x * MultiplayerSettings.RasterUnitSize),
                     (MultiplayerSettings.RasterUnitSize / 2f) - (y * MultiplayerSettings.RasterUnitSize), this.transform.position.z),
-                    Quaternion.identity) as GameObject;
+                    Quaternion.identity);
                 //Parent this gameObject
                 ChildRasterUnit.transform.parent = this.transform;
             }
