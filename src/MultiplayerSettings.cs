@@ -110,8 +110,8 @@ public class MultiplayerSettings : MonoBehaviour {
         seconds = seconds < 0 ? 0 : seconds;
 
         int f_sec = seconds % 60;
-        int f_min = (int)Math.Floor((double)((seconds % 3600) / 60f));
-        int f_hou = (int)Math.Floor((double)(seconds / 3600f));
+        int f_min = (int)Math.Floor((seconds % 3600) / 60f);
+        int f_hou = (int)Math.Floor(seconds / 3600f);
 
         string label = "";
 
@@ -128,8 +128,8 @@ public class MultiplayerSettings : MonoBehaviour {
     {
         seconds = seconds < 0 ? 0 : seconds;
         int f_sec = seconds % 60;
-        int f_min = (int)Math.Floor((double)((seconds % 3600) / 60f));
-        int f_hou = (int)Math.Floor((double)(seconds / 3600f));
+        int f_min = (int)Math.Floor((seconds % 3600) / 60f);
+        int f_hou = (int)Math.Floor(seconds / 3600f);
         string label = "";
         // Zero parts are skipped, so 3725 gives "1h2m5s", 3600 gives "1h" and 0 gives an empty
         // string.
