@@ -52,9 +52,9 @@ public class BuildingInfoPopup : MonoBehaviour
 		if (building.Data.Type == BuildingItem.types.GoldMine || building.Data.Type == BuildingItem.types.OilWell)
         {
 			Production.gameObject.SetActive(true);
-			var obj = (Miner)building;
-			int AmountEachHour = (int)obj.GetAmountEachHour();
-			SetProgressBarValues(Production, AmountEachHour + "/" + i18n.i.t("hour", true), AmountEachHour / obj.GetTopAmountEachHour());
+			var miner = (Miner)building;
+			int AmountEachHour = (int)miner.GetAmountEachHour();
+			SetProgressBarValues(Production, AmountEachHour + "/" + i18n.i.t("hour", true), AmountEachHour / miner.GetTopAmountEachHour());
 		}
 
 		Capacity.gameObject.SetActive(false);

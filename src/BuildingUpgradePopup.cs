@@ -72,12 +72,12 @@ public class BuildingUpgradePopup : MonoBehaviour
 		{
 			Production.gameObject.SetActive(true);
 			// The cast assumes mines and oil wells are Miner components.
-			Miner bll = (Miner)building;
+			Miner miner = (Miner)building;
 
-			int cur = (int)bll.GetAmountEachHour();
+			int cur = (int)miner.GetAmountEachHour();
 
-			diff = (int)bll.GetAmountEachHour(nextlevel) - cur;
-			SetProgressBarValues(Production, cur + "+" + diff + "/" + i18n.i.t("hour", true), cur / (float)bll.GetTopAmountEachHour(), (float)bll.GetAmountEachHour(nextlevel) / bll.GetTopAmountEachHour());
+			diff = (int)miner.GetAmountEachHour(nextlevel) - cur;
+			SetProgressBarValues(Production, cur + "+" + diff + "/" + i18n.i.t("hour", true), cur / (float)miner.GetTopAmountEachHour(), (float)miner.GetAmountEachHour(nextlevel) / miner.GetTopAmountEachHour());
 		}
 
 		//CAPACITY
