@@ -77,7 +77,7 @@ public class BuildingUpgradePopup : MonoBehaviour
 			int cur = (int)miner.GetAmountEachHour();
 
 			diff = (int)miner.GetAmountEachHour(nextlevel) - cur;
-			SetProgressBarValues(Production, cur + "+" + diff + "/" + i18n.i.t("hour", true), cur / (float)miner.GetTopAmountEachHour(), (float)miner.GetAmountEachHour(nextlevel) / miner.GetTopAmountEachHour());
+			SetProgressBarValues(Production, cur + "+" + diff + "/" + i18n.i.t("hour", true), cur / miner.GetTopAmountEachHour(), miner.GetAmountEachHour(nextlevel) / miner.GetTopAmountEachHour());
 		}
 
 		//CAPACITY
