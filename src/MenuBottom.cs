@@ -117,26 +117,26 @@ public class MenuBottom : MonoBehaviour
     public void ShowObjectMenu()
     {
         // Reads the currently selected building; assumes one is selected.
-        BuildingModel awb = Selecter.Instance.Active.Building.Data;
+        BuildingModel data = Selecter.Instance.Active.Building.Data;
 
         //No upgrade option on bush
-        if (awb.Level == 0)
+        if (data.Level == 0)
         {
             ButtonUpgrade.gameObject.SetActive(false);
             // Level 0 returns before the description and fade, so the menu type does not change.
             return;
         }
-        else if (awb.State != BuildingItem.status.Mining || awb.IsMaxUpgraded())
+        else if (data.State != BuildingItem.status.Mining || data.IsMaxUpgraded())
         {
             ButtonUpgrade.gameObject.SetActive(false);
         }
         else
         {
             ButtonUpgrade.gameObject.SetActive(true);
-            buttonCurrencyUpgrade.SetAmount(awb.GetCurrency(), awb.GetPriceToUpgrade());
+            buttonCurrencyUpgrade.SetAmount(data.GetCurrency(), data.GetPriceToUpgrade());
         }
 
-        OneLineDescription.text = i18n.i.t(awb.Type.ToString()) + " (" + i18n.i.t("Level") + " " + awb.Level + ")";
+        OneLineDescription.text = i18n.i.t(data.Type.ToString()) + " (" + i18n.i.t("Level") + " " + data.Level + ")";
 
         // Re-selecting while already in this menu refreshes the content without replaying the
         // fade.
@@ -147,14 +147,14 @@ public class MenuBottom : MonoBehaviour
 
     public void ShowUpgradingMenu()
     {
-        BuildingModel awb = Selecter.Instance.Active.Building.Data;
+        BuildingModel data = Selecter.Instance.Active.Building.Data;
 
-        int level = awb.Level;
+        int level = data.Level;
         // Level 0 is shown as level 1 in the speed-up text.
         if (level == 0) level = 1;
 
-        OneLineDescriptionSpeedUp.text = i18n.i.t(awb.Type.ToString()) + " (" + i18n.i.t("Level") + " " + level + ")";
-        UpgradingMenu.GetComponent<UpgradingMenu>().SetSpeedupDiamonds(awb.GetDiamondsToFinishUpgrade());
+        OneLineDescriptionSpeedUp.text = i18n.i.t(data.Type.ToString()) + " (" + i18n.i.t("Level") + " " + level + ")";
+        UpgradingMenu.GetComponent<UpgradingMenu>().SetSpeedupDiamonds(data.GetDiamondsToFinishUpgrade());
 
         if (ActiveType == Types.UpgradingMenu) return;
         ActiveType = Types.UpgradingMenu;
