@@ -216,7 +216,7 @@ public class MenuBottom : MonoBehaviour
     void OnBuildAirplane(GameObject Button)
     {
         // Index 7 of HasBuildings counts airfields; both airplane scenes require at least one.
-        if(Multiplayer.Instance.HasBuildings[7] == 0)
+        if(Multiplayer.Instance.HasBuildings[(int)BuildingItem.types.AirField] == 0)
         {
             MessageController.Instance.Spawn(i18n.i.t("Construct an airfield first"));
             return;
@@ -227,7 +227,7 @@ public class MenuBottom : MonoBehaviour
 
     void OnImproveAirplane(GameObject Button)
     {
-        if (Multiplayer.Instance.HasBuildings[7] == 0)
+        if (Multiplayer.Instance.HasBuildings[(int)BuildingItem.types.AirField] == 0)
         {
             MessageController.Instance.Spawn(i18n.i.t("Construct an airfield first"));
             return;
@@ -289,7 +289,7 @@ public class MenuBottom : MonoBehaviour
     void OnAttack(GameObject Button)
     {
         // Index 6 of HasBuildings counts hangars; attacking requires one.
-        if(Multiplayer.Instance.HasBuildings[6] == 0)
+        if(Multiplayer.Instance.HasBuildings[(int)BuildingItem.types.Hangar] == 0)
         {
             MessageController.Instance.Spawn(i18n.i.t("No hangar in camp"));
             return;
