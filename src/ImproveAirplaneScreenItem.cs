@@ -57,31 +57,31 @@ public class ImproveAirplaneScreenItem : MonoBehaviour
             Title.text = i18n.i.t("Airplane", true);
             // Rank 0 means the user's current rank; the result is written back, so later calls
             // keep it.
-            int plane = Rank;
-            if(plane == 0)
+            int rank = Rank;
+            if(rank == 0)
             {
-                plane = UserManager.Instance.User.planerank;
+                rank = UserManager.Instance.User.planerank;
             }
-            Rank = plane;
-            Price = ServerCaller.Instance.airplaneInfo.price[plane - 1];
-            Health = ServerCaller.Instance.airplaneInfo.health[plane - 1];
-            Fire = ServerCaller.Instance.airplaneInfo.attack[plane - 1];
+            Rank = rank;
+            Price = ServerCaller.Instance.airplaneInfo.price[rank - 1];
+            Health = ServerCaller.Instance.airplaneInfo.health[rank - 1];
+            Fire = ServerCaller.Instance.airplaneInfo.attack[rank - 1];
             DescriptionTitle = i18n.i.t("Airplane", true);
             Description = i18n.i.t("AirplaneDescription", true);
-            TimeText.text = MultiplayerSettings.SecondsToCute(ServerCaller.Instance.airplaneInfo.buildtime[plane - 1]);
+            TimeText.text = MultiplayerSettings.SecondsToCute(ServerCaller.Instance.airplaneInfo.buildtime[rank - 1]);
             
             PriceText.text = Price.ToString();
-            SpaceText.text = ServerCaller.Instance.airplaneInfo.space[plane - 1].ToString();
-            Type = ServerCaller.Instance.airplaneInfo.planetype[plane - 1];
+            SpaceText.text = ServerCaller.Instance.airplaneInfo.space[rank - 1].ToString();
+            Type = ServerCaller.Instance.airplaneInfo.planetype[rank - 1];
             airplaneSprite.sprite = Resources.Load<Sprite>(Type + "256");
             
-            var v = firstStarPosition.position;
-            for (int i = 0; i < plane; i++)
+            var starPosition = firstStarPosition.position;
+            for (int i = 0; i < rank; i++)
             {
-                var star = Instantiate(starPrefab, v, Quaternion.identity);
+                var star = Instantiate(starPrefab, starPosition, Quaternion.identity);
                 star.transform.parent = firstStarPosition.transform;
                 star.transform.localScale = Vector3.one;
-                v.x += 0.3F;
+                starPosition.x += 0.3F;
             }
         }
         else if(airplaneType == MultiplayerAirplaneType.Seaplane)
@@ -89,31 +89,31 @@ public class ImproveAirplaneScreenItem : MonoBehaviour
             holder.SetActive(true);
             comingSoon.SetActive(false);
             Title.text = i18n.i.t("Seaplane", true);
-            int plane = Rank;
-            if (plane == 0)
+            int rank = Rank;
+            if (rank == 0)
             {
-                plane = UserManager.Instance.User.seaplanerank;
+                rank = UserManager.Instance.User.seaplanerank;
             }
-            Rank = plane;
-            Price = ServerCaller.Instance.seaplaneInfo.price[plane - 1];
-            Health = ServerCaller.Instance.seaplaneInfo.health[plane - 1];
-            Fire = ServerCaller.Instance.seaplaneInfo.attack[plane - 1];
+            Rank = rank;
+            Price = ServerCaller.Instance.seaplaneInfo.price[rank - 1];
+            Health = ServerCaller.Instance.seaplaneInfo.health[rank - 1];
+            Fire = ServerCaller.Instance.seaplaneInfo.attack[rank - 1];
             DescriptionTitle = i18n.i.t("Airplane", true);
             Description = i18n.i.t("AirplaneDescription", true);
-            TimeText.text = MultiplayerSettings.SecondsToCute(ServerCaller.Instance.seaplaneInfo.buildtime[plane - 1]);
+            TimeText.text = MultiplayerSettings.SecondsToCute(ServerCaller.Instance.seaplaneInfo.buildtime[rank - 1]);
             PriceText.text = Price.ToString();
-            SpaceText.text = ServerCaller.Instance.seaplaneInfo.space[plane - 1].ToString();
-            Type = ServerCaller.Instance.seaplaneInfo.planetype[plane - 1];
+            SpaceText.text = ServerCaller.Instance.seaplaneInfo.space[rank - 1].ToString();
+            Type = ServerCaller.Instance.seaplaneInfo.planetype[rank - 1];
             Debug.LogError("seaplane type:" + Type);
             airplaneSprite.sprite = Resources.Load<Sprite>(Type + "256");
 
-            var v = firstStarPosition.position;
-            for (int i = 0; i < plane; i++)
+            var starPosition = firstStarPosition.position;
+            for (int i = 0; i < rank; i++)
             {
-                var star = Instantiate(starPrefab, v, Quaternion.identity);
+                var star = Instantiate(starPrefab, starPosition, Quaternion.identity);
                 star.transform.parent = firstStarPosition.transform;
                 star.transform.localScale = Vector3.one;
-                v.x += 0.3F;
+                starPosition.x += 0.3F;
             }
         }
     }
