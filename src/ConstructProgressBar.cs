@@ -86,10 +86,10 @@ public class ConstructProgressBar : MonoBehaviour
         }
         else
         {
-            // This local shadows the queue-count field; it holds the remaining fraction, e.g. 30
-            // of 120 seconds left gives 0.25 and a bar three-quarters full.
-            float amount = ((float)remainingTime / secondsPerPlane);
-            _ProgressBar.SetPercentage(1 - amount);
+            // The remaining fraction, e.g. 30 of 120 seconds left gives 0.25 and a bar
+            // three-quarters full.
+            float remainingFraction = ((float)remainingTime / secondsPerPlane);
+            _ProgressBar.SetPercentage(1 - remainingFraction);
             _ProgressBar.SetText(MultiplayerSettings.SecondsToTimeString(remainingTime));
         }
     }
