@@ -36,8 +36,8 @@ public class AllowedTerrain : MonoBehaviour {
 		Holder = new GameObject ();
 		Holder.transform.parent = transform;
 
-		foreach(int[] i in Allowed)
-			DrawRectangle(i[0], i[1], i[2], 1).transform.parent = Holder.transform;
+		foreach(int[] platform in Allowed)
+			DrawRectangle(platform[0], platform[1], platform[2], 1).transform.parent = Holder.transform;
 		// Quads are built once at start and stay hidden until Show.
 		Hide();
 	}
@@ -79,8 +79,8 @@ public class AllowedTerrain : MonoBehaviour {
 	public bool IsAtAllowedTerrain (int x, int y, int width, int height)
 	{
 		// The first overlapping platform returns true. An empty table gives false.
-		foreach(int[] i in Allowed)
-		if(MultiplayerSettings.RasterCollide(new int[]{x, y, width, 1}, new int[]{i[0], i[1], i[2], 1}))
+		foreach(int[] platform in Allowed)
+		if(MultiplayerSettings.RasterCollide(new int[]{x, y, width, 1}, new int[]{platform[0], platform[1], platform[2], 1}))
 				return true;
 		return false;
 	}
@@ -90,9 +90,9 @@ public class AllowedTerrain : MonoBehaviour {
 	/// </summary>
 	public int[] GetPlatform (int[] units)
 	{
-		foreach(int[] i in Allowed)
-			if(MultiplayerSettings.RasterCollide(new int[]{units[0], units[1], 1, 1}, new int[]{i[0], i[1], i[2], 1}, false))
-				return i;
+		foreach(int[] platform in Allowed)
+			if(MultiplayerSettings.RasterCollide(new int[]{units[0], units[1], 1, 1}, new int[]{platform[0], platform[1], platform[2], 1}, false))
+				return platform;
 		return null;
 	}
 }
