@@ -156,8 +156,8 @@ public class Multiplayer : MonoBehaviour {
     */
     public void AttackUser(UserRequest user, CampRequest camp, int skip = 0)
     {
-        GameObject prefab = Instantiate(Multiplayer.Instance.AttackManagerPrefab);
-        AttackManager manager = prefab.GetComponent<AttackManager>();
+        GameObject managerObject = Instantiate(Multiplayer.Instance.AttackManagerPrefab);
+        AttackManager manager = managerObject.GetComponent<AttackManager>();
         manager.JsonDefender = user;
         manager.JsonCamp = camp;
         AttackManager.Skip = skip;
