@@ -79,12 +79,12 @@ public class MoveOnPlatform : MonoBehaviour {
         flip.x *= -1;
         transform.localScale = flip;
 
-        Vector3 towerPosition = transform.localPosition;
+        Vector3 localPosition = transform.localPosition;
         // Shift by the collider width in the new facing, so mirroring does not make the unit jump
         // sideways.
-        towerPosition.x -= boxSize.x * flip.x;
+        localPosition.x -= boxSize.x * flip.x;
 
-        transform.localPosition = towerPosition;
+        transform.localPosition = localPosition;
         if (GetComponent<DamageableBuilding>() != null)
         {
             GetComponent<DamageableBuilding>().Flip();
