@@ -115,7 +115,6 @@ public class HangarObject : MultiplayerBuilding
         }
 
         DateTime beginTime = Queue[0].beginTime;
-        int amount = Queue[0].amount;
         int secondsPerPlane = Queue[0].secondsPerPlane;
         // Remaining time for the current plane. For example, 60 seconds per plane begun 45 seconds
         // ago leaves 15, and the bar reads 0.25.
