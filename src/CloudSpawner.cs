@@ -25,16 +25,16 @@ public class CloudSpawner : MonoBehaviour
 
 	private void Start()
 	{
-		Vector2 v = base.transform.position;
+		Vector2 origin = base.transform.position;
 		for (int i = 0; i < this.Amount; i++)
 		{
-			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(this.Cloud, new Vector3(v.x + UnityEngine.Random.value * this.SpawnAreaWidth, v.y + UnityEngine.Random.value * this.SpawnAreaHeight, base.transform.position.z), new Quaternion(0f, 0f, 0f, 0f));
+			GameObject cloud = (GameObject)UnityEngine.Object.Instantiate(this.Cloud, new Vector3(origin.x + UnityEngine.Random.value * this.SpawnAreaWidth, origin.y + UnityEngine.Random.value * this.SpawnAreaHeight, base.transform.position.z), new Quaternion(0f, 0f, 0f, 0f));
 			// Scale is the prefab scale plus or minus SizeVariation; for example 1 with variation
 			// 0.2 gives 0.8 to 1.2.
-			float num = gameObject.transform.localScale.x - this.SizeVariation + UnityEngine.Random.value * (this.SizeVariation * 2f);
-			gameObject.transform.localScale = new Vector3(num, num, 1f);
-			gameObject.transform.parent = base.transform;
-			this.Clouds.Add(gameObject);
+			float scale = cloud.transform.localScale.x - this.SizeVariation + UnityEngine.Random.value * (this.SizeVariation * 2f);
+			cloud.transform.localScale = new Vector3(scale, scale, 1f);
+			cloud.transform.parent = base.transform;
+			this.Clouds.Add(cloud);
 		}
 	}
 
@@ -57,10 +57,10 @@ public class CloudSpawner : MonoBehaviour
 			}
 			else
 			{
-				// Clouds smaller than the prefab get a positive num2 and drift slower.
+				// Clouds smaller than the prefab get a positive sizeDifference and drift slower.
 				// SizeVariation of zero divides by zero here.
-				float num2 = this.Cloud.transform.localScale.x - current.transform.localScale.x;
-				current.transform.Translate(new Vector3(-this.Speed + num2 * 4f / this.SizeVariation * (this.Speed / 5f), 0f, 0f) * Time.deltaTime);
+				float sizeDifference = this.Cloud.transform.localScale.x - current.transform.localScale.x;
+				current.transform.Translate(new Vector3(-this.Speed + sizeDifference * 4f / this.SizeVariation * (this.Speed / 5f), 0f, 0f) * Time.deltaTime);
 			}
 			num++;
 		}
