@@ -40,22 +40,22 @@ public class Enemy : PlaneController
 		base.Awake();
 	}
 
-	public void InstantiateEnemy(UnityEngine.Object plane1, Vector3 position, bool? shoot, int? attack)
+	public void InstantiateEnemy(UnityEngine.Object planePrefab, Vector3 position, bool? shoot, int? attack)
 	{
 		// The visible plane is a child prefab; myRigidbody belongs to it, so it must exist before
 		// Update runs.
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(plane1, position, Quaternion.identity);
-		this.myRigidbody = gameObject.GetComponent<Rigidbody2D>();
-		PlaneProperties component = gameObject.GetComponent<PlaneProperties>();
+		GameObject planeObject = (GameObject)UnityEngine.Object.Instantiate(planePrefab, position, Quaternion.identity);
+		this.myRigidbody = planeObject.GetComponent<Rigidbody2D>();
+		PlaneProperties properties = planeObject.GetComponent<PlaneProperties>();
 		if (shoot.HasValue)
 		{
-			component.Shoot = shoot.Value;
+			properties.Shoot = shoot.Value;
 		}
 		if (attack.HasValue)
 		{
-			component.AttackChance = attack.Value;
+			properties.AttackChance = attack.Value;
 		}
-		gameObject.transform.parent = base.transform;
+		planeObject.transform.parent = base.transform;
 	}
 
 	protected override void Start()
@@ -106,9 +106,9 @@ public class Enemy : PlaneController
 		{
 			this.leftright.Do(this.target);
 		}
-		Vector2 vector = new Vector2(this.plane.right.x, this.plane.right.y);
-		vector *= this.Speed;
-		this.myRigidbody.velocity = vector;
+		Vector2 velocity = new Vector2(this.plane.right.x, this.plane.right.y);
+		velocity *= this.Speed;
+		this.myRigidbody.velocity = velocity;
 		base.Update();
 	}
 
@@ -182,43 +182,43 @@ public class Enemy : PlaneController
 			{
 				if (!base.photonView.isMine && PhotonNetwork.connected)
 				{
-					object[] array = (object[])content;
-					if ((int)array [0] == base.photonView.viewID && this.idle != null)
+					object[] data = (object[])content;
+					if ((int)data [0] == base.photonView.viewID && this.idle != null)
 					{
-						Vector3 vector = (Vector3)array [1];
-						this.prevRandomPoint = vector;
-						this.idle.RandomPoint = vector;
+						Vector3 point = (Vector3)data [1];
+						this.prevRandomPoint = point;
+						this.idle.RandomPoint = point;
 					}
 				}
 			}
 		}
 		else if (!base.photonView.isMine && PhotonNetwork.connected)
 		{
-			object[] array2 = (object[])content;
-			if ((int)array2 [0] == base.photonView.viewID)
+			object[] data = (object[])content;
+			if ((int)data [0] == base.photonView.viewID)
 			{
-				PlaneController.AI_STATE aI_STATE = (PlaneController.AI_STATE)array2 [1];
-				switch (aI_STATE)
+				PlaneController.AI_STATE state = (PlaneController.AI_STATE)data [1];
+				switch (state)
 				{
 				// For idle, position is set after Idle(); for looping and attack it is set before
 				// Start so the manoeuvre begins from the master's pose.
 				case PlaneController.AI_STATE.IDLE:
 					this.Idle();
-					this.myRigidbody.position = (Vector2)array2 [2];
-					this.myRigidbody.rotation = (float)array2 [3];
+					this.myRigidbody.position = (Vector2)data [2];
+					this.myRigidbody.rotation = (float)data [3];
 					break;
 				case PlaneController.AI_STATE.LOOPING:
-					this.myRigidbody.position = (Vector2)array2 [2];
-					this.myRigidbody.rotation = (float)array2 [3];
+					this.myRigidbody.position = (Vector2)data [2];
+					this.myRigidbody.rotation = (float)data [3];
 					this.Looping();
 					break;
 				case PlaneController.AI_STATE.ATTACK:
-					this.myRigidbody.position = (Vector2)array2 [2];
-					this.myRigidbody.rotation = (float)array2 [3];
+					this.myRigidbody.position = (Vector2)data [2];
+					this.myRigidbody.rotation = (float)data [3];
 					this.Attack();
 					break;
 				default:
-					this.ai_state = aI_STATE;
+					this.ai_state = state;
 					break;
 				}
 			}
@@ -263,18 +263,18 @@ public class Enemy : PlaneController
 		Debug.LogError("enemy ondie");
 		// Points text and score are handled before base.OnDie, so the score is added even if
 		// base.OnDie returns false.
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("PointsText"), base.transform.position + Vector3.up * 0.5f, Quaternion.identity);
-		gameObject.GetComponent<PointsText>().points = (int)this.Props.PointsForKill;
-		gameObject.transform.localScale += Vector3.one * 0.05f;
+		GameObject pointsText = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("PointsText"), base.transform.position + Vector3.up * 0.5f, Quaternion.identity);
+		pointsText.GetComponent<PointsText>().points = (int)this.Props.PointsForKill;
+		pointsText.transform.localScale += Vector3.one * 0.05f;
 		Scene.level.AddScore(this.Props.PointsForKill);
-		bool flag = base.OnDie();
-		if (flag)
+		bool killed = base.OnDie();
+		if (killed)
 		{
 			Scene.level.OnEnemyKilled(Level.EnemyTypes.Plane);
 			// Destruction waits for the plane's crash sound to finish.
 			base.Invoke("DestroyPlane", this.plane.GetComponent<AudioSource>().clip.length);
 		}
-		return flag;
+		return killed;
 	}
 
 	public override void OnDestroy()
@@ -304,51 +304,51 @@ public class Enemy : PlaneController
 	/// </summary>
 	public static string GetPilotName(string EnumName, bool WithEnters = false)
 	{
-		string text = "";
+		string pilotName = "";
 		if (EnumName == "Pablo")
 		{
-			text = "TrainingMission";
+			pilotName = "TrainingMission";
 		}
 		else if (EnumName == "Banfield")
 		{
-			text = "Gottfried von Banfield";
+			pilotName = "Gottfried von Banfield";
 		}
 		else if (EnumName == "Martinengo")
 		{
-			text = "Federico Martinengo";
+			pilotName = "Federico Martinengo";
 		}
 		else if (EnumName == "Baracca")
 		{
-			text = "Francesco Baracca";
+			pilotName = "Francesco Baracca";
 		}
 		else if (EnumName == "JosefJacobs")
 		{
-			text = "Josef Jacobs";
+			pilotName = "Josef Jacobs";
 		}
 		else if (EnumName == "McCudden")
 		{
-			text = "James McCudden";
+			pilotName = "James McCudden";
 		}
 		else if (EnumName == "Guynemer")
 		{
-			text = "George Guynemer";
+			pilotName = "George Guynemer";
 		}
 		else if (EnumName == "Mannock")
 		{
-			text = "Edward Mannock";
+			pilotName = "Edward Mannock";
 		}
 		else if (EnumName == "Bishop")
 		{
-			text = "Billy Bishop";
+			pilotName = "Billy Bishop";
 		}
 		else if (EnumName == "MacLaren")
 		{
-			text = "Donald MacLaren";
+			pilotName = "Donald MacLaren";
 		}
 		if (WithEnters)
 		{
-			return text.Replace(" ", "\n");
+			return pilotName.Replace(" ", "\n");
 		}
-		return text;
+		return pilotName;
 	}
 }
