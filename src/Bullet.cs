@@ -59,18 +59,18 @@ public class Bullet : MonoBehaviour
     {
         if (collision.CompareTag("Plane") || collision.CompareTag("Balloon") || collision.CompareTag("Cannon"))
         {
-            Transform obj;
+            Transform target;
             if (collision.gameObject.tag == "Plane")
             {
                 // A plane's collider sits on a child, so the HittableObject is taken from its
                 // parent.
-                obj = collision.transform.parent;
+                target = collision.transform.parent;
             } else
             {
-                obj = collision.transform;
+                target = collision.transform;
             }
 
-            HittableObject Hittable = (HittableObject)obj.GetComponent(typeof(HittableObject));
+            HittableObject Hittable = (HittableObject)target.GetComponent(typeof(HittableObject));
             // Same-team and already-dead targets let the bullet pass through without being
             // destroyed.
             if(Team != Hittable.Team && !Hittable.IsDeath()) 
@@ -78,7 +78,7 @@ public class Bullet : MonoBehaviour
                 float damage = Hittable.Hit(this);
                 if (Owner != null)
                 {
-                    Owner.OnShotOpponent(this, obj, Hittable, damage);
+                    Owner.OnShotOpponent(this, target, Hittable, damage);
                 }
 
                 Quaternion Rotation = Quaternion.Euler(0f, 0f, Random.value * 360);

@@ -17,15 +17,15 @@ public class CameraAlignment : MonoBehaviour
 
 	void Start()
 	{
-		Transform obj = transform;
+		Transform current = transform;
 		float scale = 1;
 		// Multiplies parent y-scales up to the camera so screen size converts to local units.
 		// Example: orthographicSize 5, aspect 2, scale 0.5 gives width 40 and a right edge at x =
 		// 20.
-		while (obj.parent != null && obj.parent != Camera.main.transform)
+		while (current.parent != null && current.parent != Camera.main.transform)
 		{
-			obj = obj.parent;
-			scale *= obj.localScale.y;
+			current = current.parent;
+			scale *= current.localScale.y;
 		}
 		scale *= Camera.main.transform.localScale.y;
 

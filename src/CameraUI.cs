@@ -198,14 +198,14 @@ public class CameraUI : MonoBehaviour
 
         // Health is rounded up to a quarter from 1 to 4. For example, 30 of 100 gives ceil(30/25)
         // = 2.
-        int n = (int) Mathf.Ceil((float) CurrentHealth / ((float)TotalHealth / 4)); // quarter of health
+        int quarter = (int) Mathf.Ceil((float) CurrentHealth / ((float)TotalHealth / 4)); // quarter of health
         // A hit can only lower the avatar index. A heal (hit false) can set it to any value. Zero
         // health keeps the last avatar.
-        if (n < AvatarIndex || !hit)
+        if (quarter < AvatarIndex || !hit)
         {
-            if (n > 0)
+            if (quarter > 0)
             {
-                SetAvatarIndex(n);
+                SetAvatarIndex(quarter);
             }
         }
 
@@ -243,19 +243,19 @@ public class CameraUI : MonoBehaviour
     }
     public void KillAll(GameObject Button)
     {
-        foreach(HittableObject obj in FindObjectsOfType<HittableObject>())
+        foreach(HittableObject target in FindObjectsOfType<HittableObject>())
         {
-            if (!obj.GetIsPlayer())
+            if (!target.GetIsPlayer())
             {
                 // Non-plane targets score 3.85 times their points and planes score 2.85 times,
                 // floored. For example, 50 points gives 192.
                 float multiplyer = 3.85f;
-                if (obj.GetComponent<PlaneController>() != null)
+                if (target.GetComponent<PlaneController>() != null)
                 {
                     multiplyer--;
                 }
-                Scene.level.AddScore((int) Mathf.Floor(obj.GetPointsForKill() * multiplyer));
-                obj.OnDie();
+                Scene.level.AddScore((int) Mathf.Floor(target.GetPointsForKill() * multiplyer));
+                target.OnDie();
             }
         }
     }

@@ -60,10 +60,10 @@ public class Cannon : HittableObject
 		{
 			// Instantiation data layout: [0] is the goal position (zero means none, so the cannon
 			// never runs its spawn drive), [1] is whether to face the other way.
-			Vector3 vector = (Vector3)base.photonView.instantiationData [0];
-			if (vector != Vector3.zero)
+			Vector3 goal = (Vector3)base.photonView.instantiationData [0];
+			if (goal != Vector3.zero)
 			{
-				this.GoalPosition = vector;
+				this.GoalPosition = goal;
 			}
 			if ((bool)base.photonView.instantiationData [1])
 			{
@@ -154,13 +154,13 @@ public class Cannon : HittableObject
 	{
 		if (collision.gameObject.tag == "Bullet")
 		{
-			Bullet component = collision.gameObject.GetComponent<Bullet>();
+			Bullet bullet = collision.gameObject.GetComponent<Bullet>();
 			Ground.SpawnExplode(collision.gameObject.transform.position, collision.gameObject.transform.rotation);
 			// Every bullet explodes and is destroyed on contact, but only the player's bullets deal
 			// damage.
-			if (component.Team == Teams.Player)
+			if (bullet.Team == Teams.Player)
 			{
-				this.Hit(component);
+				this.Hit(bullet);
 			}
 			UnityEngine.Object.Destroy(collision.gameObject);
 		}
@@ -200,10 +200,10 @@ public class Cannon : HittableObject
 		base.GetComponent<AudioSource>().Play();
 		// Renderers and collider are switched off rather than destroying now, so the explosion
 		// sound can finish first.
-		SpriteRenderer[] componentsInChildren = base.gameObject.GetComponentsInChildren<SpriteRenderer>();
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		SpriteRenderer[] renderers = base.gameObject.GetComponentsInChildren<SpriteRenderer>();
+		for (int i = 0; i < renderers.Length; i++)
 		{
-			componentsInChildren[i].enabled = false;
+			renderers[i].enabled = false;
 		}
 		base.GetComponent<BoxCollider2D>().enabled = false;
 		// Destruction is delayed by the clip length, so ExplosionSound must be loaded before the

@@ -56,12 +56,12 @@ public class Ground : MonoBehaviour
 		{
 			Ground.privExplosion = Resources.Load<GameObject>("Explosion");
 		}
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(Ground.privExplosion, pos, rot);
+		GameObject explosion = (GameObject)UnityEngine.Object.Instantiate(Ground.privExplosion, pos, rot);
 		if ((double)UnityEngine.Random.value > 0.5)
 		{
-			Ground.Flip(gameObject);
+			Ground.Flip(explosion);
 		}
-		UnityEngine.Object.Destroy(gameObject, 1f);
+		UnityEngine.Object.Destroy(explosion, 1f);
 	}
 
 	public static void SpawnBigExplode(Vector3 pos)
