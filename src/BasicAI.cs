@@ -17,8 +17,8 @@ public class BasicAI
     /// </summary>
     public static float Angle(Vector3 p1, Vector3 p2)
     {
-        Vector3 v2 = p1 - p2;
-        return 90f - Mathf.Atan2(v2.x, v2.y) * 57.29578f;
+        Vector3 direction = p1 - p2;
+        return 90f - Mathf.Atan2(direction.x, direction.y) * 57.29578f;
     }
 
     public virtual void Do(PlaneController target = null)

@@ -42,7 +42,7 @@ public class Level {
 	public int WaveCount;
 	
 	public int LevelNumber;
-	private List<Player> privTarget = new List<Player>();
+	private List<Player> targets = new List<Player>();
 	public CameraUI ui;
 	public int Score;
 	
@@ -54,29 +54,29 @@ public class Level {
 	public Player GetNearTarget(Vector2 myposition){
 		// With a single target it is returned even when dead; liveness is only checked when there
 		// are two or more.
-		if (privTarget == null || privTarget.Count == 0) return null;
-		if (privTarget.Count == 1) return privTarget[0];
-		Player targeter = null;
+		if (targets == null || targets.Count == 0) return null;
+		if (targets.Count == 1) return targets[0];
+		Player nearest = null;
 		float distance = Single.MaxValue;
 		float distanceTemp = 0;
-		for (int i = 0; i < privTarget.Count; i++){
-			if (privTarget[i]!=null && privTarget[i].ai_state != PlaneController.AI_STATE.DEATH && privTarget[i].ai_state != PlaneController.AI_STATE.CRASH){
-				if (targeter == null){
-					targeter = privTarget[i];
-					distance = sqrDis(myposition,privTarget[i].plane.position);
+		for (int i = 0; i < targets.Count; i++){
+			if (targets[i]!=null && targets[i].ai_state != PlaneController.AI_STATE.DEATH && targets[i].ai_state != PlaneController.AI_STATE.CRASH){
+				if (nearest == null){
+					nearest = targets[i];
+					distance = sqrDis(myposition,targets[i].plane.position);
 				} else {
-					distanceTemp = sqrDis(myposition,privTarget[i].plane.position);
+					distanceTemp = sqrDis(myposition,targets[i].plane.position);
 					if (distanceTemp < distance){
-						targeter = privTarget[i];
+						nearest = targets[i];
 						distance = distanceTemp;
 					}
 				}
 			}
 		}
-		return targeter;
+		return nearest;
 	}
 	public void AddTarget(Player t){
-		if (!privTarget.Contains(t)) privTarget.Add(t);
+		if (!targets.Contains(t)) targets.Add(t);
 	}
 	/// <summary>
 	/// Squared distance is enough for a nearest comparison and saves the square root.
@@ -401,8 +401,8 @@ public class Level {
 		}
 		_Scene.SpawnCross (Point);
 		Vector2[] Limits;
-		foreach (GameObject obj in Obstacles) {
-			Limits = GetLimitsOfGameObject (obj);
+		foreach (GameObject obstacle in Obstacles) {
+			Limits = GetLimitsOfGameObject (obstacle);
 			// limits[0] is top-left and limits[1] bottom-right, so y must lie below the first and
 			// above the second.
 			if ((Point.x > Limits [0].x && Point.x < Limits [1].x) && (Point.y < Limits [0].y && Point.y > Limits [1].y)) {

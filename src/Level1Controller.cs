@@ -131,13 +131,13 @@ public class Level1Controller : MonoBehaviour {
 	void SpawnBalloon() {
 		// This is a random x across the map, centred on 0. For example, a width of 20 gives -10 to
 		// 10.
-		float f = (-MapManager.Instance.MapWidth/2) + MapManager.Instance.MapWidth * Random.value ;
-		GameObject g = (GameObject) GameObject.Instantiate(Resources.Load("Balloons/Balloon-Small"), new Vector3(f, -7f, 1), Quaternion.identity);
-		Balloon b = g.GetComponent<Balloon>();
-		b.GoalPosition = new Vector3(f, 8, 1);
-		b.Die+=OnShotBalloon;
+		float x = (-MapManager.Instance.MapWidth/2) + MapManager.Instance.MapWidth * Random.value ;
+		GameObject balloonObject = (GameObject) GameObject.Instantiate(Resources.Load("Balloons/Balloon-Small"), new Vector3(x, -7f, 1), Quaternion.identity);
+		Balloon balloon = balloonObject.GetComponent<Balloon>();
+		balloon.GoalPosition = new Vector3(x, 8, 1);
+		balloon.Die+=OnShotBalloon;
 		if (Random.value > .5) {
-			Ground.Flip(g);
+			Ground.Flip(balloonObject);
 		}
 	}
 

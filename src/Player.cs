@@ -248,14 +248,14 @@ public class Player : PlaneController {
 
 	private void Keyboard(){
 
-		Vector2 touch = InputMine.GetDirection();
+		Vector2 direction = InputMine.GetDirection();
 		// A direction whose squared length exceeds 0.1 aims the arrow directly. Otherwise the
 		// steer up and down keys rotate it.
-		if (touch.SqrMagnitude () > 0.1) {
+		if (direction.SqrMagnitude () > 0.1) {
 
 			// Atan2(x, y) measures clockwise from up, and 360 minus that turns it into Unity's
 			// counter-clockwise z angle. For example, pointing right gives 270.
-			float angle = 360 - Mathf.Atan2(touch.x, touch.y) * Mathf.Rad2Deg;
+			float angle = 360 - Mathf.Atan2(direction.x, direction.y) * Mathf.Rad2Deg;
 
 			if(PlaneArrow != null)
 				PlaneArrow.transform.rotation = Quaternion.Euler (0, 0, angle);
@@ -388,11 +388,11 @@ public class Player : PlaneController {
 		// Only touches within 2 world units of the on-screen joystick steer.
 		if (Vector2.Distance(touchPosition, joystickPosition) < 2) {
 			ui.ActivatedJoystick();
-			Vector2 nextPosition = touchPosition - joystickPosition;
+			Vector2 offset = touchPosition - joystickPosition;
 
 			// Here the angle is measured from the right axis (90 minus the clockwise-from-up
 			// angle). This matches the plane sprite, so no extra offset is needed.
-			float angle = 90 - Mathf.Atan2(nextPosition.x, nextPosition.y) * Mathf.Rad2Deg;
+			float angle = 90 - Mathf.Atan2(offset.x, offset.y) * Mathf.Rad2Deg;
 			ui.JoystickRotation (angle - 90);
 
 			Vector3 euler = plane.rotation.eulerAngles;
@@ -493,12 +493,12 @@ public class Player : PlaneController {
 		if((!photonView.isMine) && PhotonNetwork.connected)
 			return Level.GetDamage(bullet.Power, Props.GetDefense());
 
-		float health = base.Hit (bullet);
+		float damage = base.Hit (bullet);
 		Scene.ShakeCamera (0.2f, 1);
 		plane.GetComponent<AudioSource> ().clip = PlaneHitSound;
 		plane.GetComponent<AudioSource> ().Play ();
 
-		return health;
+		return damage;
 	}
 
 	public override void OnRespawn ()
