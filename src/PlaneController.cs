@@ -95,7 +95,7 @@ public class PlaneController : HittableObject {
     private Sprite[] privRotations;
     /// <summary>
     /// Ten frames loaded lazily on first use from "&lt;type&gt;/&lt;type&gt;1" to
-    /// "&lt;type&gt;/&lt;type&gt;10"; OnRotate indexes them with degree - 1, so a missing frame
+    /// "&lt;type&gt;/&lt;type&gt;10"; OnRotate indexes them with frame - 1, so a missing frame
     /// shows up as a null sprite.
     /// </summary>
     private Sprite[] rotations {
@@ -304,30 +304,30 @@ public class PlaneController : HittableObject {
 
     // rotate the aircraft by changing its sprite
     public void OnRotate() {
-        // Turns the Z angle into 30 degree steps: 0 degrees gives n=1, 330 gives n=12, and 345 or
-        // more rounds to n=13. Steps 11 to 13 reuse frames 9, 8 and 1, with 11 and 12 flipped on
+        // Turns the Z angle into 30 degree steps: 0 degrees gives step 1, 330 gives step 12, and 345 or
+        // more rounds to step 13. Steps 11 to 13 reuse frames 9, 8 and 1, with 11 and 12 flipped on
         // Y.
-        int n = (int) Mathf.Round((plane.rotation.eulerAngles.z + 30) / 30);
-        int degree = n;
-        if (n == 13) degree = 1;
-        if (n == 12) degree = 8;
-        if (n == 11) degree = 9;
+        int step = (int) Mathf.Round((plane.rotation.eulerAngles.z + 30) / 30);
+        int frame = step;
+        if (step == 13) frame = 1;
+        if (step == 12) frame = 8;
+        if (step == 11) frame = 9;
 
-        if (n == 13) {
-            degree = 1;
+        if (step == 13) {
+            frame = 1;
         }
 
-        if (n == 12) {
-            degree = 8;
+        if (step == 12) {
+            frame = 8;
         }
 
-        if (n == 11) {
-            degree = 9;
+        if (step == 11) {
+            frame = 9;
         }
 
-        planeSpriteRenderer.sprite = rotations[degree - 1];
+        planeSpriteRenderer.sprite = rotations[frame - 1];
 
-        if (n == 11 || n == 12) {
+        if (step == 11 || step == 12) {
             if (!planeSpriteRenderer.flipY) {
                 planeSpriteRenderer.flipY = true;
             }
