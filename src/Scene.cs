@@ -20,7 +20,7 @@ public class Scene : MonoBehaviour {
 	private float w = Screen.width;
 	private GameObject pPlayer;
 	static private Level  _level;
-	static private Menu   _scene;
+	static private Menu   _menu;
 	static public float  Height;
 	static public float Width;
 	static public float CameraHeight;
@@ -75,10 +75,10 @@ public class Scene : MonoBehaviour {
 	}
 	static public Menu menu {
 		get {
-			return _scene;
+			return _menu;
 		}
 		set {
-			_scene = value;
+			_menu = value;
 		}
 	}
 	public StoryController Story;
@@ -494,8 +494,8 @@ public class Scene : MonoBehaviour {
 	/// until replaced.
 	/// </summary>
 	public void ShowMessage(string text, float time = 0F, float delay = 0F) {
-		GameObject o = GameObject.Find("MessageController");
-		if (o != null) {
+		GameObject messageController = GameObject.Find("MessageController");
+		if (messageController != null) {
 			DisplayMessage(text);
 		}
 		else {

@@ -38,22 +38,22 @@ public class SingleStory : Story {
 	{
 		Message.GetComponent<Renderer>().enabled = true;
 		ButtonNext.GetComponent<Renderer>().enabled = true;
-		TypingText text = Message.GetComponent<TypingText>();
-		text.SetText(Scene.i18n.t(Messages[0].Value, true));
+		TypingText typingText = Message.GetComponent<TypingText>();
+		typingText.SetText(Scene.i18n.t(Messages[0].Value, true));
 		// Messages are used up from the front, so OnNext finishes the story when the array is
 		// empty.
 		Messages.Remove(Messages[0]);
 		if (Speaker != null)
 		{
-			SharkTalk controller = Speaker.GetComponent<SharkTalk>();
-			if (controller != null)
+			SharkTalk talk = Speaker.GetComponent<SharkTalk>();
+			if (talk != null)
 			{
-				controller.StartTalking();
+				talk.StartTalking();
 			}
 		}
 		// A handler is added on every message, so earlier subscriptions also fire on later
 		// messages.
-		text.Done += OnDoneTyping;
+		typingText.Done += OnDoneTyping;
 	}
 	
 	public override void OnNext(GameObject Button)
@@ -70,10 +70,10 @@ public class SingleStory : Story {
 		SpeakerTrigger("Idle");
 		if (Speaker != null)
 		{
-			SharkTalk controller = Speaker.GetComponent<SharkTalk>();
-			if (controller != null)
+			SharkTalk talk = Speaker.GetComponent<SharkTalk>();
+			if (talk != null)
 			{
-				controller.StopTalking();
+				talk.StopTalking();
 			}
 		}
 	}
@@ -82,10 +82,10 @@ public class SingleStory : Story {
 	{
 		if (Speaker != null)
 		{
-			Animator controller = Speaker.GetComponent<Animator>();
-			if (controller != null)
+			Animator animator = Speaker.GetComponent<Animator>();
+			if (animator != null)
 			{
-				controller.SetTrigger(state);
+				animator.SetTrigger(state);
 			}
 		}
 	}

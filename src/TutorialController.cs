@@ -63,7 +63,7 @@ public class TutorialController : MonoBehaviour {
 	/// </summary>
 	private JSONArray Tutorials;
 	public Tutorial ActiveTutorial;
-	private GameObject[] Temp;
+	private GameObject[] Highlights;
 	/// <summary>
 	/// Counts the tutorials started so far. A follow-up entry fires when its "index" equals this
 	/// count, so index 1 follows the first tutorial shown.
@@ -359,16 +359,16 @@ public class TutorialController : MonoBehaviour {
 	{
 		// Any previous shade and arrow are destroyed first, so only one highlight exists at a
 		// time.
-		DestroyTemps ();
+		DestroyHighlights ();
 		
 		// Slot 0 holds the shade and slot 1 the arrow. Either slot stays null when that part is
 		// switched off.
-		Temp = new GameObject[2];
+		Highlights = new GameObject[2];
 		
 		
 		// The negative z places the highlight in front of the controller's content. The arrow goes
 		// a further 0.3 forward.
-		Vector3 vg=new Vector3(pos.x, pos.y, -0.3f);
+		Vector3 localPos=new Vector3(pos.x, pos.y, -0.3f);
 		
 		Debug.LogError("noarror:"+NoArrow+" noshade:"+NoShade);
 		if (!NoShade) {
@@ -384,9 +384,9 @@ public class TutorialController : MonoBehaviour {
 				
 			shadeGo.transform.parent = transform;
 			shadeGo.transform.localScale=new Vector3(scale, scale, 1f);
-			shadeGo.transform.localPosition=vg+new Vector3(0f, 2.5f, 0f);
+			shadeGo.transform.localPosition=localPos+new Vector3(0f, 2.5f, 0f);
 	
-			Temp[0]=shadeGo;
+			Highlights[0]=shadeGo;
 			
 			Debug.LogError("shade name:"+shadeGo.name+" scale:"+shadeGo.transform.localScale+" pos:"+shadeGo.transform.localPosition);
 		}
@@ -394,13 +394,13 @@ public class TutorialController : MonoBehaviour {
 			Debug.LogError("instantiating arrow");
 			GameObject ArrowGroup= (GameObject) Instantiate(Resources.Load("Tutorial-Arrow"));
 			ArrowGroup.transform.parent = transform;
-			ArrowGroup.transform.localPosition=vg+new Vector3(0f, 1.5f, -0.3f);
+			ArrowGroup.transform.localPosition=localPos+new Vector3(0f, 1.5f, -0.3f);
 			
 			// Reversing negates the y scale, which mirrors the arrow vertically.
 			if (reverseArrow)
 				ArrowGroup.transform.localScale=new Vector3(ArrowGroup.transform.localScale.x, ArrowGroup.transform.localScale.y*-1f, ArrowGroup.transform.localScale.z);
 			
-			Temp[1]=ArrowGroup;
+			Highlights[1]=ArrowGroup;
 		}
 		
 	}
@@ -409,7 +409,7 @@ public class TutorialController : MonoBehaviour {
 	/// Returns true only when nothing follows and all tutorial visuals are hidden.
 	/// </summary>
 	Boolean HideTutorial(Boolean CheckFollowUp=true) {
-		DestroyTemps ();
+		DestroyHighlights ();
 		
 		if (CheckFollowUp && CheckFollowupTutorial()) {
 			return false;
@@ -423,12 +423,12 @@ public class TutorialController : MonoBehaviour {
 		return true;
 	}
 	
-	private void DestroyTemps() {
-		if (Temp != null)
-			foreach(GameObject g in Temp)
+	private void DestroyHighlights() {
+		if (Highlights != null)
+			foreach(GameObject g in Highlights)
 				Destroy(g);
 			
-		Temp=null;
+		Highlights=null;
 	}
 	
 	public static TutorialController ManualTutorial(Vector2 Position, String Message, bool ShowButton=true, bool Shade=true, bool Reversed=false, bool Arrow=true, string Prefab="") {
