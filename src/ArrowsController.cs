@@ -49,7 +49,7 @@ public class ArrowsController : MonoBehaviour
 			} else {
 				Objects.Add (NewObjects [i]);
 			}
-			GameObject Arrow = (GameObject)Instantiate (ArrowPrefab);
+			GameObject Arrow = Instantiate (ArrowPrefab);
 			Arrow.transform.parent = Camera.main.transform;
 			Arrows.Add (Arrow);
 		}

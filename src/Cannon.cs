@@ -84,7 +84,7 @@ public class Cannon : HittableObject
 
 	protected void Start()
 	{
-		base.CurrentHealth = (double)base.Health;
+		base.CurrentHealth = base.Health;
 		this.Guns = new List<Gun>(base.transform.GetComponentsInChildren<Gun>());
 		if (base.GetComponent<AudioSource>() == null)
 		{
@@ -175,7 +175,7 @@ public class Cannon : HittableObject
 		{
 			return damage;
 		}
-		base.CurrentHealth -= (double)damage;
+		base.CurrentHealth -= damage;
 		if (base.CurrentHealth <= 0.0)
 		{
 			this.OnDie();

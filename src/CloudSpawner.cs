@@ -28,7 +28,7 @@ public class CloudSpawner : MonoBehaviour
 		Vector2 origin = base.transform.position;
 		for (int i = 0; i < this.Amount; i++)
 		{
-			GameObject cloud = (GameObject)UnityEngine.Object.Instantiate(this.Cloud, new Vector3(origin.x + UnityEngine.Random.value * this.SpawnAreaWidth, origin.y + UnityEngine.Random.value * this.SpawnAreaHeight, base.transform.position.z), new Quaternion(0f, 0f, 0f, 0f));
+			GameObject cloud = UnityEngine.Object.Instantiate(this.Cloud, new Vector3(origin.x + UnityEngine.Random.value * this.SpawnAreaWidth, origin.y + UnityEngine.Random.value * this.SpawnAreaHeight, base.transform.position.z), new Quaternion(0f, 0f, 0f, 0f));
 			// Scale is the prefab scale plus or minus SizeVariation; for example 1 with variation
 			// 0.2 gives 0.8 to 1.2.
 			float scale = cloud.transform.localScale.x - this.SizeVariation + UnityEngine.Random.value * (this.SizeVariation * 2f);

@@ -264,7 +264,7 @@ public class Enemy : PlaneController
 		// Points text and score are handled before base.OnDie, so the score is added even if
 		// base.OnDie returns false.
 		GameObject pointsText = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("PointsText"), base.transform.position + Vector3.up * 0.5f, Quaternion.identity);
-		pointsText.GetComponent<PointsText>().points = (int)this.Props.PointsForKill;
+		pointsText.GetComponent<PointsText>().points = this.Props.PointsForKill;
 		pointsText.transform.localScale += Vector3.one * 0.05f;
 		Scene.level.AddScore(this.Props.PointsForKill);
 		bool killed = base.OnDie();

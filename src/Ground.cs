@@ -56,8 +56,8 @@ public class Ground : MonoBehaviour
 		{
 			Ground.privExplosion = Resources.Load<GameObject>("Explosion");
 		}
-		GameObject explosion = (GameObject)UnityEngine.Object.Instantiate(Ground.privExplosion, pos, rot);
-		if ((double)UnityEngine.Random.value > 0.5)
+		GameObject explosion = UnityEngine.Object.Instantiate(Ground.privExplosion, pos, rot);
+		if (UnityEngine.Random.value > 0.5)
 		{
 			Ground.Flip(explosion);
 		}
@@ -72,7 +72,7 @@ public class Ground : MonoBehaviour
 		}
 		// The big explosion is removed after 0.733 seconds, which is meant to match its animation
 		// length.
-		UnityEngine.Object.Destroy((GameObject)UnityEngine.Object.Instantiate(Ground.privBigExplosion, pos, new Quaternion(0f, 0f, 0f, 0f)), 0.733f);
+		UnityEngine.Object.Destroy(UnityEngine.Object.Instantiate(Ground.privBigExplosion, pos, new Quaternion(0f, 0f, 0f, 0f)), 0.733f);
 	}
 
 	public static void Flip(GameObject obj)

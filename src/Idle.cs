@@ -33,7 +33,7 @@ public class Idle : BasicAI
         if (target != null)
         {
             // A null target never gets here, because of the check above.
-            PlaneController lookoutTarget = (PlaneController)target;
+            PlaneController lookoutTarget = target;
             if (lookoutTarget != null)
             { 
                 float lookoutGoalRotation = Angle(lookoutTarget.plane.position, _PlaneController.plane.position);

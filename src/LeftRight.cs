@@ -22,7 +22,7 @@ public class LeftRight : BasicAI
 
         if (target != null)
         {
-            PlaneController enemyTarget = (PlaneController)target;
+            PlaneController enemyTarget = target;
             if (enemyTarget != null)
             { 
                 // Adds 180 to the heading unless the plane is a bomber facing right, so it aims

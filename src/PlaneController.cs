@@ -381,7 +381,7 @@ public class PlaneController : HittableObject {
 		// z.
 		pos.z = 1;
 		Vector3 target = Vector3.zero;
-		GameObject g = (GameObject) Instantiate(bullets[(int) Props.BulletSize - 1], pos, Quaternion.Euler(plane.rotation.eulerAngles + rot + target));
+		GameObject g = Instantiate(bullets[(int) Props.BulletSize - 1], pos, Quaternion.Euler(plane.rotation.eulerAngles + rot + target));
 		Bullet b = g.GetComponent<Bullet>();
 		b.Team = Team;
 		b.DefinePower(Props.GetAttack());
@@ -430,7 +430,7 @@ public class PlaneController : HittableObject {
 
     public void AddHealth(float percentage) {
         // The percentage is a fraction of full health: 0.25 on 200 health heals 50.
-        AddHealth((double) Mathf.Round((float) Props.Health * percentage));
+        AddHealth((double) Mathf.Round(Props.Health * percentage));
     }
 
     // hit animation
@@ -477,7 +477,7 @@ public class PlaneController : HittableObject {
         UnityEngine.Object value = null;
         if (cache.TryGetValue(name, out value)) return (T) value;
         else {
-            value = (UnityEngine.Object) Resources.Load<T> (name);
+            value = Resources.Load<T> (name);
             if (value != null) cache[name] = value;
             return (T) value;
         }

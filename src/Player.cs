@@ -148,8 +148,8 @@ public class Player : PlaneController {
 		if(CurrentHealth <= 0 || health < 25)
 			Death();
 
-		PlaneHitSound = (AudioClip)Resources.Load<AudioClip>("Sounds/Plane/Hit");
-		ItemPickupSound = (AudioClip)Resources.Load<AudioClip>("Sounds/Plane/ItemPickup");
+		PlaneHitSound = Resources.Load<AudioClip>("Sounds/Plane/Hit");
+		ItemPickupSound = Resources.Load<AudioClip>("Sounds/Plane/ItemPickup");
 		
 		if(photonView.isMine || !PhotonNetwork.connected){
 			ArrowSprite = Resources.Load<Sprite>("PlaneArrow");

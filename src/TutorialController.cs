@@ -376,7 +376,7 @@ public class TutorialController : MonoBehaviour {
 			// A prefab assigned in the inspector wins over the named prefab, and the named prefab
 			// wins over "Tutorial-Shade".
 			if (ShadePrefab != null)
-				shadeGo= (GameObject) Instantiate(ShadePrefab);
+				shadeGo= Instantiate(ShadePrefab);
 			else if (ShadePrefabName!="")
 				shadeGo= (GameObject) Instantiate(Resources.Load(ShadePrefabName));
 			else

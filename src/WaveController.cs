@@ -240,7 +240,7 @@ public class WaveController : MonoBehaviour
 
 		for (int x = 0; x < PickupsToSpawn.Count; ++x)
 		{
-			if (WaveTimePassed > (float)PickupsToSpawn[x].AsObject["time"].AsFloat)
+			if (WaveTimePassed > PickupsToSpawn[x].AsObject["time"].AsFloat)
 			{
 				SpawnPickup(PickupsToSpawn[x].AsObject);
 				PickupsToSpawn.Remove(PickupsToSpawn[x]);
