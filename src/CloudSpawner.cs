@@ -40,7 +40,6 @@ public class CloudSpawner : MonoBehaviour
 
 	private void Update()
 	{
-		int num = 0;
 		foreach (GameObject current in this.Clouds)
 		{
 			// A cloud counts as gone once its right edge passes this spawner's x.
@@ -62,7 +61,6 @@ public class CloudSpawner : MonoBehaviour
 				float sizeDifference = this.Cloud.transform.localScale.x - current.transform.localScale.x;
 				current.transform.Translate(new Vector3(-this.Speed + sizeDifference * 4f / this.SizeVariation * (this.Speed / 5f), 0f, 0f) * Time.deltaTime);
 			}
-			num++;
 		}
 	}
 }

@@ -71,8 +71,7 @@ public class Enemy : PlaneController
 		if (Scene.IsPaused())
 		{
 			// While paused the velocity is zeroed, or the physics would carry the plane on.
-			Vector2 zero = Vector2.zero;
-			this.myRigidbody.velocity = zero;
+			this.myRigidbody.velocity = Vector2.zero;
 			return;
 		}
 		if (this.SilenceTime > 0f)

@@ -171,9 +171,8 @@ public class Gun : MonoBehaviour
 
 	public Bullet SpawnBullet(Vector3 pos, Vector3 rot)
 	{
-		Bullet b = UnityEngine.Object.Instantiate(Bullet,
+		return UnityEngine.Object.Instantiate(Bullet,
 			pos, Quaternion.Euler(rot)).GetComponent<Bullet>();
-		return b;
 	}
 
 }

@@ -429,8 +429,7 @@ public class Scene : MonoBehaviour {
 	private void OnPause(bool ByPlayer, string key) {
 		Debug.Log("Scene.OnPause "+ key);
 		if(key == "RepairOverlay") {
-			GameObject OverlayControllerObj = new GameObject("RepairOverlayController", typeof(OverlayController));
-			OverlayController OC = Instantiate(OverlayControllerObj).GetComponent<OverlayController> ();
+			OverlayController OC = Instantiate(new GameObject("RepairOverlayController", typeof(OverlayController))).GetComponent<OverlayController> ();
 			if(RepairOverlayAnimation == false) {
 				OC.ForceNoFade();
 			}
@@ -521,8 +520,7 @@ public class Scene : MonoBehaviour {
 	
 	public GameObject SpawnPlaneSprite(PlaneType type)
 	{
-		GameObject Plane = (GameObject) Instantiate(Resources.Load("Hangar-"+type), Vector3.zero, new Quaternion(0,0,0,0));
-		return Plane;
+		return (GameObject) Instantiate(Resources.Load("Hangar-"+type), Vector3.zero, new Quaternion(0,0,0,0));
 	}
 
 	public WaveController SpawnWaveController() {
@@ -613,8 +611,7 @@ public class Scene : MonoBehaviour {
 			TimeScale = 0f;
 		}
 		if(ByPlayer) {
-			GameObject OverlayControllerObj = new GameObject("PauseOverlayController", typeof(OverlayController));
-			OverlayController OC = Instantiate(OverlayControllerObj).GetComponent<OverlayController> ();
+			OverlayController OC = Instantiate(new GameObject("PauseOverlayController", typeof(OverlayController))).GetComponent<OverlayController> ();
 			OC.SetType(UserManager.Instance.PlayingMultiplayer ? OverlayController.Types.MultiplayerPause : OverlayController.Types.Pause);
 			i18n.TranslateGameObject (OC.OverlayObj);
 		}

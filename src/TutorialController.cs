@@ -117,15 +117,13 @@ public class TutorialController : MonoBehaviour {
 	private Boolean IsRightDevice(JSONObject TutorialNode) {
 		// An entry with no "device" key matches every control scheme. Otherwise it must equal the
 		// name of Scene.Control.
-		bool Result=TutorialNode ["device"] == null || (TutorialNode ["device"] != null && TutorialNode ["device"].Value == Scene.Control.ToString ());
-		return Result;
+		return TutorialNode ["device"] == null || (TutorialNode ["device"] != null && TutorialNode ["device"].Value == Scene.Control.ToString ());
 	}
 	
 	
 	private Boolean IsRightWave(JSONObject TutorialNode) {
 		// In a menu scene the wave is ignored. With neither a menu nor a level, this is false.
-		bool Result = Scene.menu != null || Scene.level!=null && TutorialNode ["wave"].AsInt == Scene.level.GetCurrentWave ();
-		return Result;
+		return Scene.menu != null || Scene.level!=null && TutorialNode ["wave"].AsInt == Scene.level.GetCurrentWave ();
 	}
 	
 	private void OnWaveStarted(int CurrentWave, int TotalWaves, int EnemyCount) {
