@@ -18,7 +18,7 @@ public class BasicAI
     public static float Angle(Vector3 p1, Vector3 p2)
     {
         Vector3 direction = p1 - p2;
-        return 90f - Mathf.Atan2(direction.x, direction.y) * 57.29578f;
+        return 90f - Mathf.Atan2(direction.x, direction.y) * Mathf.Rad2Deg;
     }
 
     public virtual void Do(PlaneController target = null)
