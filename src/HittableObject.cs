@@ -103,23 +103,23 @@ public abstract class HittableObject : Photon.PunBehaviour
 			return;
 		}
 
-		PointsText obj = ((GameObject)Instantiate(Resources.Load("PointsText"),
+		PointsText pointsText = ((GameObject)Instantiate(Resources.Load("PointsText"),
 					Opponent.GetPosition() + new Vector3(0, Opponent.GetPointsTextOffset(), 0), new Quaternion(0, 0, 0, 0)))
 					.GetComponent<PointsText>();
-		obj.points = Opponent.GetDamagePoints(damage);
-		obj.SpawnTime = Time.time;
+		pointsText.points = Opponent.GetDamagePoints(damage);
+		pointsText.SpawnTime = Time.time;
 
 		if (Opponent.GetIsPlayer() && Opponent.Team != Teams.MultiPlayer)
 		{
-			obj.positive = false;
-			Scene.level.AddScore(-obj.points);
+			pointsText.positive = false;
+			Scene.level.AddScore(-pointsText.points);
 		}
 		else
 		{
-			Scene.level.AddScore(obj.points);
+			Scene.level.AddScore(pointsText.points);
 		}
 
-		LastPointText = obj;
+		LastPointText = pointsText;
 		LastPointId = OpponentObj.GetInstanceID();
 		
 
