@@ -56,12 +56,12 @@ public class Ground : MonoBehaviour
 		{
 			Ground.privExplosion = Resources.Load<GameObject>("Explosion");
 		}
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(Ground.privExplosion, pos, rot);
-		if ((double)UnityEngine.Random.value > 0.5)
+		GameObject explosion = UnityEngine.Object.Instantiate(Ground.privExplosion, pos, rot);
+		if (UnityEngine.Random.value > 0.5)
 		{
-			Ground.Flip(gameObject);
+			Ground.Flip(explosion);
 		}
-		UnityEngine.Object.Destroy(gameObject, 1f);
+		UnityEngine.Object.Destroy(explosion, 1f);
 	}
 
 	public static void SpawnBigExplode(Vector3 pos)
@@ -72,7 +72,7 @@ public class Ground : MonoBehaviour
 		}
 		// The big explosion is removed after 0.733 seconds, which is meant to match its animation
 		// length.
-		UnityEngine.Object.Destroy((GameObject)UnityEngine.Object.Instantiate(Ground.privBigExplosion, pos, new Quaternion(0f, 0f, 0f, 0f)), 0.733f);
+		UnityEngine.Object.Destroy(UnityEngine.Object.Instantiate(Ground.privBigExplosion, pos, new Quaternion(0f, 0f, 0f, 0f)), 0.733f);
 	}
 
 	public static void Flip(GameObject obj)
