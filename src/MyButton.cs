@@ -44,8 +44,8 @@ public class MyButton : MonoBehaviour
     public string methodToRun;
     string spriteName;
     string iconSpriteName;
-    TMPro.TextMeshPro Text1;
-    TextMesh Text2;
+    TMPro.TextMeshPro ProText;
+    TextMesh LegacyText;
     SpriteRenderer Icon;
     public AudioClip Sound;
     public bool PlaySound = true;
@@ -54,10 +54,10 @@ public class MyButton : MonoBehaviour
 
     void SetText(string text)
     {
-        if (Text1 != null)
-            Text1.text = text;
+        if (ProText != null)
+            ProText.text = text;
         else
-            Text2.text = text;
+            LegacyText.text = text;
     }
 
     public event EventHandler Click;
@@ -160,19 +160,19 @@ public class MyButton : MonoBehaviour
 
         if (Helper.FindInChild(transform, "Text"))
         {
-            Text1 = Helper.FindInChild(transform, "Text").GetComponent<TMPro.TextMeshPro>();
+            ProText = Helper.FindInChild(transform, "Text").GetComponent<TMPro.TextMeshPro>();
 
             // The Text child may hold either a TextMesh Pro or a legacy TextMesh; SetText and the
             // color code handle both.
-            if (Text1 == null)
+            if (ProText == null)
             {
-                Text2 = Helper.FindInChild(transform, "Text").GetComponent<TextMesh>();
+                LegacyText = Helper.FindInChild(transform, "Text").GetComponent<TextMesh>();
 
-                normalColor = Text2.color;
+                normalColor = LegacyText.color;
             }
             else
             {
-                normalColor = Text1.color;
+                normalColor = ProText.color;
             }
         }
     }
@@ -272,18 +272,18 @@ public class MyButton : MonoBehaviour
             renderer.sprite = HoverSprite;
         }
 
-        if (Text1 != null)
+        if (ProText != null)
         {
-            Text1.color = hoverColor;
+            ProText.color = hoverColor;
 
-            Text1.gameObject.GetComponent<Renderer>().material.color = new Color(1, 1, 1);
+            ProText.gameObject.GetComponent<Renderer>().material.color = new Color(1, 1, 1);
         }
 
-        if (Text2 != null)
+        if (LegacyText != null)
         {
-            Text2.color = hoverColor;
+            LegacyText.color = hoverColor;
 
-            Text2.gameObject.GetComponent<Renderer>().material.color = new Color(1, 1, 1);
+            LegacyText.gameObject.GetComponent<Renderer>().material.color = new Color(1, 1, 1);
         }
 
         if (Icon != null && IconHoverSprite != null)
@@ -303,16 +303,16 @@ public class MyButton : MonoBehaviour
             renderer.sprite = DefaultSprite;
         }
 
-        if (Text1 != null)
+        if (ProText != null)
         {
-            Text1.color = normalColor;
-            Text1.gameObject.GetComponent<Renderer>().material.color = new Color(1, 1, 1);
+            ProText.color = normalColor;
+            ProText.gameObject.GetComponent<Renderer>().material.color = new Color(1, 1, 1);
         }
 
-        if (Text2 != null)
+        if (LegacyText != null)
         {
-            Text2.color = normalColor;
-            Text2.gameObject.GetComponent<Renderer>().material.color = new Color(1, 1, 1);
+            LegacyText.color = normalColor;
+            LegacyText.gameObject.GetComponent<Renderer>().material.color = new Color(1, 1, 1);
         }
 
         if (Icon != null && IconSprite != null)
