@@ -46,28 +46,28 @@ public class Dragable : MonoBehaviour
 
 	private void OnMouseDrag()
 	{
-		Vector3 vector = Camera.main.ScreenToWorldPoint(InputMine.mousePosition);
-		if (this.LimitX != -1f && vector.x < this.StartX - this.LimitX)
+		Vector3 point = Camera.main.ScreenToWorldPoint(InputMine.mousePosition);
+		if (this.LimitX != -1f && point.x < this.StartX - this.LimitX)
 		{
-			vector.x = this.StartX - this.LimitX;
+			point.x = this.StartX - this.LimitX;
 		}
-		if (this.LimitX != -1f && vector.x > this.StartX + this.LimitX)
+		if (this.LimitX != -1f && point.x > this.StartX + this.LimitX)
 		{
-			vector.x = this.StartX + this.LimitX;
+			point.x = this.StartX + this.LimitX;
 		}
-		if (this.LimitY != -1f && vector.y < this.StartY - this.LimitY)
+		if (this.LimitY != -1f && point.y < this.StartY - this.LimitY)
 		{
-			vector.y = this.StartY - this.LimitY;
+			point.y = this.StartY - this.LimitY;
 		}
-		if (this.LimitY != -1f && vector.y > this.StartY + this.LimitY)
+		if (this.LimitY != -1f && point.y > this.StartY + this.LimitY)
 		{
-			vector.y = this.StartY + this.LimitY;
+			point.y = this.StartY + this.LimitY;
 		}
-		base.transform.position = new Vector3(vector.x, vector.y, base.transform.position.z);
+		base.transform.position = new Vector3(point.x, point.y, base.transform.position.z);
 		// Maps x across StartX - LimitX to StartX + LimitX onto 0 to 1; for example StartX 0 and
 		// LimitX 2 give 0.75 at x 1.
-		float num = (vector.x - this.StartX - this.LimitX) / (this.LimitX * 2f) + 1f;
-		this.OnChange(num, vector.x);
+		float percentage = (point.x - this.StartX - this.LimitX) / (this.LimitX * 2f) + 1f;
+		this.OnChange(percentage, point.x);
 	}
 
 	public void SetValue(float percentage)
