@@ -37,7 +37,7 @@ public class ForceAnimation : MonoBehaviour {
     void Update()
     { 
         //Calculate the total animation time
-        PlayTime = ((float)Time.realtimeSinceStartup) - StartTime;
+        PlayTime = Time.realtimeSinceStartup - StartTime;
 
         if (IsPlay)
         {
@@ -58,7 +58,7 @@ public class ForceAnimation : MonoBehaviour {
         IsPlay = true;
 
         //Start counting time
-        StartTime = ((float)Time.realtimeSinceStartup);
+        StartTime = Time.realtimeSinceStartup;
         PlayTime = 0f;
     }
 

@@ -33,7 +33,7 @@ public class MessageController : MonoBehaviour {
 			CancelInvoke ("Reverse");
 		}
 		
-		ActiveMessageHolder = (GameObject)Instantiate (MessageHolder);
+		ActiveMessageHolder = Instantiate (MessageHolder);
 		ActiveMessageHolder.transform.parent = transform;
 		ActiveMessageHolder.transform.localScale = Vector3.one;
 		Helper.FindInChild(ActiveMessageHolder.transform,"Message").GetComponent<TextMeshPro> ().text = text;

@@ -17,7 +17,7 @@ public class TextBorder : MonoBehaviour {
 			for (int x = -1; x <= 1; ++x)
 			{
 				if (x == 0 && y == 0) continue;
-				GameObject t = Instantiate(gameObject, transform.position + new Vector3(x * Thickness, y * Thickness, 0.05f), transform.rotation) as GameObject;
+				GameObject t = Instantiate(gameObject, transform.position + new Vector3(x * Thickness, y * Thickness, 0.05f), transform.rotation);
 				// Copies include this component, so it is disabled on them to stop them making
 				// outlines of their own.
 				t.GetComponent<TextBorder>().enabled = false;
