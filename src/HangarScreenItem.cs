@@ -50,23 +50,23 @@ public class HangarScreenItem : MonoBehaviour
             comingSoon.SetActive(false);
             Title.text = i18n.i.t("Airplane", true);
             // The rank starts at 1 and indexes the tables at rank - 1, so a rank of 0 would fail.
-            int plane = UserManager.Instance.User.planerank;
-            Rank = plane;
-            Price = ServerCaller.Instance.airplaneInfo.price[plane - 1];
-            Health = ServerCaller.Instance.airplaneInfo.health[plane - 1];
-            Fire = ServerCaller.Instance.airplaneInfo.attack[plane - 1];
+            int rank = UserManager.Instance.User.planerank;
+            Rank = rank;
+            Price = ServerCaller.Instance.airplaneInfo.price[rank - 1];
+            Health = ServerCaller.Instance.airplaneInfo.health[rank - 1];
+            Fire = ServerCaller.Instance.airplaneInfo.attack[rank - 1];
             DescriptionTitle = i18n.i.t("Airplane", true);
             Description = i18n.i.t("AirplaneDescription", true);
-            TimeText.text = MultiplayerSettings.SecondsToCute(ServerCaller.Instance.airplaneInfo.buildtime[plane - 1]);
+            TimeText.text = MultiplayerSettings.SecondsToCute(ServerCaller.Instance.airplaneInfo.buildtime[rank - 1]);
             
             PriceText.text = Price.ToString();
-            SpaceText.text = ServerCaller.Instance.airplaneInfo.space[plane - 1].ToString();
-            Type = ServerCaller.Instance.airplaneInfo.planetype[plane - 1];
+            SpaceText.text = ServerCaller.Instance.airplaneInfo.space[rank - 1].ToString();
+            Type = ServerCaller.Instance.airplaneInfo.planetype[rank - 1];
             airplaneSprite.sprite = Resources.Load<Sprite>(Type + "256");
             
             // One star per rank, each 0.3 units right of the previous one.
             var v = firstStarPosition.position;
-            for (int i = 0; i < plane; i++)
+            for (int i = 0; i < rank; i++)
             {
                 var star = (GameObject)Instantiate(starPrefab, v, Quaternion.identity);
                 star.transform.parent = firstStarPosition.transform;
@@ -79,23 +79,23 @@ public class HangarScreenItem : MonoBehaviour
             holder.SetActive(true);
             comingSoon.SetActive(false);
             Title.text = i18n.i.t("Seaplane", true);
-            int plane = UserManager.Instance.User.seaplanerank;
-            Rank = plane;
-            Price = ServerCaller.Instance.seaplaneInfo.price[plane - 1];
-            Health = ServerCaller.Instance.seaplaneInfo.health[plane - 1];
-            Fire = ServerCaller.Instance.seaplaneInfo.attack[plane - 1];
+            int rank = UserManager.Instance.User.seaplanerank;
+            Rank = rank;
+            Price = ServerCaller.Instance.seaplaneInfo.price[rank - 1];
+            Health = ServerCaller.Instance.seaplaneInfo.health[rank - 1];
+            Fire = ServerCaller.Instance.seaplaneInfo.attack[rank - 1];
             // The seaplane branch reuses the airplane title and description keys.
             DescriptionTitle = i18n.i.t("Airplane", true);
             Description = i18n.i.t("AirplaneDescription", true);
-            TimeText.text = MultiplayerSettings.SecondsToCute(ServerCaller.Instance.seaplaneInfo.buildtime[plane - 1]);
+            TimeText.text = MultiplayerSettings.SecondsToCute(ServerCaller.Instance.seaplaneInfo.buildtime[rank - 1]);
             PriceText.text = Price.ToString();
-            SpaceText.text = ServerCaller.Instance.seaplaneInfo.space[plane - 1].ToString();
-            Type = ServerCaller.Instance.seaplaneInfo.planetype[plane - 1];
+            SpaceText.text = ServerCaller.Instance.seaplaneInfo.space[rank - 1].ToString();
+            Type = ServerCaller.Instance.seaplaneInfo.planetype[rank - 1];
             Debug.LogError("seaplane type:" + Type);
             airplaneSprite.sprite = Resources.Load<Sprite>(Type + "256");
             
             var v = firstStarPosition.position;
-            for (int i = 0; i < plane; i++)
+            for (int i = 0; i < rank; i++)
             {
                 var star = (GameObject)Instantiate(starPrefab, v, Quaternion.identity);
                 star.transform.parent = firstStarPosition.transform;
