@@ -68,7 +68,7 @@ public class HangarScreenItem : MonoBehaviour
             var v = firstStarPosition.position;
             for (int i = 0; i < rank; i++)
             {
-                var star = (GameObject)Instantiate(starPrefab, v, Quaternion.identity);
+                var star = Instantiate(starPrefab, v, Quaternion.identity);
                 star.transform.parent = firstStarPosition.transform;
                 star.transform.localScale = Vector3.one;
                 v.x += 0.3F;
@@ -97,7 +97,7 @@ public class HangarScreenItem : MonoBehaviour
             var v = firstStarPosition.position;
             for (int i = 0; i < rank; i++)
             {
-                var star = (GameObject)Instantiate(starPrefab, v, Quaternion.identity);
+                var star = Instantiate(starPrefab, v, Quaternion.identity);
                 star.transform.parent = firstStarPosition.transform;
                 star.transform.localScale = Vector3.one;
                 v.x += 0.3F;
