@@ -65,13 +65,13 @@ public class HangarScreenItem : MonoBehaviour
             airplaneSprite.sprite = Resources.Load<Sprite>(Type + "256");
             
             // One star per rank, each 0.3 units right of the previous one.
-            var v = firstStarPosition.position;
+            var starPosition = firstStarPosition.position;
             for (int i = 0; i < rank; i++)
             {
-                var star = Instantiate(starPrefab, v, Quaternion.identity);
+                var star = Instantiate(starPrefab, starPosition, Quaternion.identity);
                 star.transform.parent = firstStarPosition.transform;
                 star.transform.localScale = Vector3.one;
-                v.x += 0.3F;
+                starPosition.x += 0.3F;
             }
         }
         else if(airplaneType == MultiplayerAirplaneType.Seaplane)
@@ -94,13 +94,13 @@ public class HangarScreenItem : MonoBehaviour
             Debug.LogError("seaplane type:" + Type);
             airplaneSprite.sprite = Resources.Load<Sprite>(Type + "256");
             
-            var v = firstStarPosition.position;
+            var starPosition = firstStarPosition.position;
             for (int i = 0; i < rank; i++)
             {
-                var star = Instantiate(starPrefab, v, Quaternion.identity);
+                var star = Instantiate(starPrefab, starPosition, Quaternion.identity);
                 star.transform.parent = firstStarPosition.transform;
                 star.transform.localScale = Vector3.one;
-                v.x += 0.3F;
+                starPosition.x += 0.3F;
             }
         }
     }
