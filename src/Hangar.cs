@@ -216,17 +216,17 @@ public class Hangar {
 	}
 
 	/// <summary>
-	/// Copies state from plane1 into plane2 without replacing plane2, so any map that holds plane2
-	/// sees the update. Item levels are merged, so levels missing from plane1 stay in plane2. Price
+	/// Copies state from source into target without replacing target, so any map that holds target
+	/// sees the update. Item levels are merged, so levels missing from source stay in target. Price
 	/// and Type are not copied.
 	/// </summary>
-	private void CopyPlane(MyPlane plane1, MyPlane plane2) {
-		plane2.Bought = plane1.Bought;
-		foreach (KeyValuePair<Item.Types, int> kvp in plane1.ItemLevels) {
-			plane2.ItemLevels[kvp.Key] = kvp.Value;
+	private void CopyPlane(MyPlane source, MyPlane target) {
+		target.Bought = source.Bought;
+		foreach (KeyValuePair<Item.Types, int> kvp in source.ItemLevels) {
+			target.ItemLevels[kvp.Key] = kvp.Value;
 		}
-		plane2.TotalRepairTime = plane1.TotalRepairTime;
-		plane2.DoneRepair = plane1.DoneRepair;
+		target.TotalRepairTime = source.TotalRepairTime;
+		target.DoneRepair = source.DoneRepair;
 	}
 
 	/// <summary>
