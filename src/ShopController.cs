@@ -14,7 +14,7 @@ public class ShopController : MonoBehaviour {
     /// Page index, starting one below the first page; Move(0) in Start keeps it at -1. Pages run
     /// from -1 to 2.
     /// </summary>
-    private int i = -1;
+    private int page = -1;
     public FadeIn TitleFadeIn;
 
     private void Start() {
@@ -72,11 +72,11 @@ public class ShopController : MonoBehaviour {
     }
 
     private void Move(int n) {
-        if (i + n < -1 || i + n > 2)
+        if (page + n < -1 || page + n > 2)
             return;
-        i += n;
+        page += n;
         // Each page is 3.3 units wide; the holder slides left as the index goes up.
-        HolderMotion.MoveTo(new Vector3(i * -3.3f, 0, 0), 6f);
+        HolderMotion.MoveTo(new Vector3(page * -3.3f, 0, 0), 6f);
         UpdateButtons();
     }
 
@@ -84,14 +84,14 @@ public class ShopController : MonoBehaviour {
         // The arrows are disabled at the ends by dimming them to half alpha and unsubscribing
         // their handler. The alpha value is the record of whether the handler is attached, so that
         // handler is added or removed only once.
-        if (i == -1 && ButtonLeft.GetComponent<SpriteRenderer>().color.a == 1f) {
+        if (page == -1 && ButtonLeft.GetComponent<SpriteRenderer>().color.a == 1f) {
             SetAlpha(ButtonLeft.gameObject, 0.5f);
             ButtonLeft.Click -= OnLeft;
         } else if (ButtonLeft.GetComponent<SpriteRenderer>().color.a < 1f) {
             SetAlpha(ButtonLeft.gameObject, 1f);
             ButtonLeft.Click += OnLeft;
         }
-        if (i == 2 && ButtonRight.GetComponent<SpriteRenderer>().color.a == 1f) {
+        if (page == 2 && ButtonRight.GetComponent<SpriteRenderer>().color.a == 1f) {
             SetAlpha(ButtonRight.gameObject, 0.5f);
             ButtonRight.Click -= OnRight;
         } else if (ButtonRight.GetComponent<SpriteRenderer>().color.a < 1f) {
