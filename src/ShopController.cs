@@ -100,8 +100,8 @@ public class ShopController : MonoBehaviour {
         }
     }
 
-    private void SetAlpha(GameObject ButtonLeft, float a) {
-        SpriteRenderer sr = ButtonLeft.GetComponent<SpriteRenderer>();
+    private void SetAlpha(GameObject button, float a) {
+        SpriteRenderer sr = button.GetComponent<SpriteRenderer>();
         Color c = sr.color;
         c.a = a;
         sr.color = c;
