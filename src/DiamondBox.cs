@@ -21,7 +21,7 @@ public class DiamondBox : MonoBehaviour
 
 	private void Start()
 	{
-		base.GetComponent<MyButton>().Click += new MyButton.EventHandler(this.Click);
+		GetComponent<MyButton>().Click += Click;
 		// The store's price is shown when available, with the set Price as the fallback text.
 		this.PriceText.text = PurchaseManager.GetPrice(this.purchasableId, this.Price.ToString());
 	}
