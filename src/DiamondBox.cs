@@ -41,14 +41,7 @@ public class DiamondBox : MonoBehaviour
 		this.waitNextClick = true;
 		base.Invoke("EnableButton", 1f);
 		this.motion.ScaleBounce(1.2f);
-		Debug.Log(string.Concat(new object[]
-		{
-			"User pay ",
-			this.PriceText.text,
-			" for ",
-			this.AmountOfDiamonts,
-			" diamonds"
-		}));
+		Debug.Log("User pay " + this.PriceText.text + " for " + this.AmountOfDiamonts + " diamonds");
 		PurchaseManager.Purchase(this.purchasableId);
 	}
 }
