@@ -52,30 +52,30 @@ public class MapOverviewButton : MyButton
         // listed.
         for (var i = StartLevel - 1; i <= EndLevel - 1; i++)
         {
-            GameObject prefab;
+            GameObject levelButton;
             if (i + 1 <= UserManager.Instance.User.MaxLevel)
             {
-                prefab = (GameObject)Instantiate(Resources.Load("LevelButton-" + (i + 1)),
+                levelButton = (GameObject)Instantiate(Resources.Load("LevelButton-" + (i + 1)),
                     Vector3.zero, Quaternion.identity);
             }
             else
             {
-                prefab = (GameObject)Instantiate(Resources.Load("LevelButton-Closed"),
+                levelButton = (GameObject)Instantiate(Resources.Load("LevelButton-Closed"),
                     Vector3.zero, Quaternion.identity);
             }
 
             // The button name holds the level number, parsed back in OnLevelSelected.
-            prefab.name = (i + 1).ToString();
+            levelButton.name = (i + 1).ToString();
 
-            prefab.transform.parent = Popup.transform;
+            levelButton.transform.parent = Popup.transform;
             // Four buttons per row 1.3 apart starting at x = -2; e.g. the sixth level in the map
             // sits in column 1 of row 1.
-            prefab.transform.position = new Vector3(-2 + ((i - (StartLevel - 1)) % 4) * 1.3f,
+            levelButton.transform.position = new Vector3(-2 + ((i - (StartLevel - 1)) % 4) * 1.3f,
                 1f - Mathf.Floor((i - (StartLevel - 1)) / 4) * 1.3f, -2f);
 
             if (i + 1 <= UserManager.Instance.User.MaxLevel)
             {
-                var level = prefab.GetComponent<MyButton>();
+                var level = levelButton.GetComponent<MyButton>();
                 level.Click += OnLevelSelected;
                 level.Action = Actions.Scale;
             }
