@@ -40,12 +40,12 @@ public class MissionOverview : MonoBehaviour
 		string rewards = "";
 		bool first = true;
 		// Only prizes of type money are listed, joined with commas.
-		foreach (JSONObject o in Data.GetPrizes())
+		foreach (JSONObject prize in Data.GetPrizes())
 		{
 			
-			if (o["type"].Value == "money")
+			if (prize["type"].Value == "money")
 			{
-				rewards += (first ? "" : ", ") + o["value"].Value;
+				rewards += (first ? "" : ", ") + prize["value"].Value;
 				first = false;
 			}
 				
