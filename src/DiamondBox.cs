@@ -21,7 +21,7 @@ public class DiamondBox : MonoBehaviour
 
 	private void Start()
 	{
-		base.GetComponent<MyButton>().Click += new MyButton.EventHandler(this.Click);
+		GetComponent<MyButton>().Click += Click;
 		// The store's price is shown when available, with the set Price as the fallback text.
 		this.PriceText.text = PurchaseManager.GetPrice(this.purchasableId, this.Price.ToString());
 	}
@@ -41,14 +41,7 @@ public class DiamondBox : MonoBehaviour
 		this.waitNextClick = true;
 		base.Invoke("EnableButton", 1f);
 		this.motion.ScaleBounce(1.2f);
-		Debug.Log(string.Concat(new object[]
-		{
-			"User pay ",
-			this.PriceText.text,
-			" for ",
-			this.AmountOfDiamonts,
-			" diamonds"
-		}));
+		Debug.Log("User pay " + this.PriceText.text + " for " + this.AmountOfDiamonts + " diamonds");
 		PurchaseManager.Purchase(this.purchasableId);
 	}
 }
