@@ -104,15 +104,15 @@ public class MultiplayerBuildController : MonoBehaviour
         };
 
         // Items are fixed positions in BuildingItems, matching index 2 as gold mine and 10 as
-        // cannon above. Item 4 stays disabled while placing the oil well or while HasBuildings[2]
-        // is 0.
-        if(UserManager.Instance.User.MultiplayerProgressState == User.MultiplayerProgressStates.PlacingOilWell || Multiplayer.Instance.HasBuildings[2] == 0)
+        // cannon above. Item 4 stays disabled while placing the oil well or while no gold mine is
+        // built.
+        if(UserManager.Instance.User.MultiplayerProgressState == User.MultiplayerProgressStates.PlacingOilWell || Multiplayer.Instance.HasBuildings[(int)BuildingItem.types.GoldMine] == 0)
         {
             BuildingItems[4].Disable();
         }
 
-        // Item 5 follows the same rule, keyed on HasBuildings[3].
-        if(UserManager.Instance.User.MultiplayerProgressState == User.MultiplayerProgressStates.PlacingOilWell || Multiplayer.Instance.HasBuildings[3] == 0)
+        // Item 5 follows the same rule, keyed on the oil wells.
+        if(UserManager.Instance.User.MultiplayerProgressState == User.MultiplayerProgressStates.PlacingOilWell || Multiplayer.Instance.HasBuildings[(int)BuildingItem.types.OilWell] == 0)
         {
             BuildingItems[5].Disable();
         }
@@ -127,8 +127,8 @@ public class MultiplayerBuildController : MonoBehaviour
             BuildingItems[2].Disable();
         }
 
-        // Items 6, 7 and 9 need both HasBuildings[2] and HasBuildings[3] to be non-zero.
-        if (Multiplayer.Instance.HasBuildings[2] == 0 || Multiplayer.Instance.HasBuildings[3] == 0)
+        // Items 6, 7 and 9 need both a gold mine and an oil well.
+        if (Multiplayer.Instance.HasBuildings[(int)BuildingItem.types.GoldMine] == 0 || Multiplayer.Instance.HasBuildings[(int)BuildingItem.types.OilWell] == 0)
         {
             BuildingItems[7].Disable();
             BuildingItems[6].Disable();
